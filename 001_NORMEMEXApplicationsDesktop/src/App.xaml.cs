@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace NORMEMEX.Applications.Desktop
+{
+    public partial class App : Application
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace NORMEMEX.Applications.Desktop
+{
+    [Serializable]
+    public class ProductItemInfo
+    {
+        public ProductItemInfo()
+        {
+
+        }
+    }
+}

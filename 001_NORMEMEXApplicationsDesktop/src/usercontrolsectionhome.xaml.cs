@@ -1,0 +1,65 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace NORMEMEX.Applications.Desktop
+{
+    public partial class UserControlSectionHome : UserControl
+    {
+        public UserControlSectionHome()
+        {
+            InitializeComponent();
+
+            // config account permission features
+            if (!Session.Instance.HasProduct)
+            {
+                btn_Orders_top.IsEnabled = false;
+                btn_Orders_top.ToolTip = "Upgrade your account with the eCommerce module to access this feature";
+                btn_Orders_top.SetValue(ToolTipService.ShowOnDisabledProperty, true);
+            }
+
+            if (!Session.Instance.HasProduct || !Session.Instance.HasProductPOS)
+            {
+                btn_POS_top.IsEnabled = false;
+                btn_POS_top.ToolTip = "Upgrade your account with the eCommerce Point of Sale module to access this feature";
+                btn_POS_top.SetValue(ToolTipService.ShowOnDisabledProperty, true);
+            }
+
+            if (!Session.Instance.HasProduct || !Session.Instance.HasProductQuickbooks)
+            {
+                btn_Quickbooks_top.IsEnabled = false;
+                btn_Quickbooks_top.ToolTip = "Upgrade your account with the eCommerce Quickbooks module to access this feature";
+                btn_Quickbooks_top.SetValue(ToolTipService.ShowOnDisabledProperty, true);
+            }
+
+            if (!Session.Instance.HasProduct || !Session.Instance.HasContactStorage)
+            {
+                btn_Contacts_top.IsEnabled = false;
+                btn_Contacts_top.ToolTip = "Upgrade your account with the eCommerce Club module to access this feature";
+                btn_Contacts_top.SetValue(ToolTipService.ShowOnDisabledProperty, true);
+            }
+        }
+
+        // expose parent-child relation
+        public UserControlLandingPage ParentPage { get; set; }
+
+        private void btn_POS_top_Click(object sender, RoutedEventArgs e)
+        {
+            WindowPOS.ShowPOSDialog();
+        }
+
+        private void btn_Orders_top_Click(object sender, RoutedEventArgs e)
+        {
+            ParentPage.LoadControl(new UserControlSectionOrder());
+        }
+
+        private void btn_Contacts_top_Click(object sender, RoutedEventArgs e)
+        {
+            ParentPage.LoadControl(new UserControlSectionContactView());
+        }
+
+        private void btn_Quickbooks_top_Click(object sender, RoutedEventArgs e)
+        {
+            ParentPage.LoadControl(new UserControlSectionQuickbooks());
+        }
+    }
+}

@@ -1,0 +1,19 @@
+namespace QBFC13Lib {
+	[System.Runtime.InteropServices.ComImport()]
+	[System.Runtime.InteropServices.GuidAttribute("DF330165-953C-4813-BAEC-F65DDBBFEB5B")]
+	[System.Runtime.InteropServices.TypeIdentifierAttribute()]
+	public interface IORDiscountRate : IQBBase {
+		
+		IQBPriceType DiscountRate {
+			[System.Runtime.InteropServices.DispIdAttribute(4)]
+			[return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
+			get;
+		}
+		
+		IQBPercentType DiscountRatePercent {
+			[System.Runtime.InteropServices.DispIdAttribute(5)]
+			[return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
+			get;
+		}
+	}
+}

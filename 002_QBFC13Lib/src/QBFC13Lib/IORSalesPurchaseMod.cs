@@ -1,0 +1,13 @@
+namespace QBFC13Lib {
+	[System.Runtime.InteropServices.ComImport()]
+	[System.Runtime.InteropServices.GuidAttribute("DF330154-953C-4813-BAEC-F65DDBBFEB5B")]
+	[System.Runtime.InteropServices.TypeIdentifierAttribute()]
+	public interface IORSalesPurchaseMod : IQBBase {
+		
+		ISalesOrPurchaseMod SalesOrPurchaseMod {
+			[System.Runtime.InteropServices.DispIdAttribute(4)]
+			[return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
+			get;
+		}
+	}
+}

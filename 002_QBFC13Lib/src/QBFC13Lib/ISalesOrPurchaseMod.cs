@@ -1,0 +1,19 @@
+namespace QBFC13Lib {
+	[System.Runtime.InteropServices.ComImport()]
+	[System.Runtime.InteropServices.GuidAttribute("DF330959-953C-4813-BAEC-F65DDBBFEB5B")]
+	[System.Runtime.InteropServices.TypeIdentifierAttribute()]
+	public interface ISalesOrPurchaseMod : IQBBase {
+		
+		IQBStringType Desc {
+			[System.Runtime.InteropServices.DispIdAttribute(4)]
+			[return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
+			get;
+		}
+		
+		IORPrice ORPrice {
+			[System.Runtime.InteropServices.DispIdAttribute(5)]
+			[return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
+			get;
+		}
+	}
+}

@@ -138,6 +138,11 @@ namespace NORMEMEX.Applications.Desktop
             this.LoadControl(oUserControlHome);
         }
 
+        public void GoToHome()
+        {
+            btn_Home_Click(null, null);
+        }
+
         private void btn_Chat_MouseUp(object sender, MouseButtonEventArgs e)
         {
             this.LoadControl(new UserControlSectionChat());

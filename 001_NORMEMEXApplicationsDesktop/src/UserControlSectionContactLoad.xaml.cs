@@ -9,7 +9,6 @@ using NORMEMEX.Common.Helper;
 using System.Text;
 using Microsoft.Win32;
 using System.Security.Cryptography;
-using bravivio;
 using System.Linq;
 using LumenWorks.Framework.IO.Csv;
 

@@ -17,7 +17,6 @@ using System.Threading;
 using System.Windows.Threading;
 
 
-using NORMEMEX.Common.JsonRpc;
 
 
 

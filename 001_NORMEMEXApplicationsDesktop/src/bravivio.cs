@@ -34,6 +34,7 @@ namespace NORMEMEX.Applications.Desktop
         private bool _bHasProductPOS = false;
         private bool _bHasProductQuickbooks = false;
         private bool _bHasContactStorage = false;
+        private bool _bHasProductScreenpop = false;
         private bool _bUseSSL = false;
         private bool _bIsEditingContact = false;
 
@@ -108,6 +109,12 @@ namespace NORMEMEX.Applications.Desktop
         {
             get { return _bHasContactStorage; }
             set { _bHasContactStorage = value; }
+        }
+
+        public bool HasProductScreenpop
+        {
+            get { return _bHasProductScreenpop; }
+            set { _bHasProductScreenpop = value; }
         }
 
         string _sSearchError = "";

@@ -4,6 +4,7 @@
  */
 using System;
 using System.Windows;
+using NORMEMEX.Common.Helper;
 namespace NORMEMEX.Applications.Desktop
 {
     public partial class WindowScreenPop : Window

@@ -127,9 +127,9 @@ namespace NORMEMEX.Applications.Desktop
             // Looks up all order numbers in one batch call instead of one call per order.
             i_oProgressFunc(iProgressSteps, ++iProgress);
             Dictionary<string, QBSalesReceiptInfo> oExistingSalesReceipts =
-                QBSalesReceiptBOL.FindSalesReceiptsByRefNumber(sOrderNumbers);
-            // When the lookup returns null, no order is marked as existing and no item names are
-            // collected here.
+                QBSalesReceiptBOL.FindSalesReceiptsByRefNumber(sOrderNumbers) ?? new Dictionary<string, QBSalesReceiptInfo>();
+            // The lookup gives null when Quickbooks finds none of the orders (or fails): then no
+            // order is marked as existing, and the item names are still collected.
             if (oExistingSalesReceipts != null)
             {
                 foreach (WebOrder oOrder in oOrdersToValidate)
@@ -572,6 +572,54 @@ namespace NORMEMEX.Applications.Desktop
                 }
             }
             // An empty string means no order was rejected or failed in the reported steps.
+            return sbRejectedItems.ToString();
+        }
+
+        /// <summary>
+        /// Creates the missing items of the importable orders as InsertOrders would create them (same
+        /// name rule, fields and configured accounts). Returns the items that could not be created.
+        /// </summary>
+        public static string CreateMissingItems(List<WebOrder> i_oWebOrders, UpdateProgressCallback i_oProgressFunc)
+        {
+            int iProgress = 0;
+            Dictionary<string, QBAccountInfo> oFullAccountNameList = new Dictionary<string, QBAccountInfo>();
+            Dictionary<string, QBItemInfo> oFullItemNameList = new Dictionary<string, QBItemInfo>();
+            StringBuilder sbRejectedItems = new StringBuilder();
+
+            foreach (WebOrder oWebOrder in i_oWebOrders ?? new List<WebOrder>())
+            {
+                i_oProgressFunc(i_oWebOrders.Count, ++iProgress);
+                if (!oWebOrder.UIImport)
+                    continue;
+                foreach (WebItem oWebItem in oWebOrder.ItemList)
+                {
+                    string sItemName = oWebItem.SKU;
+                    if (sItemName == "")
+                        sItemName = oWebItem.Description.Trim();
+                    if (sItemName.Length > 30)
+                        sItemName = sItemName.Substring(0, 30);
+                    if (sItemName == "" || (oWebItem.Type != "Inventory" && oWebItem.Type != "Discount" && oWebItem.Type != "Other Charge")
+                        || QBItemBOL.FindItemByNameOrNumber(sItemName, oFullItemNameList) != null)
+                        continue;
+                    QBItemInfo oQBItem = new QBItemInfo();
+                    oQBItem.NameOrNumber = sItemName;
+                    oQBItem.BarCodeValue = oWebItem.UPC;
+                    oQBItem.Description = oWebItem.Description;
+                    oQBItem.IsActive = true;
+                    oQBItem.IsTaxIncluded = false;
+                    oQBItem.QBItemType = oWebItem.Type;
+                    oQBItem.Rate = (oWebItem.Type == "Discount") ? 0 : (double)oWebItem.Rate;
+                    oQBItem.RatePercent = (oWebItem.Type == "Discount") ? (double)oWebItem.RatePercent : 0;
+                    oQBItem.IncomeAccount = QBAccountBOL.FindAccountByName(QBConfig.IncomeAccountName, oFullAccountNameList);
+                    if (oWebItem.Type == "Inventory")
+                    {
+                        oQBItem.InventoryAssetAccount = QBAccountBOL.FindAccountByName(QBConfig.InventoryAssetAccountName, oFullAccountNameList);
+                        oQBItem.COGSAccount = QBAccountBOL.FindAccountByName(QBConfig.COGSAccountName, oFullAccountNameList);
+                    }
+                    if (!QBItemBOL.InsertItem(oQBItem))
+                        sbRejectedItems.Append("ERROR order #" + oWebOrder.OrderNo + ": failed to insert item SKU: " + sItemName + ", Description: " + oWebItem.Description + "\r\n");
+                }
+            }
             return sbRejectedItems.ToString();
         }
 

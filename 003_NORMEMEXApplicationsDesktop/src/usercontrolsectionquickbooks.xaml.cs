@@ -145,6 +145,7 @@ namespace NORMEMEX.Applications.Desktop
       btn_FetchOrders.IsEnabled = i_bIsQuickbooksRunning && bConnectedToQuickbooks && bConfiguredToQuickbooks;
       btn_ValidateOrders.IsEnabled = i_bIsQuickbooksRunning && bConnectedToQuickbooks && bConfiguredToQuickbooks;
       btn_ImportOrders.IsEnabled = i_bIsQuickbooksRunning && bConnectedToQuickbooks && bConfiguredToQuickbooks;
+      btn_CreateMissingItems.IsEnabled = i_bIsQuickbooksRunning && bConnectedToQuickbooks && bConfiguredToQuickbooks;
 
       if (i_bIsQuickbooksRunning && bConnectedToQuickbooks)
       {
@@ -380,6 +381,10 @@ namespace NORMEMEX.Applications.Desktop
 
     private void btn_ValidateOrders_Click(object sender, RoutedEventArgs e)
     {
+      // Reads the list bound by the last fetch, here on the UI thread: the worker below may not
+      // touch lv_Orders. The cast gives null if no list is bound.
+      List<QuickbooksBOL.WebOrder> orders = lv_Orders.ItemsSource as List<QuickbooksBOL.WebOrder>;
+
       _oBusyWindow = new WindowBusyScreen();
       _oBusyWindow.Title = "Validating ...";
       _oBusyWindow.Message = "Validating Sales Receipts data against Quickbooks...";
@@ -388,9 +393,6 @@ namespace NORMEMEX.Applications.Desktop
       {
         try
         {
-          // Reads the list bound by the last fetch. The cast gives null if no list is bound.
-          List<QuickbooksBOL.WebOrder> orders = lv_Orders.ItemsSource as List<QuickbooksBOL.WebOrder>;
-
           orders = QuickbooksBOL.ValidateOrders(orders,
             delegate(int i_iMaxValue, int i_iValue)
             {
@@ -434,7 +436,9 @@ namespace NORMEMEX.Applications.Desktop
         return;
       }
 
-      // Selected items are copied on the UI thread, because the import runs on another thread.
+      // Selected items and the whole list are read on the UI thread, because the import runs on
+      // another thread.
+      List<QuickbooksBOL.WebOrder> orders = lv_Orders.ItemsSource as List<QuickbooksBOL.WebOrder>;
       List<QuickbooksBOL.WebOrder> orderList = new List<QuickbooksBOL.WebOrder>();
       foreach (QuickbooksBOL.WebOrder order in lv_Orders.SelectedItems)
       {
@@ -457,8 +461,6 @@ namespace NORMEMEX.Applications.Desktop
 
           // After inserting, the whole list is re-validated, so imported orders show their new
           // state and not only the selected ones.
-          List<QuickbooksBOL.WebOrder> orders = lv_Orders.ItemsSource as List<QuickbooksBOL.WebOrder>;
-
           orders = QuickbooksBOL.ValidateOrders(orders,
             delegate(int i_iMaxValue, int i_iValue)
             {
@@ -531,6 +533,43 @@ namespace NORMEMEX.Applications.Desktop
 
     private void btn_CreateMissingItems_Click(object sender, RoutedEventArgs e)
     {
+      // Read on the UI thread, because the items are created on another thread.
+      List<QuickbooksBOL.WebOrder> orders = lv_Orders.ItemsSource as List<QuickbooksBOL.WebOrder>;
+
+      _oBusyWindow = new WindowBusyScreen();
+      _oBusyWindow.Title = "Creating missing items";
+      _oBusyWindow.Message = "Creating missing items...";
+
+      _oBusyWindow.StartDialogAnonymous(delegate()
+      {
+        try
+        {
+          string errorReport = QuickbooksBOL.CreateMissingItems(orders,
+            delegate(int i_iMaxValue, int i_iValue)
+            {
+              _oBusyWindow.UpdateProgressBar(i_iMaxValue, i_iValue);
+            });
+
+          // The list is validated again so the created items no longer show as missing.
+          orders = QuickbooksBOL.ValidateOrders(orders,
+            delegate(int i_iMaxValue, int i_iValue)
+            {
+              _oBusyWindow.UpdateProgressBar(i_iMaxValue, i_iValue);
+            });
+
+          Dispatcher.BeginInvoke(new Action(() =>
+          {
+            lv_Orders.ItemsSource = orders;
+          }));
+
+          // A non-empty report stays on the busy screen as its error.
+          return errorReport;
+        }
+        catch (Exception exc)
+        {
+          return "Could not create missing items. Reason: " + exc.Message;
+        }
+      });
     }
 
 

@@ -42,7 +42,11 @@ namespace NORMEMEX.External.Quickbooks {
       bool connectionOpen = false;
       QBSessionManager oQBSessionManager = null;
       try {
-        Type sessionManagerType = Type.GetTypeFromCLSID(new Guid("22E885D7-FB0B-49E3-B905-CCA6BD526B52")); //Create the type
+        Guid oCLSID = new Guid("22E885D7-FB0B-49E3-B905-CCA6BD526B52");
+        Type sessionManagerType = Type.GetTypeFromCLSID(oCLSID); //Create the type
+        foreach (System.Reflection.Assembly oAssembly in (sessionManagerType == null ? AppDomain.CurrentDomain.GetAssemblies() : new System.Reflection.Assembly[0])) { //no COM class here (no QuickBooks): a loaded class carrying the CLSID, e.g. the stand-in
+          try { sessionManagerType = sessionManagerType ?? Array.Find(oAssembly.GetTypes(), t => t.IsClass && t.GUID == oCLSID); } catch { }
+        }
         oQBSessionManager = (QBSessionManager)Activator.CreateInstance(sessionManagerType); //Create the session Manager object
 
         LogHelper.Info("QBDAL.Connect() - opening connection to: AppID = " + (__sApplicationID == null ? "(null)" : __sApplicationID) + ", AppName = " + __sApplicationName);

@@ -61,8 +61,8 @@ namespace NORMEMEX.Applications.Desktop
             wb_Browser.NavigateToString("<p>No Receipt to display</p>");
 
             // Get the preset selected start and end dates
-            var sStartDate = dt_From.DisplayDate;
-            var sEndDate = dt_To.DisplayDate;
+            var sStartDate = dt_From.SelectedDate ?? dt_From.DisplayDate;
+            var sEndDate = dt_To.SelectedDate ?? dt_To.DisplayDate;
 
             // Perform some checks on the dates
             if (sEndDate.Subtract(sStartDate).TotalDays < 0)

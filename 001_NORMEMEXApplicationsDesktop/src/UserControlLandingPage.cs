@@ -172,7 +172,8 @@ namespace NORMEMEX.Applications.Desktop
 
         private void btn_ContactLoad_MouseUp(object sender, MouseButtonEventArgs e)
         {
-
+            UserControlSectionContactLoad oUserControlSectionContactLoad = new UserControlSectionContactLoad();
+            oUserControlSectionContactLoad.Show();
         }
 
         private void btn_ContactView_MouseUp(object sender, MouseButtonEventArgs e)

@@ -63,7 +63,7 @@ namespace NORMEMEX.Applications.Desktop {
                 return;
             }
 
-            // Each piece is compared with an item's Value, the displayed text. Matching items are
+            // Each piece is compared with an item's Value (the Key is shown). Matching items are
             // ticked and nothing is unticked, so call Reset first to get an exact set.
             string[] sValues = i_sKeyPipeSeperated.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
             foreach (var s in sValues)

@@ -1077,7 +1077,7 @@ namespace NORMEMEX.Applications.Desktop {
             int count = 0;
             foreach(string sMessage in i_oMessageList) {
                 if(sMessage.Trim() != "") {
-                    sbPostString.Append("&P4[]=" + sMessage);
+                    sbPostString.Append("&P4[]=" + System.Net.WebUtility.UrlEncode(sMessage));
                     count += 1;
                 }
             }
@@ -1203,7 +1203,6 @@ namespace NORMEMEX.Applications.Desktop {
                 }
                 messageList.Add(message);
             }
-            Session.Instance.AddMessages(messageList);
 
             //parse new chats
             List<ChatInfo> chatList = new List<ChatInfo>();
@@ -1223,6 +1222,7 @@ namespace NORMEMEX.Applications.Desktop {
                 chatList.Add(chat);
             }
             Session.Instance.SetChats(chatList);
+            Session.Instance.AddMessages(messageList);
 
             //parse new connections
             List<ChatConnectionInfo> connectionList = new List<ChatConnectionInfo>();

@@ -186,6 +186,7 @@ namespace NORMEMEX.Applications.Desktop
             foreach (Object item in this.lv_ChatQueue.SelectedItems)
             {
                 ChatInfo oChat = (ChatInfo)item;
+                Session.Instance.StartChat(oChat.ID);
             }
         }
 

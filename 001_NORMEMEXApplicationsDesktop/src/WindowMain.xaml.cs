@@ -49,6 +49,7 @@ namespace NORMEMEX.Applications.Desktop
             {
                 oChatWindow = new WindowChat();
                 oChatWindow.ChatID = i_sChatID;
+                oChatWindow.Closed += delegate { _oChatWindowIndex.Remove(i_sChatID); };
                 _oChatWindowIndex.Add(i_sChatID, oChatWindow);
             }
 

@@ -31,7 +31,7 @@ public partial class Site
         return new Site(SiteData.Load(path));
     }
 
-    // One request: check ws=1, find the method named by P1, check P2 (all but Login), call it; errors become <error>.
+    // One request: check ws=1, find the method named by P1, check P2 (not for Login, VisitorChat), call it; errors become <error>.
     public string Handle(Form f)
     {
         lock (this)
@@ -45,7 +45,7 @@ public partial class Site
             {
                 return Error("Unknown method " + name);
             }
-            if (name != nameof(Login))
+            if (name != nameof(Login) && name != nameof(VisitorChat))
             {
                 Connection connection = FindConnection(f["P2"]);
                 if (connection == null)

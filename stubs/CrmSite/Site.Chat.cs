@@ -127,7 +127,7 @@ public partial class Site
 
     private Chat ChatOf(string id)
     {
-        return Chats.FirstOrDefault(c => c.Id.ToString() == id.Trim()) ?? throw new InvalidOperationException("Unknown chat " + id);
+        return Chats.FirstOrDefault(c => c.Id.ToString() == id) ?? throw new InvalidOperationException("Unknown chat " + id);
     }
 
     private List<Chat> ChatsOf(string ids)
@@ -146,20 +146,15 @@ public partial class Site
     // the chats that have not ended.
     public XElement ConnectionsElement(Account account)
     {
-        return new XElement("connections", Connections.Values
-            .Where(c => c.Account == account)
-            .OrderBy(c => c.Created)
-            .Select(c => new XElement("connection",
-                El("isAgent", "1"),
-                El("date", Date(c.Created)),
-                El("ip", c.Ip),
-                El("userLogin", c.Account.Login),
-                El("userFullName", c.Account.FullName))),
-            Chats.Where(c => c.Status != "ended").Select(c => new XElement("connection",
-                El("isAgent", "0"),
-                El("date", Date(c.Created)),
-                El("ip", c.Ip),
-                El("userLogin", ""),
-                El("userFullName", ""))));
+        return new XElement("connections",
+            Connections.Values.Where(c => c.Account == account).OrderBy(c => c.Created)
+                .Select(c => ConnectionElement("1", c.Created, c.Ip, c.Account.Login, c.Account.FullName)),
+            Chats.Where(c => c.Status != "ended").Select(c => ConnectionElement("0", c.Created, c.Ip, "", "")));
+    }
+
+    private static XElement ConnectionElement(string isAgent, DateTime date, string ip, string login, string fullName)
+    {
+        return new XElement("connection", El("isAgent", isAgent), El("date", Date(date)), El("ip", ip),
+            El("userLogin", login), El("userFullName", fullName));
     }
 }

@@ -150,7 +150,7 @@ public partial class Site
         return Response(Data.Contacts
             .Where(c => new[] { "email", "full_name", "first_name", "last_name" }.Any(k => c.TryGetValue(k, out string v)
                 && v.Contains(text.Trim(), StringComparison.OrdinalIgnoreCase)))
-            .Select(c => new XElement("Contact", c.Select(kv => Text(kv.Key, kv.Value)))));
+            .Select(ContactElement));
     }
 
     // P6 is the order's amount as listed (dollars); only a processed order of today can be voided.

@@ -52,9 +52,10 @@ namespace NORMEMEX.Tests
         }
 
         [Fact]
-        public void OpenPos_LoadsProductsPageByPageWithCategoryNames()
+        public void OpenPos_LoadsProductsPageByPage_CountriesGroupsAndOrders()
         {
             _oSite.LogIn();
+            string sToday = Sale("cash");
             lock (_oSite.Server.Site)
                 for (int i = 0; i < 26; i++)
                     _oSite.Server.Site.Data.Products.Add(new Product { Id = 100 + i, Name = "Glass " + i, Sku = "GLASS-" + i, Categories = "|4|", Price = 500 });
@@ -72,6 +73,16 @@ namespace NORMEMEX.Tests
             ProductInfo oSet = Session.Instance.ProductList.Single(p => p.ProductSKU == "RED-GIFT");
             Assert.Equal(("Red Gift Set", "Wine, Gifts", 34.99m, "4"), (oSet.ProductName, oSet.ProductCategory, oSet.ProductPrice, oSet.ProductWeight));
             Assert.Equal(("GLASS-25", "Gifts", 5m), (Session.Instance.ProductList[29].ProductSKU, Session.Instance.ProductList[29].ProductCategory, Session.Instance.ProductList[29].ProductPrice));
+
+            // Then the constructor's country combos, GetContactGroups' "id,name," lines and ReloadOrders' last week.
+            Assert.Equal("Canada", ConnectionBOL.GetCountryList()["CA"]);
+            string sGroups = ConnectionBOL.CRMGetContactGroupList();
+            Assert.Equal("true", XmlHelper.ExtractNodeValue(sGroups, "success", false));
+            Assert.Equal("8", XmlHelper.ExtractNodeValue(sGroups, "data", false).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(l => l.Trim(' ', '\t', ',').Split(',')).ToDictionary(a => a[1], a => a[0])["Wholesale"]);
+            ConnectionBOL.GetOrderList("date_created", "desc", DateTime.Now.AddDays(-7).ToString("yyyy-MM-dd"), DateTime.Now.AddDays(1).ToString("yyyy-MM-dd"));
+            Assert.Contains(Session.Instance.ProductOrderList, o => o.OrderNo == sToday);
+            Assert.DoesNotContain(Session.Instance.ProductOrderList, o => o.OrderNo == "10042");
         }
 
         [Fact]
@@ -117,6 +128,24 @@ namespace NORMEMEX.Tests
             ContactInfo oBobFound = Assert.Single(ConnectionBOL.POSSearchContacts("stone"));
             Assert.Equal(("Bob Stone", "mastercard", "5555555555554444", "0328"), (oBobFound.FullName, oBobFound.CCtype, oBobFound.CCNumber, oBobFound.CCExpiration));
             Assert.Empty(ConnectionBOL.POSSearchContacts("nobody"));
+        }
+
+        [Fact]
+        public void SaveCustomer_CardEncryptedWithAccountId()
+        {
+            _oSite.LogIn();
+            // btn_SaveContact_Click: card fields DataEncrypt-ed with the account id, groups by name.
+            long lAccount = ConnectionBOL.CRMGetAccountID(out string sError);
+            StringBuilder sb = Add(new StringBuilder("<ContactList><Contact>"), "Email", "ann@example.com", "FullName", "Ann Lee", "FirstName", "Ann",
+                "LastName", "Lee", "Phone", "5035550111", "Address", "2 Oak St", "City", "Salem", "State", "OR", "ZIP", "97301", "Country", "US",
+                "CardNumber", CreditCardHelper.DataEncrypt("4111111111111111", lAccount), "CardExpiration", CreditCardHelper.DataEncrypt("1227", lAccount),
+                "CardType", CreditCardHelper.DataEncrypt("visa", lAccount), "ShippingState", "OR", "ShippingZIPCode", "97301", "notes", "", "Groups", "VIP,");
+            Assert.True(ConnectionBOL.CRMPostContact(sb.Append("</Contact></ContactList>").ToString()));
+
+            lock (_oSite.Server.Site)
+                Assert.NotEqual("4111111111111111", _oSite.Server.Site.Data.Contacts.Single(c => c["email"] == "ann@example.com")["number"]);
+            ContactInfo oAnn = Assert.Single(ConnectionBOL.POSSearchContacts("ann@"));
+            Assert.Equal(("Ann Lee", "|7|", "97301", "visa", "4111111111111111", "1227"), (oAnn.FullName, oAnn.ContactGroup, oAnn.ShippingZip, oAnn.CCtype, oAnn.CCNumber, oAnn.CCExpiration));
         }
 
         [Fact]

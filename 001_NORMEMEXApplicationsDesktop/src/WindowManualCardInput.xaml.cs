@@ -28,6 +28,8 @@ namespace NORMEMEX.Applications.Desktop
             {
                 SetCardType(Card.CardType);
                 tb_CardNumbers.Text = Card.CardNo;
+                tb_FName.Text = Card.FirstName;
+                tb_LName.Text = Card.LastName;
                 Card.Validate = true;
 
                 if (Card.ExpDate != null && Card.ExpDate.Trim() != "" && Card.ExpDate.Length == 4)
@@ -89,6 +91,8 @@ namespace NORMEMEX.Applications.Desktop
                 Card.CardType = oComboItem.Value;
                 Card.ExpDate = tb_Month.Text + tb_Year.Text;
                 Card.CardNo = tb_CardNumbers.Text;
+                Card.FirstName = tb_FName.Text;
+                Card.LastName = tb_LName.Text;
 
                 if (!NORMEMEX.Common.Helper.CreditCardHelper.IsCreditCardValid(Card.CardNo, Card.CardType))
                 {

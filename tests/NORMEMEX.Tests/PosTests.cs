@@ -72,7 +72,8 @@ namespace NORMEMEX.Tests
             Assert.Equal(30, Session.Instance.ProductList.Count);
             ProductInfo oSet = Session.Instance.ProductList.Single(p => p.ProductSKU == "RED-GIFT");
             Assert.Equal(("Red Gift Set", "Wine, Gifts", 34.99m, "4"), (oSet.ProductName, oSet.ProductCategory, oSet.ProductPrice, oSet.ProductWeight));
-            Assert.Equal(("GLASS-25", "Gifts", 5m), (Session.Instance.ProductList[29].ProductSKU, Session.Instance.ProductList[29].ProductCategory, Session.Instance.ProductList[29].ProductPrice));
+            ProductInfo oLast = Session.Instance.ProductList[29];
+            Assert.Equal(("GLASS-25", "Gifts", 5m), (oLast.ProductSKU, oLast.ProductCategory, oLast.ProductPrice));
 
             // Then the constructor's country combos, GetContactGroups' "id,name," lines and ReloadOrders' last week.
             Assert.Equal("Canada", ConnectionBOL.GetCountryList()["CA"]);

@@ -10,7 +10,7 @@ namespace QuickbooksStandIn;
 public static class CompanyFile
 {
     public static readonly Dictionary<string, List<Dictionary<string, object>>> Lists = new Dictionary<string, List<Dictionary<string, object>>>();
-    private static readonly Type _oSessionClass = SessionManager.Emit();
+    private static readonly Type _oSessionClass = SessionManager.Emit();   // made once, when the stand-in is first used
     private static int _iNextID;
 
     static CompanyFile()

@@ -58,6 +58,21 @@ namespace NORMEMEX.Tests
         }
 
         [Fact]
+        public void FetchOrders_FromTheSite_AreValidatedAgainstQuickbooks()
+        {
+            _oSite.LogIn();
+            Assert.True(Connect());
+            Assert.True(QBItemBOL.InsertItem(new QBItemInfo { NameOrNumber = "SHIP", Description = "Shipping", QBItemType = "Other Charge", IsActive = true, IncomeAccount = QBAccountBOL.FindAccountByName("sales") }));
+
+            List<QuickbooksBOL.WebOrder> oOrders = QuickbooksBOL.ValidateOrders(QuickbooksBOL.GetWebOrders(new DateTime(2024, 3, 1), new DateTime(2024, 3, 2)), NoProgress);
+            Assert.Equal(new[] { "10042", "10043" }, oOrders.Select(o => o.OrderNo));
+            Assert.Equal("Portland", oOrders[0].BillingInfo.City);
+            Assert.Equal(19.99m, oOrders[0].ItemList[0].Rate);
+            Assert.Equal("OK to import, but missing item(s) will be created: RED-750", oOrders[0].UIMessageError);
+            Assert.Equal("OK to import, but missing item(s) will be created: WHITE-750", oOrders[1].UIMessageError);
+        }
+
+        [Fact]
         public void Import_CreatesCustomerItemsAndReceipts_ThenValidateShowsThemImported()
         {
             Assert.True(Connect());

@@ -167,14 +167,8 @@ namespace NORMEMEX.Applications.Desktop
                 StringBuilder sbMessage = new StringBuilder();
                 foreach (WebItem oItem in oOrder.ItemList)
                 {
-                    // The name rule here must match InsertOrders: use the SKU, or the trimmed
-                    // description when the SKU is empty, and cut it to 30 characters. A
-                    // 35-character description keeps only its first 30.
-                    string sItemName = oItem.SKU;
-                    if (sItemName == "")
-                        sItemName = oItem.Description.Trim();
-                    if (sItemName.Length > 30)
-                        sItemName = sItemName.Substring(0, 30);
+                    // The same name rule as InsertOrders (ItemName).
+                    string sItemName = ItemName(oItem);
                     // The lookup key is lowercased, so the returned dictionary is expected to be
                     // keyed in lower case.
                     if (oExistingItemsOrSKUs != null && oExistingItemsOrSKUs.ContainsKey(sItemName.ToLower()))
@@ -437,11 +431,7 @@ namespace NORMEMEX.Applications.Desktop
                     {
                         // Uses the same naming rule as ValidateOrders so lookups and created items
                         // agree.
-                        string sItemName = oWebItem.SKU;
-                        if (sItemName == "")
-                            sItemName = oWebItem.Description.Trim();
-                        if (sItemName.Length > 30)
-                            sItemName = sItemName.Substring(0, 30);
+                        string sItemName = ItemName(oWebItem);
                         if (sItemName == "")
                         {
                             sbRejectedItems.Append("REJECTED order #" + oWebOrder.OrderNo + ": cannot insert items without SKU numbers. Item description: " + oWebItem.Description + "\r\n");
@@ -453,19 +443,7 @@ namespace NORMEMEX.Applications.Desktop
                             if (oQBItem == null)
                             { // create item dynamically
                                 LogHelper.Info("QuickbooksBOL.InsertOrders(): Inventory Item '" + sItemName + "' not found. Creating it.");
-                                // SKU has priority, if it exists. If no SKU, use item name
-                                oQBItem = new QBItemInfo();
-                                oQBItem.NameOrNumber = sItemName;
-                                oQBItem.BarCodeValue = oWebItem.UPC;
-                                oQBItem.Description = oWebItem.Description;
-                                oQBItem.IsActive = true;
-                                oQBItem.IsTaxIncluded = false;
-                                oQBItem.QBItemType = "Inventory";
-                                oQBItem.Rate = (double)oWebItem.Rate;
-                                oQBItem.RatePercent = 0;
-                                oQBItem.IncomeAccount = QBAccountBOL.FindAccountByName(QBConfig.IncomeAccountName, oFullAccountNameList);
-                                oQBItem.InventoryAssetAccount = QBAccountBOL.FindAccountByName(QBConfig.InventoryAssetAccountName, oFullAccountNameList);
-                                oQBItem.COGSAccount = QBAccountBOL.FindAccountByName(QBConfig.COGSAccountName, oFullAccountNameList);
+                                oQBItem = NewItem(oWebItem, sItemName, oFullAccountNameList);
                                 // The insert result is not checked directly. Success is judged by
                                 // whether the lookup below finds the item.
                                 QBItemBOL.InsertItem(oQBItem);
@@ -491,17 +469,7 @@ namespace NORMEMEX.Applications.Desktop
                             if (oQBItem == null)
                             { // create item dynamically
                                 LogHelper.Info("QuickbooksBOL.InsertOrders(): Discount Item '" + sItemName + "' not found. Creating it.");
-                                // SKU has priority, if it exists. If no SKU, use item name
-                                oQBItem = new QBItemInfo();
-                                oQBItem.NameOrNumber = sItemName;
-                                oQBItem.BarCodeValue = oWebItem.UPC;
-                                oQBItem.Description = oWebItem.Description;
-                                oQBItem.IsActive = true;
-                                oQBItem.IsTaxIncluded = false;
-                                oQBItem.QBItemType = "Discount";
-                                oQBItem.Rate = 0;
-                                oQBItem.RatePercent = (double)oWebItem.RatePercent;
-                                oQBItem.IncomeAccount = QBAccountBOL.FindAccountByName(QBConfig.IncomeAccountName, oFullAccountNameList);
+                                oQBItem = NewItem(oWebItem, sItemName, oFullAccountNameList);
                                 QBItemBOL.InsertItem(oQBItem);
                                 // clean
                                 oQBItem = QBItemBOL.FindItemByNameOrNumber(sItemName, oFullItemNameList);
@@ -525,16 +493,7 @@ namespace NORMEMEX.Applications.Desktop
                             if (oQBItem == null)
                             { // create item dynamically
                                 LogHelper.Info("QuickbooksBOL.InsertOrders(): Other Charge Item '" + sItemName + "' not found. Creating it.");
-                                oQBItem = new QBItemInfo();
-                                oQBItem.NameOrNumber = sItemName;
-                                oQBItem.BarCodeValue = oWebItem.UPC;
-                                oQBItem.Description = oWebItem.Description;
-                                oQBItem.IsActive = true;
-                                oQBItem.IsTaxIncluded = false;
-                                oQBItem.QBItemType = "Other Charge";
-                                oQBItem.Rate = (double)oWebItem.Rate;
-                                oQBItem.RatePercent = 0;
-                                oQBItem.IncomeAccount = QBAccountBOL.FindAccountByName(QBConfig.IncomeAccountName, oFullAccountNameList);
+                                oQBItem = NewItem(oWebItem, sItemName, oFullAccountNameList);
                                 QBItemBOL.InsertItem(oQBItem);
                                 // clean
                                 oQBItem = QBItemBOL.FindItemByNameOrNumber(sItemName, oFullItemNameList);
@@ -593,34 +552,55 @@ namespace NORMEMEX.Applications.Desktop
                     continue;
                 foreach (WebItem oWebItem in oWebOrder.ItemList)
                 {
-                    string sItemName = oWebItem.SKU;
-                    if (sItemName == "")
-                        sItemName = oWebItem.Description.Trim();
-                    if (sItemName.Length > 30)
-                        sItemName = sItemName.Substring(0, 30);
+                    string sItemName = ItemName(oWebItem);
                     if (sItemName == "" || (oWebItem.Type != "Inventory" && oWebItem.Type != "Discount" && oWebItem.Type != "Other Charge")
                         || QBItemBOL.FindItemByNameOrNumber(sItemName, oFullItemNameList) != null)
                         continue;
-                    QBItemInfo oQBItem = new QBItemInfo();
-                    oQBItem.NameOrNumber = sItemName;
-                    oQBItem.BarCodeValue = oWebItem.UPC;
-                    oQBItem.Description = oWebItem.Description;
-                    oQBItem.IsActive = true;
-                    oQBItem.IsTaxIncluded = false;
-                    oQBItem.QBItemType = oWebItem.Type;
-                    oQBItem.Rate = (oWebItem.Type == "Discount") ? 0 : (double)oWebItem.Rate;
-                    oQBItem.RatePercent = (oWebItem.Type == "Discount") ? (double)oWebItem.RatePercent : 0;
-                    oQBItem.IncomeAccount = QBAccountBOL.FindAccountByName(QBConfig.IncomeAccountName, oFullAccountNameList);
-                    if (oWebItem.Type == "Inventory")
-                    {
-                        oQBItem.InventoryAssetAccount = QBAccountBOL.FindAccountByName(QBConfig.InventoryAssetAccountName, oFullAccountNameList);
-                        oQBItem.COGSAccount = QBAccountBOL.FindAccountByName(QBConfig.COGSAccountName, oFullAccountNameList);
-                    }
-                    if (!QBItemBOL.InsertItem(oQBItem))
+                    if (!QBItemBOL.InsertItem(NewItem(oWebItem, sItemName, oFullAccountNameList)))
                         sbRejectedItems.Append("ERROR order #" + oWebOrder.OrderNo + ": failed to insert item SKU: " + sItemName + ", Description: " + oWebItem.Description + "\r\n");
                 }
             }
             return sbRejectedItems.ToString();
+        }
+
+        /// <summary>
+        /// The Quickbooks name of a web item: the SKU, or the trimmed description when the SKU is
+        /// empty, cut to 30 characters (a 35-character description keeps only its first 30).
+        /// </summary>
+        private static string ItemName(WebItem i_oWebItem)
+        {
+            string sItemName = i_oWebItem.SKU;
+            if (sItemName == "")
+                sItemName = i_oWebItem.Description.Trim();
+            if (sItemName.Length > 30)
+                sItemName = sItemName.Substring(0, 30);
+            return sItemName;
+        }
+
+        /// <summary>
+        /// A new Quickbooks item for a web item of type Inventory, Discount or Other Charge, with the
+        /// configured accounts: a discount applies by percentage only, and only inventory has the
+        /// asset and cost of goods accounts.
+        /// </summary>
+        private static QBItemInfo NewItem(WebItem i_oWebItem, string i_sItemName, Dictionary<string, QBAccountInfo> i_oFullAccountNameList)
+        {
+            // SKU has priority, if it exists. If no SKU, use item name
+            QBItemInfo oQBItem = new QBItemInfo();
+            oQBItem.NameOrNumber = i_sItemName;
+            oQBItem.BarCodeValue = i_oWebItem.UPC;
+            oQBItem.Description = i_oWebItem.Description;
+            oQBItem.IsActive = true;
+            oQBItem.IsTaxIncluded = false;
+            oQBItem.QBItemType = i_oWebItem.Type;
+            oQBItem.Rate = (i_oWebItem.Type == "Discount") ? 0 : (double)i_oWebItem.Rate;
+            oQBItem.RatePercent = (i_oWebItem.Type == "Discount") ? (double)i_oWebItem.RatePercent : 0;
+            oQBItem.IncomeAccount = QBAccountBOL.FindAccountByName(QBConfig.IncomeAccountName, i_oFullAccountNameList);
+            if (i_oWebItem.Type == "Inventory")
+            {
+                oQBItem.InventoryAssetAccount = QBAccountBOL.FindAccountByName(QBConfig.InventoryAssetAccountName, i_oFullAccountNameList);
+                oQBItem.COGSAccount = QBAccountBOL.FindAccountByName(QBConfig.COGSAccountName, i_oFullAccountNameList);
+            }
+            return oQBItem;
         }
 
     }

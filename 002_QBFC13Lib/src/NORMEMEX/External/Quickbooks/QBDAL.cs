@@ -44,8 +44,10 @@ namespace NORMEMEX.External.Quickbooks {
       try {
         Guid oCLSID = new Guid("22E885D7-FB0B-49E3-B905-CCA6BD526B52");
         Type sessionManagerType = Type.GetTypeFromCLSID(oCLSID); //Create the type
-        foreach (System.Reflection.Assembly oAssembly in (sessionManagerType == null ? AppDomain.CurrentDomain.GetAssemblies() : new System.Reflection.Assembly[0])) { //no COM class here (no QuickBooks): a loaded class carrying the CLSID, e.g. the stand-in
-          try { sessionManagerType = sessionManagerType ?? Array.Find(oAssembly.GetTypes(), t => t.IsClass && t.GUID == oCLSID); } catch { }
+        if (sessionManagerType == null) { //no COM class here (no QuickBooks): a loaded class carrying the CLSID, e.g. the stand-in
+          foreach (System.Reflection.Assembly oAssembly in AppDomain.CurrentDomain.GetAssemblies()) {
+            try { sessionManagerType = sessionManagerType ?? Array.Find(oAssembly.GetTypes(), t => t.IsClass && t.GUID == oCLSID); } catch { }
+          }
         }
         oQBSessionManager = (QBSessionManager)Activator.CreateInstance(sessionManagerType); //Create the session Manager object
 

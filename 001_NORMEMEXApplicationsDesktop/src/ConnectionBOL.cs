@@ -975,6 +975,10 @@ namespace NORMEMEX.Applications.Desktop {
                     Session.Instance.HasEvent = false;
                     Session.Instance.HasMember = false;
                     Session.Instance.HasProduct = false;
+                    Session.Instance.HasContactStorage = false;
+                    Session.Instance.HasProductPOS = false;
+                    Session.Instance.HasProductQuickbooks = false;
+                    Session.Instance.AccountID = -1;
                     string[] sPluginArray = plugins.ToLower().Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                     foreach (string sPlugin in sPluginArray) {
                         switch (sPlugin) {

@@ -152,8 +152,7 @@ namespace NORMEMEX.Applications.Desktop
 
         public void UploadContacts()
         {
-            int iCounter = 0;
-            _counter = 0;
+            _counter = -1; // the CSV header row is counted out once
             bFirst = true;
             _document = new List<List<string>>();
             try
@@ -213,7 +212,7 @@ namespace NORMEMEX.Applications.Desktop
             }
             catch (Exception ex)
             {
-                UpdateStatus("Upload error. Got message: " + ex.Message + "\nUploaded " + iCounter + " contacts.");
+                UpdateStatus("Upload error. Got message: " + ex.Message + "\nUploaded " + Math.Max(_counter, 0) + " contacts.");
                 LogHelper.Error("Exception found: " + ex.Message);
             }
         }

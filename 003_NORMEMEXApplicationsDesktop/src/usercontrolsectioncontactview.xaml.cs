@@ -42,7 +42,7 @@ namespace NORMEMEX.Applications.Desktop
         public Dictionary<string, string> _oGroupList		= new Dictionary<string, string>();
         public bool _bHasSearched                           = false;
         /// <summary>
-        /// Page numbers start at 1. _iTotalAmountOfPage holds the page count from the first Reload,
+        /// Page numbers start at 1. _iTotalAmountOfPage holds the page count from the first Reload after a search,
         /// and 0 means it has not been fetched yet.
         /// </summary>
         public int _iCurrentPage							= 1;
@@ -151,7 +151,7 @@ namespace NORMEMEX.Applications.Desktop
                 int iLimit = 25;
                 
                 // Only while the count is 0 does Reload call with the true argument and keep the
-                // returned value as the page count. Nothing in this class sets it back to 0. After
+                // returned value as the page count; a search sets it back to 0. After
                 // that each call passes an offset instead: page 3 with 25 rows gives offset 50,
                 // rows 51 to 75.
                 if (_iTotalAmountOfPage == 0)
@@ -372,6 +372,8 @@ namespace NORMEMEX.Applications.Desktop
 
 		private void btn_SearchGroup_Click(object sender, RoutedEventArgs e)
 		{
+			_iCurrentPage = 1;
+			_iTotalAmountOfPage = 0;
         	Reload();
 		}
 

@@ -32,6 +32,20 @@ namespace NORMEMEX.Tests
         }
 
         [Fact]
+        public void Login_AsAnotherAccount_DropsThePreviousModulesAndAccountID()
+        {
+            string sError;
+            _oSite.LogIn();
+            Assert.True(Session.Instance.HasContactStorage && Session.Instance.HasProductPOS && Session.Instance.HasProductQuickbooks);
+            Assert.Equal(1001, ConnectionBOL.CRMGetAccountID(out sError));
+
+            _oSite.LogIn("clerk", "clerk123");
+            Assert.True(Session.Instance.HasProduct);
+            Assert.False(Session.Instance.HasContactStorage || Session.Instance.HasProductPOS || Session.Instance.HasProductQuickbooks || Session.Instance.HasChat);
+            Assert.Equal(1002, ConnectionBOL.CRMGetAccountID(out sError));
+        }
+
+        [Fact]
         public void Login_WrongPasswordOrSiteDown_Throws()
         {
             Assert.Throws<ConnectionLoginException>(() => _oSite.LogIn("admin", "wrong"));

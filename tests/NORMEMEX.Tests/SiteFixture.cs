@@ -39,7 +39,6 @@ namespace NORMEMEX.Tests
             oWebsite.ConnectionID = ConnectionBOL.Login(oUser, oWebsite);
             Session.Instance.LoggedUser = oUser;
             Session.Instance.LoggedWebsite = oWebsite;
-            Session.Instance.AccountID = -1;
         }
 
         public void Dispose()

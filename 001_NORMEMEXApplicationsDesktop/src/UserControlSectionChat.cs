@@ -183,10 +183,28 @@ namespace NORMEMEX.Applications.Desktop
 
         private void cm_ChatQueue_Answer_Click(Object sender, EventArgs e)
         {
+            // Takes the selected chats as Approve does, so that the site hands their messages on,
+            // then opens their windows; a chat that could not be taken gets no window.
+            List<String> oChatList = new List<String>();
             foreach (Object item in this.lv_ChatQueue.SelectedItems)
             {
                 ChatInfo oChat = (ChatInfo)item;
-                Session.Instance.StartChat(oChat.ID);
+                oChatList.Add(oChat.ID);
+            }
+
+            try
+            {
+                ConnectionBOL.ApproveChat(oChatList);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("Could not approve chat. Reason: " + ex.Message, "Information");
+                return;
+            }
+
+            foreach (String sChatID in oChatList)
+            {
+                Session.Instance.StartChat(sChatID);
             }
         }
 

@@ -1527,6 +1527,7 @@ namespace NORMEMEX.Applications.Desktop
 			tb_SubTotal.Clear();
 			tb_GrandTotal.Clear();
 			tb_GlobalDiscount.Clear();
+			tb_GlobalDiscount_Amount.Clear();
 
 			tb_FinalSubTotal.Clear();
 			tb_FinalTax.Clear();

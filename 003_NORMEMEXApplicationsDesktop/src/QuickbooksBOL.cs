@@ -146,10 +146,10 @@ namespace NORMEMEX.Applications.Desktop
                     { // collect all unique item names
                         foreach (WebItem oItem in oOrder.ItemList)
                         {
-                            // The dictionary is used as a set so each SKU is looked up only once
-                            // across all orders.
-                            if (!oFullItemNameList.ContainsKey(oItem.SKU))
-                                oFullItemNameList.Add(oItem.SKU, true);
+                            // The dictionary is used as a set so each item name (ItemName, as
+                            // checked below) is looked up only once across all orders.
+                            if (!oFullItemNameList.ContainsKey(ItemName(oItem)))
+                                oFullItemNameList.Add(ItemName(oItem), true);
                         }
                     }
                 }

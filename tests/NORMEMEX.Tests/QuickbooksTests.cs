@@ -77,7 +77,9 @@ namespace NORMEMEX.Tests
         {
             Assert.True(Connect());
             List<QuickbooksBOL.WebOrder> oOrders = Orders(("1001", "Ann", "Lee", new[] { "NEW-1|New wine|Inventory|2|12.5|0", "SHIP|Shipping|Other Charge|1|7.5|0" }),
-                ("1002", "Ann", "Lee", new[] { "NEW-1|New wine|Inventory|1|12.5|0", "DISC10|Ten off|Discount|1|0|10" }));
+                ("1002", "Ann", "Lee", new[] { "NEW-1|New wine|Inventory|1|12.5|0", "DISC10|Ten off|Discount|1|0|10" }), ("1003", "Ann", "Lee", new[] { "NEW-1|New wine|Inventory|1|12.5|0" }));
+            oOrders[1].BillingInfo.City = "Salem";
+            oOrders[2].BillingInfo.City = "Bend";
             oOrders = QuickbooksBOL.ValidateOrders(oOrders, NoProgress);
             Assert.All(oOrders, o => Assert.True(o.UIImport));
             Assert.Equal("OK to import, but missing item(s) will be created: NEW-1, SHIP", oOrders[0].UIMessageError);
@@ -87,7 +89,7 @@ namespace NORMEMEX.Tests
             oOrders = QuickbooksBOL.ValidateOrders(oOrders, NoProgress);
             Assert.All(oOrders, o => Assert.Equal("Already in Quickbooks", o.UIMessageInfo));
             Assert.All(oOrders, o => Assert.False(o.UIImport));
-            Assert.Single(CompanyFile.Lists["Customer"]);
+            Assert.Equal("Bend", Assert.Single(CompanyFile.Lists["Customer"])["BillAddress.City"]);
             Assert.Equal(new[] { "ItemInventory", "ItemOtherCharge", "ItemDiscount" }, CompanyFile.Lists["Item"].Select(i => i["#Kind"]));
             Dictionary<string, object> oReceipt = CompanyFile.Lists["SalesReceipt"][0];
             Assert.Equal("Order #1001", oReceipt["Memo"]);
@@ -136,8 +138,9 @@ namespace NORMEMEX.Tests
         public void CreateMissingItems_CreatesThemWithTheConfiguredAccounts_ThenValidateFindsThem()
         {
             Assert.True(Connect());
-            List<QuickbooksBOL.WebOrder> oOrders = QuickbooksBOL.ValidateOrders(Orders(("1001", "Ann", "Lee", new[] { "NEW-1|New wine|Inventory|2|12.5|0", "SHIP|Shipping|Other Charge|1|7.5|0" })), NoProgress);
-            Assert.NotEqual("", oOrders[0].UIMessageError);
+            List<QuickbooksBOL.WebOrder> oOrders = QuickbooksBOL.ValidateOrders(Orders(("1001", "Ann", "Lee",
+                new[] { "NEW-1|New wine|Inventory|2|12.5|0", "|Old vine zinfandel|Inventory|1|9|0", "SHIP|Shipping|Other Charge|1|7.5|0", "FEE||Other Charge|1|2|0" })), NoProgress);
+            Assert.Equal("OK to import, but missing item(s) will be created: NEW-1, Old vine zinfandel, SHIP, FEE", oOrders[0].UIMessageError);
 
             Assert.Equal("", QuickbooksBOL.CreateMissingItems(oOrders, NoProgress));
 

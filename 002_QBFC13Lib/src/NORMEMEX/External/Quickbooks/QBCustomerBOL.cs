@@ -349,6 +349,7 @@ namespace NORMEMEX.External.Quickbooks
                 if (customerRet != null)
                 {
                     i_oCustomer.QuickBooksID = customerRet.ListID.GetValue();
+                    i_oCustomer.EditSequence = customerRet.EditSequence.GetValue();
                 }
                 else
                 {

@@ -216,7 +216,7 @@ namespace NORMEMEX.External.Quickbooks
                     NameOrNumber = itemOtherChargeRet.Name.GetValue().Trim(),
                     EditSequence = itemOtherChargeRet.EditSequence.GetValue().Trim(),
                     QuickBooksID = itemOtherChargeRet.ListID.GetValue().ToString(),
-                    Description = itemOtherChargeRet.ORSalesPurchase.SalesOrPurchase.Desc.GetValue(),
+                    Description = itemOtherChargeRet.ORSalesPurchase.SalesOrPurchase.Desc != null ? itemOtherChargeRet.ORSalesPurchase.SalesOrPurchase.Desc.GetValue() : "",
                     Rate = itemOtherChargeRet.ORSalesPurchase.SalesOrPurchase.ORPrice.Price.GetValue(),
                     BarCodeValue = itemOtherChargeRet.BarCodeValue != null
                         ? itemOtherChargeRet.BarCodeValue.GetValue().Trim()

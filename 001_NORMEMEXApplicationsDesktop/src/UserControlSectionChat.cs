@@ -161,6 +161,14 @@ namespace NORMEMEX.Applications.Desktop
 
         private void cm_ChatQueue_Approve_Click(Object sender, EventArgs e)
         {
+            ApproveSelectedChats();
+        }
+
+        /// <summary>
+        /// Approves the selected queue rows; gives their IDs, or null when approval failed.
+        /// </summary>
+        private List<String> ApproveSelectedChats()
+        {
             // Collects the IDs of every selected queue row and approves them in one call; with
             // nothing selected, an empty list is sent.
             List<String> oChatList = new List<String>();
@@ -178,29 +186,18 @@ namespace NORMEMEX.Applications.Desktop
                 // A failure only shows a message box; the queue view itself changes only when
                 // ChatListChanged fires.
                 MessageBox.Show("Could not approve chat. Reason: " + ex.Message, "Information");
+                return null;
             }
+            return oChatList;
         }
 
         private void cm_ChatQueue_Answer_Click(Object sender, EventArgs e)
         {
             // Takes the selected chats as Approve does, so that the site hands their messages on,
             // then opens their windows; a chat that could not be taken gets no window.
-            List<String> oChatList = new List<String>();
-            foreach (Object item in this.lv_ChatQueue.SelectedItems)
-            {
-                ChatInfo oChat = (ChatInfo)item;
-                oChatList.Add(oChat.ID);
-            }
-
-            try
-            {
-                ConnectionBOL.ApproveChat(oChatList);
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show("Could not approve chat. Reason: " + ex.Message, "Information");
+            List<String> oChatList = ApproveSelectedChats();
+            if (oChatList == null)
                 return;
-            }
 
             foreach (String sChatID in oChatList)
             {

@@ -148,8 +148,9 @@ namespace NORMEMEX.Applications.Desktop
                         {
                             // The dictionary is used as a set so each item name (ItemName, as
                             // checked below) is looked up only once across all orders.
-                            if (!oFullItemNameList.ContainsKey(ItemName(oItem)))
-                                oFullItemNameList.Add(ItemName(oItem), true);
+                            string sItemName = ItemName(oItem);
+                            if (!oFullItemNameList.ContainsKey(sItemName))
+                                oFullItemNameList.Add(sItemName, true);
                         }
                     }
                 }

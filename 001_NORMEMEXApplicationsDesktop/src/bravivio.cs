@@ -181,7 +181,8 @@ namespace NORMEMEX.Applications.Desktop
 
         public void StopHeartbeat()
         {
-            if (_oThread != null)
+            // the heartbeat thread stopping itself (Logout after a login error) returns instead
+            if (_oThread != null && _oThread != Thread.CurrentThread)
                 try
                 {
                     _oThread.Abort();
@@ -400,6 +401,7 @@ namespace NORMEMEX.Applications.Desktop
                                 LogHelper.Error("ThreadProcHeartbeat: got login error: "+e.Message);
                                 Session.Instance.Logout();
                                 StatusHelper.UpdateStatus(StatusCst.CST_ERROR_LOGIN);
+                                return;
                             }
                             else if (e is ConnectionException)
                             {

@@ -425,8 +425,9 @@ namespace NORMEMEX.Applications.Desktop
 
                 string sLivePreviewSuccessOrder = oOutput.ToString();
 
-                // On success send the order to be put in live preview
-                Dispatcher.BeginInvoke(new OneArgDelegate(ReportPreviewThreadSuccess), sLivePreviewSuccessOrder);
+                // On success send the order to be put in live preview, unless a later selection started another preview
+                Thread oThread = Thread.CurrentThread;
+                Dispatcher.BeginInvoke(new Action(() => { if (_oPreviewThread == oThread) ReportPreviewThreadSuccess(sLivePreviewSuccessOrder); }));
             }
             catch (Exception exc)
             {

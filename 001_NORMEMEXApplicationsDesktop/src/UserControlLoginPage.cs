@@ -5,7 +5,7 @@
  * worker calls ConnectionBOL.Login and passes the outcome back to the UI thread through
  * Dispatcher.BeginInvoke. There, ReportThreadSuccess fills Session.Instance and ReportThreadError
  * shows the message. _oLoginThread is shared by both threads, and a non-null value means an
- * attempt is in progress.
+ * attempt is in progress; a worker clears it only while it still holds that worker's thread.
  */
 using System;
 using System.Linq;
@@ -182,14 +182,15 @@ namespace NORMEMEX.Applications.Desktop
 
                 StatusHelper.UpdateStatus("Logged in.");
                 this.Dispatcher.BeginInvoke(new NoArgDelegate(this.ReportThreadSuccess), null);
-                _oLoginThread = null;
+                Interlocked.CompareExchange(ref _oLoginThread, null, Thread.CurrentThread);
             }
             catch (Exception e)
             {
                 // Each failure type maps to its own UI message and status line:
                 // ConnectionException means the server was unreachable, ConnectionLoginException
-                // means the credentials were rejected, and anything else is a general error. Every
-                // UI message appends e.Message.
+                // means the credentials were rejected, a ThreadAbortException is the user's Cancel
+                // and shows nothing, and anything else is a general error. Every UI message appends
+                // e.Message.
                 if (e is ConnectionException)
                 {
                     try
@@ -213,7 +214,7 @@ namespace NORMEMEX.Applications.Desktop
                     }
                     StatusHelper.UpdateStatus("Login error: bad username or password.");
                 }
-                else
+                else if (!(e is ThreadAbortException))
                 {
                     try
                     {
@@ -225,8 +226,9 @@ namespace NORMEMEX.Applications.Desktop
                     StatusHelper.UpdateStatus("Communication error: an error occured while receiving information from the server.");
                 }
                 // The field is cleared on both the success and failure paths, so the button logic
-                // returns to idle after any finished attempt.
-                _oLoginThread = null;
+                // returns to idle after any finished attempt; a cancelled worker leaves a newer
+                // attempt's thread in place.
+                Interlocked.CompareExchange(ref _oLoginThread, null, Thread.CurrentThread);
             }
         }
     }

@@ -104,7 +104,7 @@ namespace NORMEMEX.Applications.Desktop
 
 
 
-                string sUpdateLink = "http://help.updates.example/pub/doc/update.json.txt";
+                string sUpdateLink = "https://help.updates.example/pub/doc/update.json.txt";
                 string sUpdateSource = HttpHelper.SendGetRequest(sUpdateLink);
                 // A null or empty response skips parsing and goes straight to the UI refresh.
                 if (sUpdateSource != null)
@@ -171,10 +171,6 @@ namespace NORMEMEX.Applications.Desktop
                 FinalizeUpdate();
             }
             catch (Exception)
-            {
-                FinalizeUpdate();
-            }
-            finally
             {
                 FinalizeUpdate();
             }

@@ -61,7 +61,7 @@ namespace NORMEMEX.Applications.Desktop
 
                 RegistryHelper.DesktopUpdateCheckLastDate = DateTime.Today.ToString("yyyy/MM/dd");
 
-                string sTargetURL = "http://help.updates.example/pub/doc/update.json.txt";
+                string sTargetURL = "https://help.updates.example/pub/doc/update.json.txt";
                 string sResult = HttpHelper.SendGetRequest(sTargetURL);
 
                 if (sResult != null && sResult != "")
@@ -108,10 +108,6 @@ namespace NORMEMEX.Applications.Desktop
 
             }
             catch (Exception)
-            {
-                this.FinalizeUpdate();
-            }
-            finally
             {
                 this.FinalizeUpdate();
             }

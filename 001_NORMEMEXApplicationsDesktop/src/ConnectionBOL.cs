@@ -1419,10 +1419,10 @@ namespace NORMEMEX.Applications.Desktop {
             sbPostString.Append("ws=1");
             sbPostString.Append("&P1=UpdateOrder");
             sbPostString.Append("&P2=" + Session.Instance.LoggedWebsite.ConnectionID);
-            sbPostString.Append("&P3=" + i_sUpdateColumn);
-            sbPostString.Append("&P4=" + i_sUpdateValue);
+            sbPostString.Append("&P3=" + System.Net.WebUtility.UrlEncode(i_sUpdateColumn));
+            sbPostString.Append("&P4=" + System.Net.WebUtility.UrlEncode(i_sUpdateValue));
             foreach (string orderNo in i_oOrderNoList) {
-                sbPostString.Append("&P5[]=" + orderNo);
+                sbPostString.Append("&P5[]=" + System.Net.WebUtility.UrlEncode(orderNo));
             }
             string response = HttpHelper.SendPostRequest(URL, sbPostString.ToString());
             if (response == null)

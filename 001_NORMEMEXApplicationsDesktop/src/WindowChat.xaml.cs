@@ -88,8 +88,19 @@ namespace NORMEMEX.Applications.Desktop
                     {
                         if (sArray.Length > 0)
                         {
-                            // A failed send is swallowed and that batch is not retried.
+                            // A batch the server could not be reached for goes back in front of
+                            // newer lines for the next round; any other failed send is swallowed.
                             ConnectionBOL.PostMessage(_sChatID, sArray);
+                        }
+                    }
+                    catch (ConnectionException)
+                    {
+                        lock (_oPostQueue)
+                        {
+                            string[] sNewer = _oPostQueue.ToArray();
+                            _oPostQueue.Clear();
+                            foreach (string sLine in sArray.Concat(sNewer))
+                                _oPostQueue.Enqueue(sLine);
                         }
                     }
                     catch { }
@@ -210,10 +221,16 @@ namespace NORMEMEX.Applications.Desktop
 
         private void tb_Text_KeyUp(object sender, KeyEventArgs e)
         {
-            // Runs on key release: the trimmed text is shown locally and queued for sending.
+            // Runs on key release: the trimmed text is shown locally and queued for sending; a blank
+            // line is only cleared.
             if (e.Key == Key.Return || e.Key == Key.Return)
             {
                 string sBody = tb_Text.Text.Trim(new char[] { ' ', '\t', '\r', '\n' });
+                if (sBody == "")
+                {
+                    tb_Text.Text = "";
+                    return;
+                }
                 ChatMessageInfo oMessage = new ChatMessageInfo();
                 oMessage.Body = sBody;
                 oMessage.From = "You";

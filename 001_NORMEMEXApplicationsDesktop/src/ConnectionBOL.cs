@@ -75,6 +75,7 @@ namespace NORMEMEX.Applications.Desktop {
             dictPost.Add("ws", "1");
             dictPost.Add("P1", "GetDesktopContactList");
             dictPost.Add("P2", Session.Instance.LoggedWebsite.ConnectionID);
+            dictPost.Add("P9", i_sEmail);
             string response = HttpHelper.SendPostRequest(URL, dictPost);
 
             if (response == null) {

@@ -111,6 +111,18 @@ namespace NORMEMEX.Tests
         }
 
         [Fact]
+        public void ContactSearch_ByEmail_FindsThatContactOnly()
+        {
+            _oSite.LogIn();
+            AddToSite("a@search.example", "", "b@search.example", "|7|");
+
+            List<ContactInfo> oList = ConnectionBOL.CRMSearchContact("b@search.example", out string sError);
+
+            Assert.Equal("b@search.example", Assert.Single(oList).Email);
+            Assert.Equal("", sError);
+        }
+
+        [Fact]
         public void ContactExport_WritesCsvFile()
         {
             _oSite.LogIn();

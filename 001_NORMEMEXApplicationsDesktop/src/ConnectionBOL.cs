@@ -343,7 +343,7 @@ namespace NORMEMEX.Applications.Desktop {
             string visibleStatus = XmlHelper.GetValue(response, "error");
             if (visibleStatus != null) {
                 Session.Instance.SetContacts(contactList);
-                return -1;
+                throw new Exception(visibleStatus);
             }
 
             string sData = XmlHelper.GetValue(response, "data");

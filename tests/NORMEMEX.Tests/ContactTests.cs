@@ -190,7 +190,8 @@ namespace NORMEMEX.Tests
             Assert.Empty(Find("zed@err.example"));
 
             Find("jane@example.com");
-            Assert.Equal(-1, ConnectionBOL.CRMGetDesktopContactList(0, 25, "All", true, "CCExpiration", "ASC"));
+            Assert.Equal("Unknown sort column CCExpiration",
+                Assert.Throws<Exception>(() => ConnectionBOL.CRMGetDesktopContactList(0, 25, "All", true, "CCExpiration", "ASC")).Message);
             Assert.Empty(Session.Instance.ContactList);
 
             Session.Instance.LoggedWebsite.ConnectionID = "expired";

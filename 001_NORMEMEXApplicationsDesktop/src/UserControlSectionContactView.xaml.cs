@@ -13,7 +13,7 @@ namespace NORMEMEX.Applications.Desktop
     /// <summary>
     /// Interaction logic for UserControlSectionContactView.xaml
     /// </summary>
-    public partial class UserControlSectionContactView : UserControl
+    public partial class UserControlSectionContactView : UserControl, ICustomUserControl
     {
         ObservableCollection<ContactInfo> _oContactList = new ObservableCollection<ContactInfo>();
         Dictionary<string, bool> _oCheckList = new Dictionary<string, bool>();
@@ -50,6 +50,11 @@ namespace NORMEMEX.Applications.Desktop
                     cb_groupList.Items.Add(oGroupNameAry[i]);
                 }
             }
+        }
+
+        public void Dispose()
+        {
+            Session.Instance.ContactListChanged -= new EventHandler(Session_ContactListChanged);
         }
 
         private void GetContactGroups()
@@ -89,7 +94,7 @@ namespace NORMEMEX.Applications.Desktop
                 btn_PageRight.IsEnabled = true;
 
                 string sGroupID;
-                if (cb_groupList.SelectedItem.ToString() == "All")
+                if (cb_groupList.SelectedItem == null || cb_groupList.SelectedItem.ToString() == "All")
                     sGroupID = "All";
                 else
                     sGroupID = _oGroupList[cb_groupList.SelectedItem.ToString()];
@@ -117,7 +122,7 @@ namespace NORMEMEX.Applications.Desktop
                     btn_PageRight.IsEnabled = false;
                 btn_DeleteSelected.IsEnabled = true;
                 btn_DeleteSelected.Content = "Delete";
-                if (_oContactList.Count <= 0)
+                if (Session.Instance.ContactList.Count <= 0)
                 {
                     if (_bHasSearched)
                     {
@@ -231,6 +236,7 @@ namespace NORMEMEX.Applications.Desktop
         {
             btn_DeleteSelected.IsEnabled = true;
             btn_DeleteSelected.Content = "Delete";
+            System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
             txt_SearchError.Text = i_sError;
             txt_SearchError.Visibility = Visibility.Visible;
         }
@@ -242,6 +248,8 @@ namespace NORMEMEX.Applications.Desktop
             tb_SearchEmail.Clear();
             txt_SearchError.Text = "";
             txt_SearchError.Visibility = Visibility.Collapsed;
+            _iCurrentPage = 1;
+            _iTotalAmountOfPage = 0;
             Reload();	
         }
 
@@ -269,6 +277,9 @@ namespace NORMEMEX.Applications.Desktop
 
         private void btn_SearchGroup_Click(object sender, RoutedEventArgs e)
         {
+            _iCurrentPage = 1;
+            _iTotalAmountOfPage = 0;
+            _bHasSearched = true;
             Reload();
         }
 
@@ -316,9 +327,11 @@ namespace NORMEMEX.Applications.Desktop
         {
             if (lv_ContactList.SelectedItems.Count > 0)
             {
-                for (int i = 0; i < lv_ContactList.SelectedItems.Count; i++)
+                object[] aSelected = new object[lv_ContactList.SelectedItems.Count];
+                lv_ContactList.SelectedItems.CopyTo(aSelected, 0);
+                for (int i = 0; i < aSelected.Length; i++)
                 {
-                    ContactInfo oContactInfo = (ContactInfo)lv_ContactList.SelectedItems[i];
+                    ContactInfo oContactInfo = (ContactInfo)aSelected[i];
                     oContactInfo.Phone = CleanPhone(oContactInfo.Phone);
                     oContactInfo.Cell = CleanPhone(oContactInfo.Cell);
                     oContactInfo.BillingPhone = CleanPhone(oContactInfo.BillingPhone);
@@ -369,6 +382,8 @@ namespace NORMEMEX.Applications.Desktop
             else
                 _sSortDirection = "ASC";
             _sSortBy = header.Name;
+            _iCurrentPage = 1;
+            _iTotalAmountOfPage = 0;
             Reload();
         }
 

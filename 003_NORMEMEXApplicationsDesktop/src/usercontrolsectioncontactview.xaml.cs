@@ -18,7 +18,7 @@ using System.Threading;
 
 namespace NORMEMEX.Applications.Desktop
 {
-    public partial class UserControlSectionContactView : UserControl
+    public partial class UserControlSectionContactView : UserControl, ICustomUserControl
     {
         /// <summary>
         /// At most one delete runs at a time: a new delete click aborts the previous thread before
@@ -43,7 +43,7 @@ namespace NORMEMEX.Applications.Desktop
         public bool _bHasSearched                           = false;
         /// <summary>
         /// Page numbers start at 1. _iTotalAmountOfPage holds the page count from the first Reload after a search,
-        /// and 0 means it has not been fetched yet.
+        /// sort or delete, and 0 means it has not been fetched yet.
         /// </summary>
         public int _iCurrentPage							= 1;
         public int _iTotalAmountOfPage                      = 0;
@@ -77,8 +77,7 @@ namespace NORMEMEX.Applications.Desktop
             if (_oGroupList.Count > 0)
             {
                 // "All" comes first and is selected, and the group names follow. With no groups
-                // the combo stays empty, so Reload's SelectedItem.ToString() throws and its catch
-                // reports the error.
+                // the combo stays empty, and Reload then asks for all groups.
                 this.cb_groupList.Items.Add("All");
                 this.cb_groupList.SelectedItem = "All";
                 int count = 0;
@@ -91,6 +90,11 @@ namespace NORMEMEX.Applications.Desktop
             }
         }
 
+        public void Dispose()
+        {
+            // The session outlives this view, so its handler is taken off when the view is dropped.
+            Session.Instance.ContactListChanged -= new EventHandler(Session_ContactListChanged);
+        }
 
 		private void GetContactGroups()
 		{
@@ -136,7 +140,7 @@ namespace NORMEMEX.Applications.Desktop
                 string szGroup = "";
                 
                 // Page Selections
-                if (cb_groupList.SelectedItem.ToString() == "All")
+                if (cb_groupList.SelectedItem == null || cb_groupList.SelectedItem.ToString() == "All")
                 {
                     szGroup = "All";
                 }
@@ -151,7 +155,7 @@ namespace NORMEMEX.Applications.Desktop
                 int iLimit = 25;
                 
                 // Only while the count is 0 does Reload call with the true argument and keep the
-                // returned value as the page count; a search sets it back to 0. After
+                // returned value as the page count; a search, sort or delete sets it back to 0. After
                 // that each call passes an offset instead: page 3 with 25 rows gives offset 50,
                 // rows 51 to 75.
                 if (_iTotalAmountOfPage == 0)
@@ -184,8 +188,9 @@ namespace NORMEMEX.Applications.Desktop
                 this.btn_DeleteSelected.IsEnabled = true;
                 this.btn_DeleteSelected.Content = "Delete";
                 
-                // if nothing is found and search has been clicked
-                if (_oContactList.Count <= 0)
+                // if nothing is found and search has been clicked; the session list is read because
+                // the bound list is refilled only after Reload returns
+                if (Session.Instance.ContactList.Count <= 0)
                 {
                     // An empty list shows the no-contacts message only when _bHasSearched is true.
                     // Otherwise, as when rows exist, the message is hidden.
@@ -322,6 +327,7 @@ namespace NORMEMEX.Applications.Desktop
         {
             this.btn_DeleteSelected.IsEnabled = true;
             this.btn_DeleteSelected.Content = "Delete";
+            System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
 
             this.txt_SearchError.Text = i_sError;
             this.txt_SearchError.Visibility = Visibility.Visible;
@@ -334,11 +340,13 @@ namespace NORMEMEX.Applications.Desktop
             // show the user that its done AFTER EVERYTHING is update on the UI
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
 
-            // Clearing the email filter before Reload makes Reload fetch the unfiltered page.
-            // Reload also sets the button text back to "Delete".
+            // Clearing the email filter before Reload makes Reload fetch the unfiltered first page
+            // and its page count. Reload also sets the button text back to "Delete".
             tb_SearchEmail.Clear();
             txt_SearchError.Text = "";
             txt_SearchError.Visibility = Visibility.Collapsed;
+            _iCurrentPage = 1;
+            _iTotalAmountOfPage = 0;
 
             Reload();
         }
@@ -374,6 +382,7 @@ namespace NORMEMEX.Applications.Desktop
 		{
 			_iCurrentPage = 1;
 			_iTotalAmountOfPage = 0;
+			_bHasSearched = true;
         	Reload();
 		}
 
@@ -429,10 +438,13 @@ namespace NORMEMEX.Applications.Desktop
             if (this.lv_ContactList.SelectedItems.Count > 0) 
             {
                 // Each selected contact gets its own modal edit window in turn, with a refresh
-                // after each successful save.
-                for (int i = 0; i < this.lv_ContactList.SelectedItems.Count; ++i)
+                // after each successful save. The selection is copied first, because a refresh
+                // rebuilds the list (and clears the selection) while the next window is open.
+                object[] aSelected = new object[this.lv_ContactList.SelectedItems.Count];
+                this.lv_ContactList.SelectedItems.CopyTo(aSelected, 0);
+                for (int i = 0; i < aSelected.Length; ++i)
                 {
-                    ContactInfo ci		= (ContactInfo)this.lv_ContactList.SelectedItems[i];
+                    ContactInfo ci		= (ContactInfo)aSelected[i];
                     // The phone fields are rewritten on the listed ContactInfo object before the
                     // dialog opens, so they stay cleaned even if the edit is cancelled.
                     ci.Phone			= CleanPhone(ci.Phone);
@@ -501,6 +513,8 @@ namespace NORMEMEX.Applications.Desktop
             }
 
             _sSortBy = column.Name;
+            _iCurrentPage = 1;
+            _iTotalAmountOfPage = 0;
 
             Reload();
         }

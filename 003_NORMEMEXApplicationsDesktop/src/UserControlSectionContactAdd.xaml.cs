@@ -149,7 +149,7 @@ namespace NORMEMEX.Applications.Desktop
                 {
                     try
                     {
-                        cb_ShippingMethod.SelectedItem = _oContact.ShippingMethod;
+                        cb_ShippingMethod.SelectedItem = _oShippingMethodValues[_oContact.ShippingMethod];
                     }
                     catch (Exception)
                     {
@@ -226,9 +226,10 @@ namespace NORMEMEX.Applications.Desktop
 
                 _oContactXmlBuilder.AppendLine("<CardNo><![CDATA[" + NORMEMEX.Common.BOL.PaymentBOL.DataEncrypt(tb_card_number.Text, Session.Instance.AccountID) + "]]></CardNo>");
                 _oContactXmlBuilder.AppendLine("<CardExp><![CDATA["
-                        + NORMEMEX.Common.BOL.PaymentBOL.DataEncrypt(cb_cardexp_month.SelectedItem.ToString() + "/" + cb_carexp_year.SelectedItem.ToString(), Session.Instance.AccountID)
+                        + (cb_cardexp_month.SelectedItem == null || cb_carexp_year.SelectedItem == null ? ""
+                            : NORMEMEX.Common.BOL.PaymentBOL.DataEncrypt(cb_cardexp_month.SelectedItem.ToString() + "/" + cb_carexp_year.SelectedItem.ToString(), Session.Instance.AccountID))
                         +"]]></CardExp>");
-                _oContactXmlBuilder.AppendLine("<CardType><![CDATA[" + NORMEMEX.Common.BOL.PaymentBOL.DataEncrypt(cb_cardtype.SelectedItem.ToString(), Session.Instance.AccountID) + "]]></CardType>");
+                _oContactXmlBuilder.AppendLine("<CardType><![CDATA[" + (cb_cardtype.SelectedItem == null ? "" : NORMEMEX.Common.BOL.PaymentBOL.DataEncrypt(cb_cardtype.SelectedItem.ToString(), Session.Instance.AccountID)) + "]]></CardType>");
 
                 _oContactXmlBuilder.AppendLine("<BillingFirstName><![CDATA[" + tb_billing_first.Text + "]]></BillingFirstName>");
                 _oContactXmlBuilder.AppendLine("<BillingMiddleName><![CDATA[" + tb_Billing_Middle.Text + "]]></BillingMiddleName>");
@@ -246,12 +247,15 @@ namespace NORMEMEX.Applications.Desktop
                 _oContactXmlBuilder.AppendLine("<ShippingFirstName><![CDATA[" + tb_shipping_first.Text + "]]></ShippingFirstName>");
                 _oContactXmlBuilder.AppendLine("<ShippingMiddleName><![CDATA[" + tb_Shipping_Middle.Text + "]]></ShippingMiddleName>");
                 _oContactXmlBuilder.AppendLine("<ShippingLastName><![CDATA[" + tb_shipping_last.Text + "]]></ShippingLastName>");
+                _oContactXmlBuilder.AppendLine("<ShippingBusinessName><![CDATA[" + tb_Shipping_BusName.Text + "]]></ShippingBusinessName>");
                 _oContactXmlBuilder.AppendLine("<ShippingAddress1><![CDATA[" + tb_shipping_address1.Text + "]]></ShippingAddress1>");
+                _oContactXmlBuilder.AppendLine("<ShippingAddress2><![CDATA[" + tb_shipping_address2.Text + "]]></ShippingAddress2>");
                 _oContactXmlBuilder.AppendLine("<ShippingCity><![CDATA[" + tb_shipping_city.Text + "]]></ShippingCity>");
                 _oContactXmlBuilder.AppendLine("<ShippingZIPcode><![CDATA[" + tb_shipping_zip.Text + "]]></ShippingZIPcode>");
                 _oContactXmlBuilder.AppendLine("<ShippingState><![CDATA[" + tb_shipping_state.Text + "]]></ShippingState>");
                 _oContactXmlBuilder.AppendLine("<ShippingCountry><![CDATA[" + _oShippingCountries[cb_ShippingCountry.SelectedItem.ToString()] + "]]></ShippingCountry>");
                 _oContactXmlBuilder.AppendLine("<ShippingPhone><![CDATA[" + ctl_ShippingPhone.ToString() + "]]></ShippingPhone>");
+                _oContactXmlBuilder.AppendLine("<ShippingMethod><![CDATA[" + _oShippingMethodsKeys[cb_ShippingMethod.SelectedItem.ToString()] + "]]></ShippingMethod>");
                 string _sContactGroups = ctrlCheckList.GetCheckedValues();
                 _oContactXmlBuilder.AppendLine("<Groups><![CDATA[" + _sContactGroups + "]]></Groups>");
                 _oContactXmlBuilder.AppendLine("</Contact>");

@@ -1,8 +1,9 @@
 /*
  * Exports contacts to a CSV file in two steps. Browse picks a target path through a Windows Forms
  * save dialog. Export fetches the whole CSV text from ConnectionBOL.CRMExportContacts, writes it
- * to that path and closes the window. The path lives in a static field, so every instance shares
- * it and it persists between openings in the same run.
+ * to that path and closes the window; without a path, or when the fetch or write fails, it says so
+ * and stays open. The path lives in a static field, so every instance shares it and it persists
+ * between openings in the same run.
  */
 using System.Collections.Generic;
 using System.Windows;
@@ -50,9 +51,21 @@ namespace NORMEMEX.Applications.Desktop
 
         private void btn_export_Click(object sender, RoutedEventArgs e)
         {
-            string sAllCSV = ConnectionBOL.CRMExportContacts("False","1");
-            NORMEMEX.Common.Helper.FileHelper.Write(UserControlSectionContactExport.__sFileLocation, sAllCSV);
-            this.Close();
+            if (UserControlSectionContactExport.__sFileLocation == "")
+            {
+                MessageBox.Show("Please choose where to save the exported file.");
+                return;
+            }
+            try
+            {
+                string sAllCSV = ConnectionBOL.CRMExportContacts("False","1");
+                NORMEMEX.Common.Helper.FileHelper.Write(UserControlSectionContactExport.__sFileLocation, sAllCSV);
+                this.Close();
+            }
+            catch (System.Exception ex)
+            {
+                MessageBox.Show("Could not export the contacts. Reason: " + ex.Message, "Information");
+            }
         }
 
         

@@ -1,7 +1,8 @@
 /*
  * Lets the user pick a CSV path with a save dialog, then writes the contacts export returned by
- * ConnectionBOL to that file. The path lives in a static field, so every instance of this window
- * shares it and it carries over from one opening to the next.
+ * ConnectionBOL to that file; without a path, or when the fetch or write fails, it says so. The
+ * path lives in a static field, so every instance of this window shares it and it carries over
+ * from one opening to the next.
  */
 using System;
 using System.Windows;
@@ -49,11 +50,23 @@ namespace NORMEMEX.Applications.Desktop
 
         private void btn_export_Click(object sender, RoutedEventArgs e)
         {
-            string szContactExport = ConnectionBOL.CRMExportContacts("False", "1");
-            // The export text is written to whatever path the static field holds, and the window
-            // closes after the write returns.
-            NORMEMEX.Common.Helper.FileHelper.Write(__sFileLocation, szContactExport);
-            this.Close();
+            if (__sFileLocation == "")
+            {
+                System.Windows.MessageBox.Show("Please choose where to save the exported file.");
+                return;
+            }
+            try
+            {
+                string szContactExport = ConnectionBOL.CRMExportContacts("False", "1");
+                // The export text is written to the path the static field holds, and the window
+                // closes after the write returns.
+                NORMEMEX.Common.Helper.FileHelper.Write(__sFileLocation, szContactExport);
+                this.Close();
+            }
+            catch (Exception ex)
+            {
+                System.Windows.MessageBox.Show("Could not export the contacts. Reason: " + ex.Message, "Information");
+            }
         }
     }
 }

@@ -1,6 +1,6 @@
 /*
  * Lets a user enter a date of birth as a month picked from a list plus a typed day and year.
- * ToString joins and parses the three parts and returns a short date or an empty string, and
+ * ToString joins and parses the three parts and returns an M/d/yyyy date or an empty string, and
  * isDateValid hands that string to DateHelper. SetDate and Clear fill or empty the three parts.
  */
 using System;
@@ -51,7 +51,7 @@ namespace NORMEMEX.Applications.Desktop
 			return DateHelper.ValidateDOB(sDate);
 			}
 		/// <summary>
-		/// Return the DoB as a short date string, or an empty string if it is not a valid date
+		/// Return the DoB as an M/d/yyyy string, or an empty string if it is not a valid date
 		/// </summary>
 		/// <returns></returns>
 		public override string ToString() {
@@ -67,11 +67,10 @@ namespace NORMEMEX.Applications.Desktop
 
 					DateTime dt;
 
-                    // A null provider means the current culture, and "d" formats the result as
-                    // that culture's short date, so the returned text depends on the machine's
-                    // settings.
-                    if (DateTime.TryParseExact(sMyDate, new[] { "M/dd/yyyy", "M/d/yyyy", "MM/d/yyyy", "MM/dd/yyyy" }, null, System.Globalization.DateTimeStyles.None, out dt)){
-                        string sDateStr = dt.ToString("d");
+                    // The invariant culture keeps "/" a slash and the result M/d/yyyy whatever the
+                    // machine's settings, the form ValidateDOB and SetDate read.
+                    if (DateTime.TryParseExact(sMyDate, new[] { "M/dd/yyyy", "M/d/yyyy", "MM/d/yyyy", "MM/dd/yyyy" }, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out dt)){
+                        string sDateStr = dt.ToString("M/d/yyyy", System.Globalization.CultureInfo.InvariantCulture);
 					    return sDateStr;
                         }
                 return "";

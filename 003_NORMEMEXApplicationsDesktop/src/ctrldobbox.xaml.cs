@@ -1,7 +1,7 @@
 /*
  * Collects a date of birth from a month drop-down and day and year boxes. ToString joins the three
- * parts, parses them and returns the date in the current culture's short format, or "" when they
- * do not form a real date. isDateValid hands that string to DateHelper.ValidateDOB, while SetDate
+ * parts, parses them and returns the date as M/d/yyyy whatever the machine's culture, or "" when
+ * they do not form a real date. isDateValid hands that string to DateHelper.ValidateDOB, while SetDate
  * and Clear write the parts back into the controls.
  */
 using System.Windows.Controls;
@@ -70,17 +70,17 @@ namespace NORMEMEX.Applications.Desktop
                 string sDate = sMonth + "/" + sDay + "/" + sYear;
                 DateTime dtDOB;
                 // March, day "7" and year "1985" give "03/7/1985", which matches "MM/d/yyyy".
-                // "02/30/1990" matches no pattern and returns "". The null provider means the
-                // current culture is used.
+                // "02/30/1990" matches no pattern and returns "". The invariant culture keeps "/"
+                // a slash whatever the machine's date separator.
                 if (DateTime.TryParseExact(
                         sDate,
                         new string[] { "M/dd/yyyy", "M/d/yyyy", "MM/d/yyyy", "MM/dd/yyyy" },
-                        null,
+                        CultureInfo.InvariantCulture,
                         DateTimeStyles.None, 
                         out dtDOB))
                 {
-                    // Under en-US the example above comes out as "3/7/1985".
-                    string sDOB = dtDOB.ToString("d");
+                    // The example above comes out as "3/7/1985", the form ValidateDOB and SetDate read.
+                    string sDOB = dtDOB.ToString("M/d/yyyy", CultureInfo.InvariantCulture);
                     return sDOB;
                 }
                 return "";

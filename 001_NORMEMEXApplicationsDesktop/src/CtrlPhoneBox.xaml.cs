@@ -35,7 +35,7 @@ namespace NORMEMEX.Applications.Desktop
                 string sInput = i_sInput;
 
                 string sPart1 = sInput.Length >= 4 ? sInput.Substring(0, 3) : sInput;
-                string sPart2 = sInput.Length >= 6 ? sInput.Substring(3, 3) : "";
+                string sPart2 = sInput.Length >= 6 ? sInput.Substring(3, 3) : (sInput.Length > 3 ? sInput.Substring(3) : "");
                 string sPart3 = sInput.Length >= 6 ? sInput.Substring(6, sInput.Length - 6) : "";
 
                 tb_Part1.Text = sPart1;

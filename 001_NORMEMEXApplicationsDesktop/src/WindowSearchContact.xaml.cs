@@ -3,7 +3,7 @@
  * starts from the Search button or from Enter in any box, and the results are copied into an
  * observable collection bound to the list. Choosing a contact by button or double-click stores it
  * in the shared session as the contact to edit and closes with true; Cancel closes with false.
- * Clear empties the result collection and the extra field boxes.
+ * Clear empties the result collection, the count and every search box.
  */
 using System;
 using System.Collections.Generic;
@@ -112,15 +112,16 @@ namespace NORMEMEX.Applications.Desktop
 
         private void btn_clear_Click(object sender, RoutedEventArgs e)
         {
+            tb_SearchString.Text = "";
             tb_SearchEmail.Text = "";
             tb_SearchFName.Text = "";
             tb_SearchLName.Text = "";
             tb_SearchPhone.Text = "";
             tb_SearchZip.Text = "";
 
-            // Empties the bound list but leaves tb_SearchString and the result count text as they
-            // were.
+            // Empties the bound list and the result count text.
             _oContactList.Clear();
+            txt_SearchResultCount.Text = "";
         }
 
         private void lv_ContactList_MouseDoubleClick(object sender, MouseButtonEventArgs e)

@@ -130,6 +130,7 @@ namespace NORMEMEX.Applications.Desktop
         private void btn_clear_Click(object sender, RoutedEventArgs e)
         {
             //clear out the search strings
+            tb_SearchString.Text = "";
             tb_SearchEmail.Text = "";
             tb_SearchFName.Text = "";
             tb_SearchLName.Text = "";
@@ -138,6 +139,7 @@ namespace NORMEMEX.Applications.Desktop
 
             //clear out any matches in the cache
             _oContactList.Clear();
+            txt_SearchResultCount.Text = "";
         }
 #endregion
 

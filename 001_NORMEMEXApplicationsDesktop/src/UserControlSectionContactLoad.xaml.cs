@@ -36,6 +36,20 @@ namespace NORMEMEX.Applications.Desktop
             InitializeComponent();
         }
 
+        protected override void OnClosed(EventArgs e)
+        {
+            // An upload still running stops with the window, as Cancel stops it.
+            if (_oUpdateThread != null)
+            {
+                try
+                {
+                    _oUpdateThread.Abort();
+                }
+                catch { }
+            }
+            base.OnClosed(e);
+        }
+
         private void btn_Browse_Click(object sender, RoutedEventArgs e)
         {
             OpenFileDialog ofd = new OpenFileDialog();
@@ -135,7 +149,7 @@ namespace NORMEMEX.Applications.Desktop
                                 sValue = CreditCardHelper.DataEncrypt(sValue, Session.Instance.AccountID);
                             }
                         }
-                        sbUploadList.AppendLine("<" + sHeader + ">" + "<![CDATA[" + sValue + "]]>" + "</" + sHeader + ">");
+                        sbUploadList.AppendLine("<" + sHeader + ">" + "<![CDATA[" + sValue.Replace("]]>", "]]]]><![CDATA[>") + "]]>" + "</" + sHeader + ">");
                     }
                     sbUploadList.AppendLine("</Contact>");
                 }
@@ -199,7 +213,7 @@ namespace NORMEMEX.Applications.Desktop
                                     sValue = CreditCardHelper.DataEncrypt(sValue, Session.Instance.AccountID);
                                 }
                             }
-                            sbUploadList.AppendLine("<" + sHeader + ">" + "<![CDATA[" + sValue + "]]>" + "</" + sHeader + ">");
+                            sbUploadList.AppendLine("<" + sHeader + ">" + "<![CDATA[" + sValue.Replace("]]>", "]]]]><![CDATA[>") + "]]>" + "</" + sHeader + ">");
                         }
                         sbUploadList.AppendLine("</Contact>");
                     }
@@ -214,6 +228,7 @@ namespace NORMEMEX.Applications.Desktop
             {
                 UpdateStatus("Upload error. Got message: " + ex.Message + "\nUploaded " + Math.Max(_counter, 0) + " contacts.");
                 LogHelper.Error("Exception found: " + ex.Message);
+                UpdateButtonText();
             }
         }
     }

@@ -114,11 +114,13 @@ namespace NORMEMEX.Applications.Desktop
 
                 if (_iTotalAmountOfPage > 0)
                     tb_CurrentPage.Text = "Page " + _iCurrentPage + " of " + _iTotalAmountOfPage;
+                else
+                    tb_CurrentPage.Text = "";
 
                 if (_iCurrentPage == 1)
                     btn_PageLeft.IsEnabled = false;
 
-                if (_iCurrentPage == _iTotalAmountOfPage)
+                if (_iCurrentPage >= _iTotalAmountOfPage)
                     btn_PageRight.IsEnabled = false;
                 btn_DeleteSelected.IsEnabled = true;
                 btn_DeleteSelected.Content = "Delete";
@@ -362,7 +364,7 @@ namespace NORMEMEX.Applications.Desktop
 
         private void btn_PageRight_Click(object sender, RoutedEventArgs e)
         {
-            if (_iCurrentPage == _iTotalAmountOfPage)
+            if (_iCurrentPage >= _iTotalAmountOfPage)
                 return;
 
             _iCurrentPage++;

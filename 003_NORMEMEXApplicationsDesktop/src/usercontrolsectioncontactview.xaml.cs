@@ -167,10 +167,14 @@ namespace NORMEMEX.Applications.Desktop
                     ConnectionBOL.CRMGetDesktopContactList((_iCurrentPage-1) * iLimit, iLimit, szGroup, false, _sSortBy, _sSortDirection, szEmail);    // show the next 25 rows for page ...
                 }
 
-                // The page label is only written once a page count above zero has come back.
+                // The page label shows a page count above zero, and is emptied when no page came back.
                 if(_iTotalAmountOfPage > 0)
                 {
                     tb_CurrentPage.Text = "Page " + _iCurrentPage + " of " + _iTotalAmountOfPage;
+                }
+                else
+                {
+                    tb_CurrentPage.Text = "";
                 }
 
                 // block pagination
@@ -179,7 +183,7 @@ namespace NORMEMEX.Applications.Desktop
                     btn_PageLeft.IsEnabled = false;
                 }
 
-                if(_iCurrentPage == _iTotalAmountOfPage)
+                if(_iCurrentPage >= _iTotalAmountOfPage)
                 {
                     btn_PageRight.IsEnabled = false;
                 }
@@ -481,7 +485,7 @@ namespace NORMEMEX.Applications.Desktop
 		private void btn_PageRight_Click(object sender, RoutedEventArgs e)
 		{
 			// Stops at the last page known from _iTotalAmountOfPage.
-			if (_iCurrentPage == _iTotalAmountOfPage)
+			if (_iCurrentPage >= _iTotalAmountOfPage)
 			{
 				return;
 			}

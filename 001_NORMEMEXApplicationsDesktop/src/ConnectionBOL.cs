@@ -272,6 +272,9 @@ namespace NORMEMEX.Applications.Desktop {
             if (response == null)
                 throw new ConnectionException("Could not connect to server"); 
 
+            string visibleStatus = XmlHelper.GetValue(response, "error");
+            if (visibleStatus != null)
+                throw new Exception(visibleStatus);
         }
 
         public static string CRMGetContactGroupList() {

@@ -196,6 +196,7 @@ namespace NORMEMEX.Tests
 
             Session.Instance.LoggedWebsite.ConnectionID = "expired";
             Assert.Equal("Invalid connection", Assert.Throws<Exception>(() => ConnectionBOL.CRMExportContacts("False", "1")).Message);
+            Assert.Equal("Invalid connection", Assert.Throws<Exception>(() => ConnectionBOL.CRMDeleteContact("jane@example.com")).Message);
         }
     }
 }

@@ -75,6 +75,7 @@ namespace NORMEMEX.Applications.Desktop {
             dictPost.Add("ws", "1");
             dictPost.Add("P1", "GetDesktopContactList");
             dictPost.Add("P2", Session.Instance.LoggedWebsite.ConnectionID);
+            dictPost.Add("P9", i_sEmail);
             string response = HttpHelper.SendPostRequest(URL, dictPost);
 
             if (response == null) {
@@ -271,6 +272,9 @@ namespace NORMEMEX.Applications.Desktop {
             if (response == null)
                 throw new ConnectionException("Could not connect to server"); 
 
+            string visibleStatus = XmlHelper.GetValue(response, "error");
+            if (visibleStatus != null)
+                throw new Exception(visibleStatus);
         }
 
         public static string CRMGetContactGroupList() {
@@ -342,7 +346,7 @@ namespace NORMEMEX.Applications.Desktop {
             string visibleStatus = XmlHelper.GetValue(response, "error");
             if (visibleStatus != null) {
                 Session.Instance.SetContacts(contactList);
-                return -1;
+                throw new Exception(visibleStatus);
             }
 
             string sData = XmlHelper.GetValue(response, "data");

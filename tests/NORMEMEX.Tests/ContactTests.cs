@@ -111,6 +111,18 @@ namespace NORMEMEX.Tests
         }
 
         [Fact]
+        public void ContactSearch_ByEmail_FindsThatContactOnly()
+        {
+            _oSite.LogIn();
+            AddToSite("a@search.example", "", "b@search.example", "|7|");
+
+            List<ContactInfo> oList = ConnectionBOL.CRMSearchContact("b@search.example", out string sError);
+
+            Assert.Equal("b@search.example", Assert.Single(oList).Email);
+            Assert.Equal("", sError);
+        }
+
+        [Fact]
         public void ContactExport_WritesCsvFile()
         {
             _oSite.LogIn();
@@ -178,11 +190,13 @@ namespace NORMEMEX.Tests
             Assert.Empty(Find("zed@err.example"));
 
             Find("jane@example.com");
-            Assert.Equal(-1, ConnectionBOL.CRMGetDesktopContactList(0, 25, "All", true, "CCExpiration", "ASC"));
+            Assert.Equal("Unknown sort column CCExpiration",
+                Assert.Throws<Exception>(() => ConnectionBOL.CRMGetDesktopContactList(0, 25, "All", true, "CCExpiration", "ASC")).Message);
             Assert.Empty(Session.Instance.ContactList);
 
             Session.Instance.LoggedWebsite.ConnectionID = "expired";
             Assert.Equal("Invalid connection", Assert.Throws<Exception>(() => ConnectionBOL.CRMExportContacts("False", "1")).Message);
+            Assert.Equal("Invalid connection", Assert.Throws<Exception>(() => ConnectionBOL.CRMDeleteContact("jane@example.com")).Message);
         }
     }
 }

@@ -195,7 +195,8 @@ namespace NORMEMEX.Applications.Desktop
             foreach (object oItem in lv_FilteredProducts.SelectedItems)
             {
                 ProductInfo oProd = (ProductInfo)oItem;
-                ResultList.Add(oProd);
+                if (oProd != oProdSelected)
+                    ResultList.Add(oProd);
             }
             
             DialogResult = true;

@@ -168,12 +168,13 @@ namespace NORMEMEX.Applications.Desktop
 
             var data = item.Content;
 
-            // The clicked product is added first, then every selected product. If the clicked row
-            // is also selected, it is added twice.
+            // The clicked product is added first, then every other selected product. The clicked
+            // row, which the double-click also selects, is not added a second time.
             ResultList.Add((ProductInfo)data);
             foreach (var aux in lv_FilteredProducts.SelectedItems)
             {
-                ResultList.Add((ProductInfo)aux);
+                if (aux != data)
+                    ResultList.Add((ProductInfo)aux);
             }
 
             DialogResult = true;

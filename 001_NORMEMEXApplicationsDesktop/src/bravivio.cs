@@ -484,8 +484,8 @@ namespace NORMEMEX.Applications.Desktop
     [Serializable]
     public class ShoppingCart
     {
-        private List<ProductInfo> _oProductList;
-        private Dictionary<string, int> _oQuantityList;
+        private List<ProductInfo> _oProductList = new List<ProductInfo>();
+        private Dictionary<string, int> _oQuantityList = new Dictionary<string, int>();
 
         private int _iCartSubTotal;
 

@@ -505,8 +505,8 @@ namespace NORMEMEX.Applications.Desktop
         // key is the product name. The returned int gives you the quantity.
 
         // Hold a list of all products and quantities
-        private List<ProductInfo> _oProductList;
-        private Dictionary<string,int> _oQuantityList;
+        private List<ProductInfo> _oProductList = new List<ProductInfo>();
+        private Dictionary<string,int> _oQuantityList = new Dictionary<string,int>();
         // Hold the cart subtotal and grand total
         private int _iCartSubTotal; 
         private int _iCartGrandTotal;

@@ -113,6 +113,19 @@ namespace NORMEMEX.Tests
         }
 
         [Fact]
+        public void ShoppingCart_NewCart_AddsItemsAndSumsQuantityByName()
+        {
+            // The one-page POS builds a new ShoppingCart; adding to it needs no other set-up.
+            ShoppingCart oCart = new ShoppingCart();
+            oCart.AddItem(new ProductInfo { ProductName = "Red 750ml" }, 2);
+            oCart.AddItem(new ProductInfo { ProductName = "Red 750ml" }, 3);
+            oCart.AddItem(new ProductInfo { ProductName = "Red Gift Set" }, 1);
+
+            Assert.Equal(new[] { "Red 750ml", "Red Gift Set" }, oCart.ProductList.Select(p => p.ProductName));
+            Assert.Equal((5, 1), (oCart.QuantityList["Red 750ml"], oCart.QuantityList["Red Gift Set"]));
+        }
+
+        [Fact]
         public void FindCustomer_ByEmailOrName_WithCardOnFile()
         {
             _oSite.LogIn();

@@ -83,8 +83,15 @@ namespace NORMEMEX.Applications.Desktop
             {
                 if (tbQuantity.Text.Trim() != "" && StringHelper.IsDigit(tbQuantity.Text.Trim()))
                 {
+                    ProductShippingVolumeInfo oVolumeInfo = oVolumeBoxes[iIndex].SelectedItem as ProductShippingVolumeInfo;
+                    if (oVolumeInfo == null)
+                    {
+                        txt_Error.Text = "Please select a valid volume for each quantity";
+                        return;
+                    }
+
                     ProductShippingItemInfo oItem = new ProductShippingItemInfo();
-                    oItem.VolumeType = ((ProductShippingVolumeInfo)oVolumeBoxes[iIndex].SelectedItem).Name;
+                    oItem.VolumeType = oVolumeInfo.Name;
                     oItem.Quantity = int.Parse(tbQuantity.Text.Trim());
                     oList.Add(oItem);
                 }

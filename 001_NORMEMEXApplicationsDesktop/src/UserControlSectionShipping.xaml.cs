@@ -98,11 +98,18 @@ namespace NORMEMEX.Applications.Desktop
                 iIndex++;
             }
 
-            // get shipping cost from web
-            decimal dShippingCharge = ConnectionBOL.GetShippingCharge(tb_ToZipCode.Text.Trim(), tb_ToCountry.Text.Trim(), oShippingMethodInfo.Abbreviation, oList);
+            try
+            {
+                // get shipping cost from web
+                decimal dShippingCharge = ConnectionBOL.GetShippingCharge(tb_ToZipCode.Text.Trim(), tb_ToCountry.Text.Trim(), oShippingMethodInfo.Abbreviation, oList);
 
-            // display it
-            lbl_Result.Content = "$" + dShippingCharge.ToString();
+                // display it
+                lbl_Result.Content = "$" + dShippingCharge.ToString();
+            }
+            catch (Exception exc)
+            {
+                txt_Error.Text = exc.Message;
+            }
         }
     }
 }

@@ -197,6 +197,7 @@ namespace NORMEMEX.Applications.Desktop
                 if (!CreditCardHelper.IsCreditCardValid(this.Card.CardNo, this.Card.CardType))
                 {
                     MessageBox.Show("Card was invalid please try again.");
+                    this.Card = null;
                     return;
                 }
 
@@ -362,7 +363,7 @@ namespace NORMEMEX.Applications.Desktop
             catch (Exception e_Ex)
             {
                 o_sErrorMessage = "Failed to calculate shipping and tax.\r\n\n" + "Reason: " + e_Ex.Message;
-                return true;
+                return false;
             }
 
         }
@@ -539,6 +540,8 @@ namespace NORMEMEX.Applications.Desktop
                     this.ReloadOrders();
 
                     this.ClearAll();
+
+                    MessageBox.Show(sResultString);
                 }));
 
                 return true;

@@ -372,6 +372,10 @@ namespace NORMEMEX.Applications.Desktop
 					{
 						btn_FinalManualCardInput_Click(sender, e);
 					}
+					else
+					{
+						CheckoutCard = null;
+					}
 					return;
 				}
 				CheckoutCard.FirstName = ToCamelCase(CheckoutCard.FirstName);
@@ -438,6 +442,11 @@ namespace NORMEMEX.Applications.Desktop
 					{
 						btn_CustomerManualCardInput_Click(sender, e);
 					}
+					else
+					{
+						ContactCard = null;
+					}
+					return;
 				}
 				ContactCard.FirstName = ToCamelCase(ContactCard.FirstName);
 				ContactCard.LastName = ToCamelCase(ContactCard.LastName);
@@ -2228,9 +2237,11 @@ namespace NORMEMEX.Applications.Desktop
 
 		private void btn_CheckOutQuickCard_Click(object sender, RoutedEventArgs e)
 		{
-			if (CheckoutCard == null || CheckoutCard.CardNo.Trim() == "")
+			if (CheckoutCard == null || string.IsNullOrWhiteSpace(CheckoutCard.CardNo))
 			{
 				btn_ReadCard_Click(sender, e);
+				if (CheckoutCard == null || string.IsNullOrWhiteSpace(CheckoutCard.CardNo))
+					return;
 			}
 
 			StringBuilder sbResult = new StringBuilder("");

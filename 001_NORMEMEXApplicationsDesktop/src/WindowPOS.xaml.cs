@@ -580,10 +580,11 @@ namespace NORMEMEX.Applications.Desktop
 
 		private void tb_FinalGlobalDiscount_LostFocus(object sender, RoutedEventArgs e)
 		{
-			int iPercentage = StringHelper.ParseInt32(tb_FinalGlobalDiscount.Text, 0);
+			decimal iPercentage = StringHelper.ParseDecimal(tb_FinalGlobalDiscount.Text, 0);
 			if (iPercentage < 0)
 				iPercentage = 0;
-			tb_FinalGlobalDiscount.Text = iPercentage.ToString();
+			tb_FinalGlobalDiscount.Text = iPercentage.ToString("F");
+			tb_GlobalDiscount_Amount.Text = Math.Round(StringHelper.ParseDecimal(tb_FinalSubTotal.Text, 0) * iPercentage / 100, 2).ToString("F");
 			CalculateTotalCost();
 		}
 
@@ -647,8 +648,8 @@ namespace NORMEMEX.Applications.Desktop
 					}
 				}
 				XmlHelper.AddValueCData(sbCostInfo, "CountryTo", oItem == null ? "US" : oItem.Value);
-				XmlHelper.AddValueCData(sbCostInfo, "StateTo", tb_ShippingState.Text);
-				XmlHelper.AddValueCData(sbCostInfo, "ZipTo", tb_ShippingZip.Text);
+				XmlHelper.AddValueCData(sbCostInfo, "StateTo", tb_CheckOutShippingState.Text);
+				XmlHelper.AddValueCData(sbCostInfo, "ZipTo", tb_CheckOutShippingZip.Text);
 				XmlHelper.AddValueCData(sbCostInfo, "Method", sMethod);
 				sbCostInfo.Append("<SubTotal>" + iSubtotal.ToString() + "</SubTotal>");
 				sbCostInfo.Append("</General>");
@@ -1736,7 +1737,7 @@ namespace NORMEMEX.Applications.Desktop
 					return;
 				}
 				sbPostXml.Append("<Check>" + iCheckAmount.ToString() + "</Check>");
-				sbPostXml.Append("<CheckNumber>" + tb_CheckNumber.Text + "</CheckNumber>");
+				XmlHelper.AddValueCData(sbPostXml, "CheckNumber", tb_CheckNumber.Text);
 				sbPostXml.Append("<StoreCredit>" + iCreditAmount.ToString() + "</StoreCredit>");
 				sbPostXml.Append("</PaymentArray>");
 

@@ -36,6 +36,7 @@ namespace NORMEMEX.Applications.Desktop
 		private StringBuilder _sbCard = new StringBuilder();
 		public WindowBusyScreen _oBusyWindow;
 		private ContactInfo _Contact;
+		private bool _bContactSaved;
 		#endregion
 		#region Public Methods
 		private Dictionary<string, string> _oGroupList = new Dictionary<string, string>();
@@ -942,6 +943,7 @@ namespace NORMEMEX.Applications.Desktop
 
 		private void btn_SaveContact_Click(object sender, RoutedEventArgs e)
 		{
+			_bContactSaved = false;
 			if (tb_EmailAddress.Text.Trim() == "")
 			{
 				MessageBox.Show("You must provide an email address");
@@ -1043,7 +1045,10 @@ namespace NORMEMEX.Applications.Desktop
 					if (ConnectionBOL.CRMPostContact(sPostXml) == false)
 						MessageBox.Show("There was a problem saving this contact");
 					else
+					{
+						_bContactSaved = true;
 						MessageBox.Show("Contact successfully saved");
+					}
 				}
 				catch (Exception oException)
 				{
@@ -1259,7 +1264,8 @@ namespace NORMEMEX.Applications.Desktop
 		private void btn_CustSaveAndCheckout_Click(object sender, RoutedEventArgs e)
 		{
 			btn_SaveContact_Click(sender, e);
-			tc_Tabs.SelectedIndex = 2;
+			if (_bContactSaved)
+				tc_Tabs.SelectedIndex = 2;
 		}
 
 		private void btn_CartJumpToCheckout_Click(object sender, RoutedEventArgs e)

@@ -83,19 +83,33 @@ namespace NORMEMEX.Applications.Desktop
             {
                 if (tbQuantity.Text.Trim() != "" && StringHelper.IsDigit(tbQuantity.Text.Trim()))
                 {
+                    ProductShippingVolumeInfo oVolumeInfo = oVolumeBoxes[iIndex].SelectedItem as ProductShippingVolumeInfo;
+                    if (oVolumeInfo == null)
+                    {
+                        txt_Error.Text = "Please select a valid volume for each quantity";
+                        return;
+                    }
+
                     ProductShippingItemInfo oItem = new ProductShippingItemInfo();
-                    oItem.VolumeType = ((ProductShippingVolumeInfo)oVolumeBoxes[iIndex].SelectedItem).Name;
+                    oItem.VolumeType = oVolumeInfo.Name;
                     oItem.Quantity = int.Parse(tbQuantity.Text.Trim());
                     oList.Add(oItem);
                 }
                 iIndex++;
             }
 
-            // get shipping cost from web
-            decimal dShippingCharge = ConnectionBOL.GetShippingCharge(tb_ToZipCode.Text.Trim(), tb_ToCountry.Text.Trim(), oShippingMethodInfo.Abbreviation, oList);
+            try
+            {
+                // get shipping cost from web
+                decimal dShippingCharge = ConnectionBOL.GetShippingCharge(tb_ToZipCode.Text.Trim(), tb_ToCountry.Text.Trim(), oShippingMethodInfo.Abbreviation, oList);
 
-            // display it
-            lbl_Result.Content = "$" + dShippingCharge.ToString();
+                // display it
+                lbl_Result.Content = "$" + dShippingCharge.ToString();
+            }
+            catch (Exception exc)
+            {
+                txt_Error.Text = exc.Message;
+            }
         }
     }
 }

@@ -36,6 +36,7 @@ namespace NORMEMEX.Applications.Desktop
 		private StringBuilder _sbCard = new StringBuilder();
 		public WindowBusyScreen _oBusyWindow;
 		private ContactInfo _Contact;
+		private bool _bContactSaved;
 		#endregion
 		#region Public Methods
 		private Dictionary<string, string> _oGroupList = new Dictionary<string, string>();
@@ -372,6 +373,10 @@ namespace NORMEMEX.Applications.Desktop
 					{
 						btn_FinalManualCardInput_Click(sender, e);
 					}
+					else
+					{
+						CheckoutCard = null;
+					}
 					return;
 				}
 				CheckoutCard.FirstName = ToCamelCase(CheckoutCard.FirstName);
@@ -438,6 +443,11 @@ namespace NORMEMEX.Applications.Desktop
 					{
 						btn_CustomerManualCardInput_Click(sender, e);
 					}
+					else
+					{
+						ContactCard = null;
+					}
+					return;
 				}
 				ContactCard.FirstName = ToCamelCase(ContactCard.FirstName);
 				ContactCard.LastName = ToCamelCase(ContactCard.LastName);
@@ -571,10 +581,11 @@ namespace NORMEMEX.Applications.Desktop
 
 		private void tb_FinalGlobalDiscount_LostFocus(object sender, RoutedEventArgs e)
 		{
-			int iPercentage = StringHelper.ParseInt32(tb_FinalGlobalDiscount.Text, 0);
+			decimal iPercentage = StringHelper.ParseDecimal(tb_FinalGlobalDiscount.Text, 0);
 			if (iPercentage < 0)
 				iPercentage = 0;
-			tb_FinalGlobalDiscount.Text = iPercentage.ToString();
+			tb_FinalGlobalDiscount.Text = iPercentage.ToString("F");
+			tb_GlobalDiscount_Amount.Text = Math.Round(StringHelper.ParseDecimal(tb_FinalSubTotal.Text, 0) * iPercentage / 100, 2).ToString("F");
 			CalculateTotalCost();
 		}
 
@@ -638,8 +649,8 @@ namespace NORMEMEX.Applications.Desktop
 					}
 				}
 				XmlHelper.AddValueCData(sbCostInfo, "CountryTo", oItem == null ? "US" : oItem.Value);
-				XmlHelper.AddValueCData(sbCostInfo, "StateTo", tb_ShippingState.Text);
-				XmlHelper.AddValueCData(sbCostInfo, "ZipTo", tb_ShippingZip.Text);
+				XmlHelper.AddValueCData(sbCostInfo, "StateTo", tb_CheckOutShippingState.Text);
+				XmlHelper.AddValueCData(sbCostInfo, "ZipTo", tb_CheckOutShippingZip.Text);
 				XmlHelper.AddValueCData(sbCostInfo, "Method", sMethod);
 				sbCostInfo.Append("<SubTotal>" + iSubtotal.ToString() + "</SubTotal>");
 				sbCostInfo.Append("</General>");
@@ -932,6 +943,7 @@ namespace NORMEMEX.Applications.Desktop
 
 		private void btn_SaveContact_Click(object sender, RoutedEventArgs e)
 		{
+			_bContactSaved = false;
 			if (tb_EmailAddress.Text.Trim() == "")
 			{
 				MessageBox.Show("You must provide an email address");
@@ -1033,7 +1045,10 @@ namespace NORMEMEX.Applications.Desktop
 					if (ConnectionBOL.CRMPostContact(sPostXml) == false)
 						MessageBox.Show("There was a problem saving this contact");
 					else
+					{
+						_bContactSaved = true;
 						MessageBox.Show("Contact successfully saved");
+					}
 				}
 				catch (Exception oException)
 				{
@@ -1249,7 +1264,8 @@ namespace NORMEMEX.Applications.Desktop
 		private void btn_CustSaveAndCheckout_Click(object sender, RoutedEventArgs e)
 		{
 			btn_SaveContact_Click(sender, e);
-			tc_Tabs.SelectedIndex = 2;
+			if (_bContactSaved)
+				tc_Tabs.SelectedIndex = 2;
 		}
 
 		private void btn_CartJumpToCheckout_Click(object sender, RoutedEventArgs e)
@@ -1727,7 +1743,7 @@ namespace NORMEMEX.Applications.Desktop
 					return;
 				}
 				sbPostXml.Append("<Check>" + iCheckAmount.ToString() + "</Check>");
-				sbPostXml.Append("<CheckNumber>" + tb_CheckNumber.Text + "</CheckNumber>");
+				XmlHelper.AddValueCData(sbPostXml, "CheckNumber", tb_CheckNumber.Text);
 				sbPostXml.Append("<StoreCredit>" + iCreditAmount.ToString() + "</StoreCredit>");
 				sbPostXml.Append("</PaymentArray>");
 
@@ -2228,9 +2244,11 @@ namespace NORMEMEX.Applications.Desktop
 
 		private void btn_CheckOutQuickCard_Click(object sender, RoutedEventArgs e)
 		{
-			if (CheckoutCard == null || CheckoutCard.CardNo.Trim() == "")
+			if (CheckoutCard == null || string.IsNullOrWhiteSpace(CheckoutCard.CardNo))
 			{
 				btn_ReadCard_Click(sender, e);
+				if (CheckoutCard == null || string.IsNullOrWhiteSpace(CheckoutCard.CardNo))
+					return;
 			}
 
 			StringBuilder sbResult = new StringBuilder("");

@@ -27,6 +27,7 @@ namespace NORMEMEX.External.Quickbooks {
           errorMessage = i_sErrorMessage;
         });
         if(__oQBSessionManager == null) {
+          __bIsInitialized = false;
           throw new Exception("Could not connect to quickbooks. Reason: " + errorMessage);
         }
       }

@@ -53,7 +53,10 @@ namespace NORMEMEX.External.Quickbooks
                 invoiceAddRq.PONumber.SetValue(i_oInvoice.PONumber);
                 invoiceAddRq.Memo.SetValue(i_oInvoice.Memo);
                 invoiceAddRq.TxnDate.SetValue(i_oInvoice.TxnDate);
-                invoiceAddRq.ARAccountRef.FullName.SetValue(i_oInvoice.ARAccount.FullName);
+                if (i_oInvoice.ARAccount != null)
+                {
+                    invoiceAddRq.ARAccountRef.FullName.SetValue(i_oInvoice.ARAccount.FullName);
+                }
                 invoiceAddRq.IsPending.SetValue(false);
                 invoiceAddRq.IsTaxIncluded.SetValue(i_oInvoice.IsTaxIncluded);
 

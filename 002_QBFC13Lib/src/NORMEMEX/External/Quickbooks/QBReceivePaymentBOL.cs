@@ -43,7 +43,10 @@ namespace NORMEMEX.External.Quickbooks
                     receivePmt.RefNumber.SetValue(i_oReceivePayment.RefNumber);
                     receivePmt.Memo.SetValue(i_oReceivePayment.Memo);
                     receivePmt.TxnDate .SetValue(i_oReceivePayment.TxnDate);
-                    receivePmt.ARAccountRef.FullName.SetValue(i_oReceivePayment.ARAccount.FullName);
+                    if (i_oReceivePayment.ARAccount != null)
+                    {
+                        receivePmt.ARAccountRef.FullName.SetValue(i_oReceivePayment.ARAccount.FullName);
+                    }
                     receivePmt.DepositToAccountRef.FullName.SetValue(i_oReceivePayment.DepositToAccount.FullName);
 
 

@@ -1,8 +1,8 @@
 // Stand-in for the QuickBooks host program, which cannot be had here: the open company file, in memory.
 // Accounts are seeded with the five QBConfig expects by default (and one more); customers, items and sales
-// receipts are added by requests. Every answer is computed from this state and the request: a query that
-// finds nothing answers status 1 and no detail, an add or change that QuickBooks would refuse answers a
-// non-zero status, a message and no detail.
+// receipts are added, changed and deleted by requests. Every answer is computed from this state and the
+// request: a query that finds nothing answers status 1 and no detail, an add, change or delete that
+// QuickBooks would refuse answers a non-zero status, a message and no detail.
 using System.Text.RegularExpressions;
 
 namespace QuickbooksStandIn;
@@ -12,6 +12,7 @@ public static class CompanyFile
     public static readonly Dictionary<string, List<Dictionary<string, object>>> Lists = new Dictionary<string, List<Dictionary<string, object>>>();
     private static readonly Type _oSessionClass = SessionManager.Emit();   // made once, when the stand-in is first used
     private static int _iNextID;
+    private static readonly Dictionary<string, int> _oMaxLength = new Dictionary<string, int> { { "MiddleName", 5 } };
 
     static CompanyFile()
     {
@@ -31,7 +32,7 @@ public static class CompanyFile
         }
     }
 
-    private static Dictionary<string, object> Add(string i_sList, Dictionary<string, object> i_oRecord)
+    public static Dictionary<string, object> Add(string i_sList, Dictionary<string, object> i_oRecord)
     {
         i_oRecord["ListID"] = (++_iNextID).ToString("X") + "-1400000000";
         i_oRecord["EditSequence"] = "1400000000";
@@ -62,11 +63,14 @@ public static class CompanyFile
 
     private static object Response(QBObject i_oRequest)
     {
+        if ((string)i_oRequest.Fields["Rq"] == "ListDel")
+            return Delete(i_oRequest.Values());
         Match m = Regex.Match((string)i_oRequest.Fields["Rq"], "^(Account|Customer|Item|SalesReceipt)(.*)(Query|Add|Mod)$");
-        if (!m.Success || (m.Groups[3].Value == "Mod" && m.Groups[1].Value != "Customer"))
+        if (!m.Success || (m.Groups[3].Value == "Mod" && m.Groups[1].Value != "Customer" && m.Groups[1].Value != "Item"))
             return Status(3250, "This feature is not enabled or not available in this version of QuickBooks.");
         string sList = m.Groups[1].Value, sKind = sList + m.Groups[2].Value, sKey = sList == "SalesReceipt" ? "RefNumber" : "Name";
-        Dictionary<string, object> oValues = i_oRequest.Values();
+        // a change names its groups ...Mod (ORSalesPurchaseMod.SalesOrPurchaseMod.Desc); answers carry the bar code as BarCodeValue
+        Dictionary<string, object> oValues = i_oRequest.Values().ToDictionary(kv => kv.Key.Replace("Mod.", ".").Replace("BarCode.", ""), kv => kv.Value);
 
         if (m.Groups[3].Value == "Query")
         {
@@ -90,12 +94,14 @@ public static class CompanyFile
             if (oRef.Success && Find(oRef.Groups[1].Value, oRef.Groups[2].Value, kv.Value) == null)
                 return Status(3140, "There is an invalid reference to QuickBooks " + oRef.Groups[1].Value + " \"" + kv.Value + "\" in the " + sKind + ".");
         }
+        foreach (var kv in oValues.Where(kv => kv.Value is string s && s.Length > _oMaxLength.GetValueOrDefault(kv.Key, int.MaxValue)))
+            return Status(3070, "The string \"" + kv.Value + "\" in the field \"" + kv.Key + "\" is too long.");
         Dictionary<string, object> oSame = sKey == "Name" ? Find(sList, "Name", oValues.GetValueOrDefault("Name")) : null;
 
         if (m.Groups[3].Value == "Mod")
         {
             Dictionary<string, object> oRecord = Find(sList, "ListID", oValues.GetValueOrDefault("ListID"));
-            if (oRecord == null)
+            if (oRecord == null || (sList == "Item" && (string)oRecord["#Kind"] != sKind))
                 return Status(3120, "Object \"" + oValues.GetValueOrDefault("ListID") + "\" specified in the request cannot be found.");
             if (!Equals(oRecord["EditSequence"], oValues.GetValueOrDefault("EditSequence")))
                 return Status(3200, "The provided edit sequence \"" + oValues.GetValueOrDefault("EditSequence") + "\" is out-of-date.");
@@ -112,10 +118,22 @@ public static class CompanyFile
             return Status(3100, "The name \"" + oValues["Name"] + "\" of the list element is already in use.");
         if (oValues.GetValueOrDefault(sKey) as string is null or "")
             return Status(3180, "There was an error when saving a " + sKind + ": its " + sKey + " is missing.");
-        foreach (string sPath in oValues.Keys.Where(k => k.StartsWith("BarCode.")).ToList())
-            oValues[sPath.Substring(8)] = oValues[sPath];                  // answers carry the bar code as BarCodeValue
         oValues["#Kind"] = sKind;
         oValues["#Lines"] = oLines;
         return Status(0, "Status OK", Ret(sKind, Add(sList, oValues)));
+    }
+
+    /// <summary>ListDel: QuickBooks refuses to delete a customer or item that a sales receipt uses.</summary>
+    private static object Delete(Dictionary<string, object> i_oValues)
+    {
+        string sKind = i_oValues["ListDelType"].ToString().Substring(3), sList = sKind.StartsWith("Item") ? "Item" : sKind;   // ldtItemInventory
+        Dictionary<string, object> oRecord = Find(sList, "ListID", i_oValues.GetValueOrDefault("ListID"));
+        if (oRecord == null || (sList == "Item" && (string)oRecord["#Kind"] != sKind))
+            return Status(3120, "Object \"" + i_oValues.GetValueOrDefault("ListID") + "\" specified in the request cannot be found.");
+        if (Lists["SalesReceipt"].SelectMany(r => ((List<Dictionary<string, object>>)r["#Lines"]).Prepend(r)).SelectMany(r => r).Any(kv =>
+            (kv.Key.EndsWith(sList + "Ref.ListID") && Equals(kv.Value, oRecord["ListID"])) || (kv.Key.EndsWith(sList + "Ref.FullName") && Equals(kv.Value, oRecord["FullName"]))))
+            return Status(3170, "There was an error when deleting " + sKind + " \"" + oRecord["FullName"] + "\": it is used in transactions.");
+        Lists[sList].Remove(oRecord);
+        return Status(0, "Status OK");
     }
 }

@@ -78,7 +78,7 @@ public class QBObject : DispatchProxy
                 if (i_oRecord.TryGetValue(i_sPrefix + oProperty.Name, out object oValue) && oValue != null && !"".Equals(oValue))
                     o.Fields[oProperty.Name] = New(oFieldType, false, new Dictionary<string, object> { { "Value", oValue } });
             }
-            else if (oFieldType.IsInterface)
+            else if (oFieldType.IsInterface && i_oRecord.Keys.Any(k => k.StartsWith(i_sPrefix + oProperty.Name + ".")))
                 o.Fields[oProperty.Name] = Ret(oFieldType, i_oRecord, i_sPrefix + oProperty.Name + ".");
         }
         return o;

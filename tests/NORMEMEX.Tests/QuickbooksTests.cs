@@ -80,6 +80,7 @@ namespace NORMEMEX.Tests
                 ("1002", "Ann", "Lee", new[] { "NEW-1|New wine|Inventory|1|12.5|0", "DISC10|Ten off|Discount|1|0|10" }), ("1003", "Ann", "Lee", new[] { "NEW-1|New wine|Inventory|1|12.5|0" }));
             oOrders[1].BillingInfo.City = "Salem";
             oOrders[2].BillingInfo.City = "Bend";
+            oOrders[2].BillingInfo.MiddleName = "Elizabeth";
             oOrders = QuickbooksBOL.ValidateOrders(oOrders, NoProgress);
             Assert.All(oOrders, o => Assert.True(o.UIImport));
             Assert.Equal("OK to import, but missing item(s) will be created: NEW-1, SHIP", oOrders[0].UIMessageError);
@@ -89,7 +90,9 @@ namespace NORMEMEX.Tests
             oOrders = QuickbooksBOL.ValidateOrders(oOrders, NoProgress);
             Assert.All(oOrders, o => Assert.Equal("Already in Quickbooks", o.UIMessageInfo));
             Assert.All(oOrders, o => Assert.False(o.UIImport));
-            Assert.Equal("Bend", Assert.Single(CompanyFile.Lists["Customer"])["BillAddress.City"]);
+            Dictionary<string, object> oCustomer = Assert.Single(CompanyFile.Lists["Customer"]);
+            Assert.Equal("Bend", oCustomer["BillAddress.City"]);
+            Assert.Equal("Eliza", oCustomer["MiddleName"]);
             Assert.Equal(new[] { "ItemInventory", "ItemOtherCharge", "ItemDiscount" }, CompanyFile.Lists["Item"].Select(i => i["#Kind"]));
             Dictionary<string, object> oReceipt = CompanyFile.Lists["SalesReceipt"][0];
             Assert.Equal("Order #1001", oReceipt["Memo"]);
@@ -132,6 +135,48 @@ namespace NORMEMEX.Tests
             Assert.False(QBDAL.IsConnected);
             Assert.Null(QBAccountBOL.GetAllAccountsByName(false));
             Assert.Null(QBCustomerBOL.FindCustomerByName("Ann Lee"));
+        }
+
+        [Fact]
+        public void Delete_OfACustomerOrItemOnAReceipt_IsRefused_AnUnusedItemIsDeleted()
+        {
+            Assert.True(Connect());
+            Assert.Equal("", QuickbooksBOL.InsertOrders(QuickbooksBOL.ValidateOrders(Orders(("1001", "Ann", "Lee", new[] { "NEW-1|New wine|Inventory|1|12.5|0" })), NoProgress), NoProgress));
+            QBItemInfo oUnused = new QBItemInfo { NameOrNumber = "SHIP", QBItemType = "Other Charge", IsActive = true, IncomeAccount = QBAccountBOL.FindAccountByName("sales") };
+            Assert.True(QBItemBOL.InsertItem(oUnused));
+
+            Assert.False(QBCustomerBOL.DeleteCustomer(QBCustomerBOL.FindCustomerByName("Ann Lee")));
+            Assert.False(QBItemBOL.DeleteItem(QBItemBOL.FindItemByNameOrNumber("NEW-1")));
+            Assert.True(QBItemBOL.DeleteItem(oUnused));
+            Assert.Single(CompanyFile.Lists["Customer"]);
+            Assert.Equal(new object[] { "NEW-1" }, CompanyFile.Lists["Item"].Select(i => i["Name"]));
+        }
+
+        [Fact]
+        public void InsertOrUpdateItem_ChangesAnExistingItem_AndItCanBeChangedAgain()
+        {
+            Assert.True(Connect());
+            Assert.True(QBItemBOL.InsertItem(new QBItemInfo { NameOrNumber = "SHIP", Description = "Shipping", QBItemType = "Other Charge", Rate = 7.5, IsActive = true, IncomeAccount = QBAccountBOL.FindAccountByName("sales") }));
+            QBItemInfo oItem = new QBItemInfo { NameOrNumber = "ship", Description = "Ground shipping", BarCodeValue = "0042", QBItemType = "Other Charge", Rate = 8, IsActive = false };
+
+            Assert.True(QBItemBOL.InsertOrUpdateItem(oItem));
+            oItem.Rate = 9;
+            Assert.True(QBItemBOL.UpdateItem(oItem));
+            QBItemInfo oFound = QBItemBOL.FindItemByNameOrNumber("SHIP");
+            Assert.Equal(("Ground shipping", "0042", false, 9.0), (oFound.Description, oFound.BarCodeValue, oFound.IsActive, oFound.Rate));
+        }
+
+        [Fact]
+        public void FindItems_ReadsItemsSoldAndBoughtOrPricedByPercent()
+        {
+            Assert.True(Connect());
+            CompanyFile.Add("Item", new Dictionary<string, object> { { "Name", "INSTALL" }, { "#Kind", "ItemService" },
+                { "ORSalesPurchase.SalesAndPurchase.SalesDesc", "Installation" }, { "ORSalesPurchase.SalesAndPurchase.SalesPrice", 40.0 } });
+            CompanyFile.Add("Item", new Dictionary<string, object> { { "Name", "TIP" }, { "#Kind", "ItemOtherCharge" }, { "ORSalesPurchase.SalesOrPurchase.ORPrice.PricePercent", 15.0 } });
+
+            Dictionary<string, QBItemInfo> oItems = QBItemBOL.FindItemsByNameOrNumber(new[] { "INSTALL", "TIP" });
+            Assert.Equal(("Installation", 40.0), (oItems["install"].Description, oItems["install"].Rate));
+            Assert.Equal(("", 0.0, 15.0), (oItems["tip"].Description, oItems["tip"].Rate, oItems["tip"].RatePercent));
         }
 
         [Fact]

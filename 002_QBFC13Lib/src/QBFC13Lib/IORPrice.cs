@@ -9,5 +9,11 @@ namespace QBFC13Lib {
 			[return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
 			get;
 		}
+		
+		IQBPercentType PricePercent {
+			[System.Runtime.InteropServices.DispIdAttribute(5)]
+			[return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
+			get;
+		}
 	}
 }

@@ -147,6 +147,15 @@ namespace QBFC13Lib
         IQBAmountType TotalBalance { [return: MarshalAs(UnmanagedType.Interface)] get; }
     }
 
+    [ComImport, TypeIdentifier, Guid("123249D7-DC0A-40D7-8054-853868F34B04")]
+    public interface ISalesAndPurchase : IQBBase
+    {
+        [DispId(4)]
+        IQBStringType SalesDesc { [return: MarshalAs(UnmanagedType.Interface)] get; }
+        [DispId(5)]
+        IQBPriceType SalesPrice { [return: MarshalAs(UnmanagedType.Interface)] get; }
+    }
+
     [ComImport, TypeIdentifier, Guid("AF6F3077-2A84-4112-B582-6F19E460C3FD")]
     public interface IPaymentMethodQuery : IQBBase
     {

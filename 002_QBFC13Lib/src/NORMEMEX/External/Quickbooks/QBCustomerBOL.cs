@@ -321,7 +321,10 @@ namespace NORMEMEX.External.Quickbooks
                 customerModRq.IsActive.SetValue(i_oCustomer.IsActive);
                 customerModRq.FirstName.SetValue(i_oCustomer.FirstName);
                 customerModRq.LastName.SetValue(i_oCustomer.LastName);
-                customerModRq.MiddleName.SetValue(i_oCustomer.MiddleName);
+                if (i_oCustomer.MiddleName != null)
+                {
+                    customerModRq.MiddleName.SetValue(i_oCustomer.MiddleName.Length > 5 ? i_oCustomer.MiddleName.Substring(0, 5) : i_oCustomer.MiddleName);
+                }
                 customerModRq.CompanyName.SetValue(i_oCustomer.CompanyName);
                 customerModRq.Email.SetValue(i_oCustomer.Email);
                 customerModRq.Phone.SetValue(i_oCustomer.Phone);
@@ -384,8 +387,14 @@ namespace NORMEMEX.External.Quickbooks
                 listDelRq.ListDelType.SetValue(ENListDelType.ldtCustomer);
                 listDelRq.ListID.SetValue(i_oCustomer.QuickBooksID);
 
-                i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
+                IMsgSetResponse responseSet = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
 
+                IResponse response = responseSet.ResponseList.GetAt(0);
+                if (response.StatusCode != 0)
+                {
+                    throw new Exception("Customer was not deleted. Status Code = " + response.StatusCode
+                        + ". Message = " + response.StatusMessage);
+                }
                 bResult = true;
             }, delegate(string i_sErrorMessage)
             {

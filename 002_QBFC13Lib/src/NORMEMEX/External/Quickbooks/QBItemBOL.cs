@@ -151,8 +151,9 @@ namespace NORMEMEX.External.Quickbooks
                     NameOrNumber = itemServiceRet.Name.GetValue().Trim(),
                     EditSequence = itemServiceRet.EditSequence.GetValue().Trim(),
                     QuickBooksID = itemServiceRet.ListID.GetValue().ToString(),
-                    Rate = itemServiceRet.ORSalesPurchase.SalesOrPurchase.ORPrice.Price.GetValue(),
-                    Description = itemServiceRet.ORSalesPurchase.SalesOrPurchase.Desc != null ? itemServiceRet.ORSalesPurchase.SalesOrPurchase.Desc.GetValue() : "",
+                    Rate = itemServiceRet.ORSalesPurchase.SalesOrPurchase?.ORPrice.Price?.GetValue() ?? itemServiceRet.ORSalesPurchase.SalesAndPurchase?.SalesPrice?.GetValue() ?? 0,
+                    RatePercent = itemServiceRet.ORSalesPurchase.SalesOrPurchase?.ORPrice.PricePercent?.GetValue() ?? 0,
+                    Description = itemServiceRet.ORSalesPurchase.SalesOrPurchase?.Desc?.GetValue() ?? itemServiceRet.ORSalesPurchase.SalesAndPurchase?.SalesDesc?.GetValue() ?? "",
                     BarCodeValue = itemServiceRet.BarCodeValue != null ? itemServiceRet.BarCodeValue.GetValue().Trim() : "",
                     FullName = itemServiceRet.FullName != null ? itemServiceRet.FullName.GetValue().Trim() : "",
                     IsActive = itemServiceRet.IsActive != null ? itemServiceRet.IsActive.GetValue() : true,
@@ -191,10 +192,11 @@ namespace NORMEMEX.External.Quickbooks
                     NameOrNumber = itemNonInventoryRet.Name.GetValue().Trim(),
                     EditSequence = itemNonInventoryRet.EditSequence.GetValue().Trim(),
                     QuickBooksID = itemNonInventoryRet.ListID.GetValue().ToString(),
-                    Rate = itemNonInventoryRet.ORSalesPurchase.SalesOrPurchase.ORPrice.Price.GetValue(),
-                    Description = itemNonInventoryRet.ORSalesPurchase.SalesOrPurchase.Desc != null
-                        ? itemNonInventoryRet.ORSalesPurchase.SalesOrPurchase.Desc.GetValue()
-                        : "",
+                    Rate = itemNonInventoryRet.ORSalesPurchase.SalesOrPurchase?.ORPrice.Price?.GetValue()
+                        ?? itemNonInventoryRet.ORSalesPurchase.SalesAndPurchase?.SalesPrice?.GetValue() ?? 0,
+                    RatePercent = itemNonInventoryRet.ORSalesPurchase.SalesOrPurchase?.ORPrice.PricePercent?.GetValue() ?? 0,
+                    Description = itemNonInventoryRet.ORSalesPurchase.SalesOrPurchase?.Desc?.GetValue()
+                        ?? itemNonInventoryRet.ORSalesPurchase.SalesAndPurchase?.SalesDesc?.GetValue() ?? "",
                     BarCodeValue = itemNonInventoryRet.BarCodeValue != null
                         ? itemNonInventoryRet.BarCodeValue.GetValue().Trim()
                         : "",
@@ -216,8 +218,9 @@ namespace NORMEMEX.External.Quickbooks
                     NameOrNumber = itemOtherChargeRet.Name.GetValue().Trim(),
                     EditSequence = itemOtherChargeRet.EditSequence.GetValue().Trim(),
                     QuickBooksID = itemOtherChargeRet.ListID.GetValue().ToString(),
-                    Description = itemOtherChargeRet.ORSalesPurchase.SalesOrPurchase.Desc != null ? itemOtherChargeRet.ORSalesPurchase.SalesOrPurchase.Desc.GetValue() : "",
-                    Rate = itemOtherChargeRet.ORSalesPurchase.SalesOrPurchase.ORPrice.Price.GetValue(),
+                    Description = itemOtherChargeRet.ORSalesPurchase.SalesOrPurchase?.Desc?.GetValue() ?? itemOtherChargeRet.ORSalesPurchase.SalesAndPurchase?.SalesDesc?.GetValue() ?? "",
+                    Rate = itemOtherChargeRet.ORSalesPurchase.SalesOrPurchase?.ORPrice.Price?.GetValue() ?? itemOtherChargeRet.ORSalesPurchase.SalesAndPurchase?.SalesPrice?.GetValue() ?? 0,
+                    RatePercent = itemOtherChargeRet.ORSalesPurchase.SalesOrPurchase?.ORPrice.PricePercent?.GetValue() ?? 0,
                     BarCodeValue = itemOtherChargeRet.BarCodeValue != null
                         ? itemOtherChargeRet.BarCodeValue.GetValue().Trim()
                         : "",
@@ -294,13 +297,9 @@ namespace NORMEMEX.External.Quickbooks
             }
 
             i_oItem.NameOrNumber = oItem.NameOrNumber;
-            i_oItem.BarCodeValue = oItem.BarCodeValue;
-            i_oItem.Description = oItem.Description;
+            i_oItem.BarCodeValue = i_oItem.BarCodeValue ?? oItem.BarCodeValue;
+            i_oItem.Description = i_oItem.Description ?? oItem.Description;
             i_oItem.FullName = oItem.FullName;
-            i_oItem.IsActive = oItem.IsActive;
-            i_oItem.IsActive = oItem.IsActive;
-            i_oItem.IsActive = oItem.IsActive;
-            i_oItem.IsActive = oItem.IsActive;
             i_oItem.QuickBooksID = oItem.QuickBooksID;
             i_oItem.EditSequence = oItem.EditSequence;
 
@@ -671,28 +670,34 @@ namespace NORMEMEX.External.Quickbooks
 
                     IMsgSetResponse responseSet = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
                     IResponse oResponse = responseSet.ResponseList.GetAt(0);
-                    var itemRetA = (IORItemRet)oResponse.Detail;
+                    var itemRetA = oResponse.Detail;
                     if (itemRetA != null)
                     {
                         switch (i_oItem.QBItemType)
                         {
                             case "Service":
-                                i_oItem.QuickBooksID = itemRetA.ItemServiceRet.ListID.GetValue();
+                                i_oItem.QuickBooksID = ((IItemServiceRet)itemRetA).ListID.GetValue();
+                                i_oItem.EditSequence = ((IItemServiceRet)itemRetA).EditSequence.GetValue();
                                 break;
                             case "Inventory":
-                                i_oItem.QuickBooksID = itemRetA.ItemInventoryRet.ListID.GetValue();
+                                i_oItem.QuickBooksID = ((IItemInventoryRet)itemRetA).ListID.GetValue();
+                                i_oItem.EditSequence = ((IItemInventoryRet)itemRetA).EditSequence.GetValue();
                                 break;
                             case "Non Inventory":
-                                i_oItem.QuickBooksID = itemRetA.ItemNonInventoryRet.ListID.GetValue();
+                                i_oItem.QuickBooksID = ((IItemNonInventoryRet)itemRetA).ListID.GetValue();
+                                i_oItem.EditSequence = ((IItemNonInventoryRet)itemRetA).EditSequence.GetValue();
                                 break;
                             case "Other Charge":
-                                i_oItem.QuickBooksID = itemRetA.ItemOtherChargeRet.ListID.GetValue();
+                                i_oItem.QuickBooksID = ((IItemOtherChargeRet)itemRetA).ListID.GetValue();
+                                i_oItem.EditSequence = ((IItemOtherChargeRet)itemRetA).EditSequence.GetValue();
                                 break;
                             case "Discount":
-                                i_oItem.QuickBooksID = itemRetA.ItemDiscountRet.ListID.GetValue();
+                                i_oItem.QuickBooksID = ((IItemDiscountRet)itemRetA).ListID.GetValue();
+                                i_oItem.EditSequence = ((IItemDiscountRet)itemRetA).EditSequence.GetValue();
                                 break;
                             case "Sales Tax":
-                                i_oItem.QuickBooksID = itemRetA.ItemSalesTaxRet.ListID.GetValue();
+                                i_oItem.QuickBooksID = ((IItemSalesTaxRet)itemRetA).ListID.GetValue();
+                                i_oItem.EditSequence = ((IItemSalesTaxRet)itemRetA).EditSequence.GetValue();
                                 break;
                         }
                     }
@@ -765,7 +770,13 @@ namespace NORMEMEX.External.Quickbooks
                     f.ListID.SetValue(i_oItem.QuickBooksID);
 
 
-                    i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
+                    IMsgSetResponse responseSet = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
+                    IResponse oResponse = responseSet.ResponseList.GetAt(0);
+                    if (oResponse.StatusCode != 0)
+                    {
+                        throw new Exception(
+                            $"Item was not deleted. Status Code = {oResponse.StatusCode}. Message = {oResponse.StatusMessage}");
+                    }
                     bResult = true;
                 },
                 delegate (string i_sErrorMessage)

@@ -16,7 +16,7 @@ namespace NORMEMEX.Applications.Desktop
             public string BatchNo        { get; set; }
             public string PaymentMethod  { get; set; }
             public decimal Amount        { get; set; }
-            public string AmountString   { get { return String.Format("${0:0,0.00}", Amount); } }
+            public string AmountString   { get { return String.Format("${0:#,0.00}", Amount); } }
             public DateTime Date         { get; set; }
             public bool Success          { get; set; }
             public string Status         { get; set; }
@@ -246,7 +246,7 @@ namespace NORMEMEX.Applications.Desktop
                     oOrder.ShippingInfo.LastName = (string)xShipping.Elements("lastName").FirstOrDefault();
                     oOrder.ShippingInfo.Phone = (string)xShipping.Elements("phone").FirstOrDefault();
                     oOrder.ShippingInfo.Email = (string)xShipping.Elements("email").FirstOrDefault();
-                    oOrder.ShippingInfo.BusinessName = (string)xBilling.Elements("businessName").FirstOrDefault();
+                    oOrder.ShippingInfo.BusinessName = (string)xShipping.Elements("businessName").FirstOrDefault();
                     oOrder.ShippingInfo.Address = (string)xShipping.Elements("address1").FirstOrDefault();
                     oOrder.ShippingInfo.City = (string)xShipping.Elements("city").FirstOrDefault();
                     oOrder.ShippingInfo.State = (string)xShipping.Elements("state").FirstOrDefault();

@@ -30,7 +30,7 @@ namespace NORMEMEX.Applications.Desktop
             /// Formats with thousands separators and two decimals, for example 1234.5 gives
             /// "$1,234.50".
             /// </summary>
-            public string AmountString { get { return String.Format("${0:0,0.00}", Amount); } }
+            public string AmountString { get { return String.Format("${0:#,0.00}", Amount); } }
             public DateTime Date { get; set; }
             public bool Success { get; set; }
             public string Status { get; set; }
@@ -294,7 +294,7 @@ namespace NORMEMEX.Applications.Desktop
                     oWebOrder.ShippingInfo.LastName = (string)xShipping.Elements("lastName").FirstOrDefault();
                     oWebOrder.ShippingInfo.Phone = (string)xShipping.Elements("phone").FirstOrDefault();
                     oWebOrder.ShippingInfo.Email = (string)xShipping.Elements("email").FirstOrDefault();
-                    oWebOrder.ShippingInfo.BusinessName = (string)xBilling.Elements("businessName").FirstOrDefault();
+                    oWebOrder.ShippingInfo.BusinessName = (string)xShipping.Elements("businessName").FirstOrDefault();
                     oWebOrder.ShippingInfo.Address = (string)xShipping.Elements("address1").FirstOrDefault();
                     oWebOrder.ShippingInfo.City = (string)xShipping.Elements("city").FirstOrDefault();
                     oWebOrder.ShippingInfo.State = (string)xShipping.Elements("state").FirstOrDefault();
@@ -398,8 +398,7 @@ namespace NORMEMEX.Applications.Desktop
                         if (!QBCustomerBOL.InsertCustomer(oQBCustomer))
                         {
                             LogHelper.Warning("QuickbooksBOL.InsertOrders(): Could not insert new customer: " + sCustomerName);
-                            // Only a warning is logged here. This order does not appear in the
-                            // returned rejection text.
+                            sbRejectedItems.Append("ERROR order #" + oWebOrder.OrderNo + ": failed to insert customer " + sCustomerName + "\r\n");
                             continue;
                         }
 
@@ -423,7 +422,7 @@ namespace NORMEMEX.Applications.Desktop
                     oSalesReceipt.TxnDate = oWebOrder.Date;
                     // For example, order 1001 in batch 7 gives the memo "Order #1001, Batch #7".
                     oSalesReceipt.Memo = "Order #" + oWebOrder.OrderNo;
-                    if (oWebOrder.BatchNo != "")
+                    if (!String.IsNullOrEmpty(oWebOrder.BatchNo))
                         oSalesReceipt.Memo += ", Batch #" + oWebOrder.BatchNo;
                     // If any line fails, the whole receipt is skipped, so an order is never
                     // entered with only some of its lines.
@@ -525,9 +524,10 @@ namespace NORMEMEX.Applications.Desktop
                 }
                 catch (Exception oEx)
                 {
-                    // An unexpected error skips just this order. It is logged but not added to the
+                    // An unexpected error skips just this order. It is logged and added to the
                     // returned text.
                     LogHelper.Error("QuickbooksBOL.InsertOrders(): Got error: " + oEx.Message);
+                    sbRejectedItems.Append("ERROR order #" + oWebOrder.OrderNo + ": " + oEx.Message + "\r\n");
                     continue;
                 }
             }

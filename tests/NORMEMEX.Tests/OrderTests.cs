@@ -47,7 +47,7 @@ namespace NORMEMEX.Tests
             Assert.Equal(2, oOrders.Count);
             QuickbooksBOL.WebOrder oOrder = oOrders[1];
             Assert.Equal(("10043", "B-2", 35.98m, true, new DateTime(2024, 3, 2, 10, 30, 0)), (oOrder.OrderNo, oOrder.BatchNo, oOrder.Amount, oOrder.Success, oOrder.Date));
-            Assert.Equal(("Bob", "Stone Cellars", "98101"), (oOrder.FirstName, oOrder.ShippingInfo.BusinessName, oOrder.BillingInfo.ZIP));
+            Assert.Equal(("Bob", "Stone Cellars", "98101"), (oOrder.FirstName, oOrder.BillingInfo.BusinessName, oOrder.BillingInfo.ZIP));
             QuickbooksBOL.WebItem oItem = Assert.Single(oOrder.ItemList);
             Assert.Equal(("WHITE-750", "Inventory", 2, 17.99m), (oItem.SKU, oItem.Type, oItem.Quantity, oItem.Rate));
         }

@@ -326,6 +326,8 @@ namespace NORMEMEX.Applications.Desktop
 
         private void btn_ValidateOrders_Click(object sender, RoutedEventArgs e)
         {
+            // read here on the UI thread: the worker below may not touch lv_Orders
+            List<QuickbooksBOL.WebOrder> oOrders = (lv_Orders.ItemsSource as List<QuickbooksBOL.WebOrder>);
             _oBusyWindow = new WindowBusyScreen();
             _oBusyWindow.Title = "Validating ...";
             _oBusyWindow.Message = "Validating Sales Receipts data against Quickbooks...";
@@ -333,7 +335,6 @@ namespace NORMEMEX.Applications.Desktop
             {
                 try
                 {
-                    List<QuickbooksBOL.WebOrder> oOrders = (lv_Orders.ItemsSource as List<QuickbooksBOL.WebOrder>);
                     oOrders = QuickbooksBOL.ValidateOrders(oOrders, (int i_iMaxValue, int i_iValue) => { _oBusyWindow.UpdateProgressBar(i_iMaxValue, i_iValue); });
                     this.Dispatcher.BeginInvoke(
                         new Action(() => { lv_Orders.ItemsSource = oOrders; })
@@ -374,6 +375,8 @@ namespace NORMEMEX.Applications.Desktop
             {
                 oOrderList.Add((QuickbooksBOL.WebOrder)oItem);
             }
+            // the whole list too, here on the UI thread: the worker below may not touch lv_Orders
+            List<QuickbooksBOL.WebOrder> oOrders = lv_Orders.ItemsSource as List<QuickbooksBOL.WebOrder>;
 
             _oBusyWindow = new WindowBusyScreen();
             _oBusyWindow.Title = "Importing Sales Receipts";
@@ -385,7 +388,6 @@ namespace NORMEMEX.Applications.Desktop
                     // process
                     QuickbooksBOL.InsertOrders(oOrderList, (int i_iMaxValue, int i_iValue) => { _oBusyWindow.UpdateProgressBar(i_iMaxValue, i_iValue); });
                     // after process is complete we need to revalidate the screen. To get which has been created successfully and which hasn't
-                    List<QuickbooksBOL.WebOrder> oOrders = lv_Orders.ItemsSource as List<QuickbooksBOL.WebOrder>;
                     oOrders = QuickbooksBOL.ValidateOrders(oOrders, (int i_iMaxValue, int i_iValue) => { _oBusyWindow.UpdateProgressBar(i_iMaxValue, i_iValue); });
                     this.Dispatcher.BeginInvoke(
                         new Action(() => 

@@ -17,7 +17,7 @@ using NORMEMEX.Common.Helper;
 namespace NORMEMEX.Applications.Desktop
 {
     /// <summary>
-    /// Interaction logic for USCSectionPOS.xaml
+    /// Interaction logic for UserControlSectionPOS.xaml
     /// </summary>
     public partial class UserControlSectionPOS : System.Windows.Controls.UserControl
     {

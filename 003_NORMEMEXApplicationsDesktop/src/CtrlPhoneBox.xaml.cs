@@ -4,7 +4,7 @@ using NORMEMEX.Logging;
 
 namespace NORMEMEX.Applications.Desktop {
     /// <summary>
-    /// Interaction logic for ctrlPhoneBox.xaml
+    /// Interaction logic for CtrlPhoneBox.xaml
     /// </summary>
     public partial class CtrlPhoneBox : UserControl {
 

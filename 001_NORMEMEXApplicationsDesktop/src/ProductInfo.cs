@@ -42,8 +42,7 @@ namespace NORMEMEX.Applications.Desktop
             // MemberwiseClone copies every field, including the PropertyChanged delegate, so the
             // clone notifies the same subscribers. The strings are immutable, so a shallow copy
             // fully separates the values.
-            ProductInfo aProduct = (ProductInfo)this.MemberwiseClone();
-            return (object)aProduct;
+            return this.MemberwiseClone();
         }
         #endregion ICloneable interface "implementation"
 

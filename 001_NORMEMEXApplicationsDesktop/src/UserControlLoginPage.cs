@@ -176,11 +176,11 @@ namespace NORMEMEX.Applications.Desktop
         {
             try
             {
-                StatusHelper.UpdateStatus("Connecting to {0}...", _oSessionWebsite.WebsiteAddress);
+                StatusHelper.UpdateStatus(StatusCst.CST_CONNECTING, _oSessionWebsite.WebsiteAddress);
                 String sConnectionID = ConnectionBOL.Login(_oSessionUser, _oSessionWebsite);
                 _oSessionWebsite.ConnectionID = sConnectionID;
 
-                StatusHelper.UpdateStatus("Logged in.");
+                StatusHelper.UpdateStatus(StatusCst.CST_LOGGED_IN);
                 this.Dispatcher.BeginInvoke(new NoArgDelegate(this.ReportThreadSuccess), null);
                 Interlocked.CompareExchange(ref _oLoginThread, null, Thread.CurrentThread);
             }
@@ -200,7 +200,7 @@ namespace NORMEMEX.Applications.Desktop
                     catch
                     {
                     }
-                    StatusHelper.UpdateStatus("Connection error: could not reach server.");
+                    StatusHelper.UpdateStatus(StatusCst.CST_ERROR_CONNECTING);
                 }
                 else if (e is ConnectionLoginException)
                 {
@@ -212,7 +212,7 @@ namespace NORMEMEX.Applications.Desktop
                     {
 
                     }
-                    StatusHelper.UpdateStatus("Login error: bad username or password.");
+                    StatusHelper.UpdateStatus(StatusCst.CST_ERROR_LOGIN);
                 }
                 else if (!(e is ThreadAbortException))
                 {
@@ -223,7 +223,7 @@ namespace NORMEMEX.Applications.Desktop
                     catch
                     {
                     }
-                    StatusHelper.UpdateStatus("Communication error: an error occured while receiving information from the server.");
+                    StatusHelper.UpdateStatus(StatusCst.CST_ERROR_COMMUNICATION);
                 }
                 // The field is cleared on both the success and failure paths, so the button logic
                 // returns to idle after any finished attempt; a cancelled worker leaves a newer

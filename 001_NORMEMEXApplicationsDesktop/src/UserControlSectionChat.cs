@@ -171,15 +171,15 @@ namespace NORMEMEX.Applications.Desktop
         {
             // Collects the IDs of every selected queue row and approves them in one call; with
             // nothing selected, an empty list is sent.
-            List<String> oChatList = new List<String>();
+            List<String> oChatIDList = new List<String>();
             foreach (ChatInfo chat in this.lv_ChatQueue.SelectedItems)
             {
-                oChatList.Add(chat.ID);
+                oChatIDList.Add(chat.ID);
             }
             
             try
             {
-                ConnectionBOL.ApproveChat(oChatList);
+                ConnectionBOL.ApproveChat(oChatIDList);
             }
             catch (Exception ex)
             {
@@ -188,18 +188,18 @@ namespace NORMEMEX.Applications.Desktop
                 MessageBox.Show("Could not approve chat. Reason: " + ex.Message, "Information");
                 return null;
             }
-            return oChatList;
+            return oChatIDList;
         }
 
         private void cm_ChatQueue_Answer_Click(Object sender, EventArgs e)
         {
             // Takes the selected chats as Approve does, so that the site hands their messages on,
             // then opens their windows; a chat that could not be taken gets no window.
-            List<String> oChatList = ApproveSelectedChats();
-            if (oChatList == null)
+            List<String> oChatIDList = ApproveSelectedChats();
+            if (oChatIDList == null)
                 return;
 
-            foreach (String sChatID in oChatList)
+            foreach (String sChatID in oChatIDList)
             {
                 Session.Instance.StartChat(sChatID);
             }

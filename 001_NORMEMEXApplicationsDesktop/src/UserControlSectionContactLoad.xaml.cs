@@ -55,8 +55,8 @@ namespace NORMEMEX.Applications.Desktop
             OpenFileDialog ofd = new OpenFileDialog();
             ofd.DefaultExt = ".csv";
             ofd.Filter = "Text documents (.csv)|*.csv";
-            var rabbit = ofd.ShowDialog();
-            if (rabbit == true) // Test result.
+            var bResult = ofd.ShowDialog();
+            if (bResult == true) // Test result.
             {
                 _sFileName = ofd.FileName;
                 tb_FileLocation.Text = _sFileName;
@@ -142,8 +142,8 @@ namespace NORMEMEX.Applications.Desktop
                             }
                             else
                             {
-                                string sAccountID = "";
-                                ConnectionBOL.CRMGetAccountID(out sAccountID);
+                                string sError = "";
+                                ConnectionBOL.CRMGetAccountID(out sError);
                                 if (Session.Instance.AccountID <= 0)
                                     continue;
                                 sValue = CreditCardHelper.DataEncrypt(sValue, Session.Instance.AccountID);
@@ -206,8 +206,8 @@ namespace NORMEMEX.Applications.Desktop
                                 }
                                 else
                                 {
-                                    string sAccountID = "";
-                                    ConnectionBOL.CRMGetAccountID(out sAccountID);
+                                    string sError = "";
+                                    ConnectionBOL.CRMGetAccountID(out sError);
                                     if (Session.Instance.AccountID <= 0)
                                         continue;
                                     sValue = CreditCardHelper.DataEncrypt(sValue, Session.Instance.AccountID);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using bravivio;
 using NORMEMEX.Common.Helper;
 using System.Collections.ObjectModel;
 using System.Threading;
@@ -64,15 +63,15 @@ namespace NORMEMEX.Applications.Desktop
                 string rsXml = ConnectionBOL.CRMGetContactGroupList();
                 if (rsXml != "")
                 {
-                    string bSearchSuccess = XmlHelper.ExtractNodeValue(rsXml, "success", false);
-                    if (bSearchSuccess == "true")
+                    string sSuccess = XmlHelper.ExtractNodeValue(rsXml, "success", false);
+                    if (sSuccess == "true")
                     {
                         string sData = XmlHelper.ExtractNodeValue(rsXml, "data", false);
                         
-                        string[] saContactList = sData.Split(new char[] { '\n', '\r'}, StringSplitOptions.RemoveEmptyEntries);
-                        foreach(string sContact in saContactList)
+                        string[] saGroupLines = sData.Split(new char[] { '\n', '\r'}, StringSplitOptions.RemoveEmptyEntries);
+                        foreach(string sGroupLine in saGroupLines)
                         {
-                            string sDataAreaToClean = sContact.Trim(new char[] { ' ', '\r', '\n', '\t', ',' });
+                            string sDataAreaToClean = sGroupLine.Trim(new char[] { ' ', '\r', '\n', '\t', ',' });
                             string[] saGroup = sDataAreaToClean.Split(new char[] { ',' });
                             _oGroupList.Add(saGroup[1], saGroup[0]);
                         }
@@ -214,17 +213,17 @@ namespace NORMEMEX.Applications.Desktop
                 System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
                 btn_DeleteSelected.IsEnabled = false;
                 btn_DeleteSelected.Content = "Deleting Please Wait";
-                List<string> oIndList = new List<string>();
+                List<string> oEmailList = new List<string>();
                 for (int i = 0; i < lv_ContactList.SelectedItems.Count; i++)
                 {
                     ContactInfo oContactInfo = (ContactInfo)lv_ContactList.SelectedItems[i];
-                    oIndList.Add(oContactInfo.Email);
+                    oEmailList.Add(oContactInfo.Email);
                 }
 
-                if (oIndList.Count > 0)
+                if (oEmailList.Count > 0)
                 {
                     _oDeleteThread = new Thread(DeleteContacts);
-                    _oDeleteThread.Start(oIndList);
+                    _oDeleteThread.Start(oEmailList);
                 }
 
             }
@@ -259,8 +258,8 @@ namespace NORMEMEX.Applications.Desktop
         {
             List<string> oList = (List<string>)i_oList;
 
-            string[] saEncryptedIDs = oList.ToArray();
-            string sDeleteList = String.Join(",", saEncryptedIDs);
+            string[] saEmails = oList.ToArray();
+            string sDeleteList = String.Join(",", saEmails);
             try
             {
                 ConnectionBOL.CRMDeleteContact(sDeleteList);
@@ -287,7 +286,7 @@ namespace NORMEMEX.Applications.Desktop
 
         private void tb_SearchEmail_KeyUp(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Return || e.Key == Key.Return)
+            if (e.Key == Key.Return || e.Key == Key.Enter)
             {
                 btn_SearchGroup_Click(sender, null);
             }

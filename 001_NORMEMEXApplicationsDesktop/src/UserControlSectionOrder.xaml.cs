@@ -61,11 +61,11 @@ namespace NORMEMEX.Applications.Desktop
             wb_Browser.NavigateToString("<p>No Receipt to display</p>");
 
             // Get the preset selected start and end dates
-            var sStartDate = dt_From.SelectedDate ?? dt_From.DisplayDate;
-            var sEndDate = dt_To.SelectedDate ?? dt_To.DisplayDate;
+            var dtStart = dt_From.SelectedDate ?? dt_From.DisplayDate;
+            var dtEnd = dt_To.SelectedDate ?? dt_To.DisplayDate;
 
             // Perform some checks on the dates
-            if (sEndDate.Subtract(sStartDate).TotalDays < 0)
+            if (dtEnd.Subtract(dtStart).TotalDays < 0)
             {
                 MessageBox.Show("Invalid date range");
                 return;
@@ -85,7 +85,7 @@ namespace NORMEMEX.Applications.Desktop
                 try
                 {
                     // get order list
-                    List<ProductOrderInfo> oOrderList = ConnectionBOL.GetOrderList(_sSortBy, _sSortDirection, sStartDate.ToString("yyyy-MM-dd"), sEndDate.ToString("yyyy-MM-dd"));
+                    List<ProductOrderInfo> oOrderList = ConnectionBOL.GetOrderList(_sSortBy, _sSortDirection, dtStart.ToString("yyyy-MM-dd"), dtEnd.ToString("yyyy-MM-dd"));
                     
                     // update the list on the UI thread
                     Dispatcher.BeginInvoke(new Action(
@@ -95,7 +95,7 @@ namespace NORMEMEX.Applications.Desktop
                             btn_Refresh.IsEnabled = true;
 
                             // update status
-                            Session.Instance.MainWindow.UpdateStatus("Found " + oOrderList.Count + " order(s) between " + sStartDate.ToShortDateString() + " and " + sEndDate.ToShortDateString());
+                            Session.Instance.MainWindow.UpdateStatus("Found " + oOrderList.Count + " order(s) between " + dtStart.ToShortDateString() + " and " + dtEnd.ToShortDateString());
 
                             // clear list
                             _oProductOrderList.Clear();

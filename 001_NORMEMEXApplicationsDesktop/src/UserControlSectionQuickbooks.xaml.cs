@@ -166,7 +166,7 @@ namespace NORMEMEX.Applications.Desktop
 
         private void btn_Connect_Click(object sender, RoutedEventArgs e)
         {
-            string strAppIconPath = null;
+            string sApplicationID = null;
 
             // disconnect quickbooks
             if (QBDAL.IsConnected)
@@ -177,7 +177,7 @@ namespace NORMEMEX.Applications.Desktop
             // reconnect to it
             try
             {
-                QBDAL.Init(strAppIconPath, "NORMEMEX Desktop");
+                QBDAL.Init(sApplicationID, "NORMEMEX Desktop");
 
                 // load config
                 QBConfig.LoadFromRegistry();

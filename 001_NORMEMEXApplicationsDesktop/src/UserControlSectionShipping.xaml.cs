@@ -23,9 +23,9 @@ namespace NORMEMEX.Applications.Desktop
 
             // shipping method list
             this.cb_Method.Items.Clear();
-            foreach (var oList in Session.Instance.ProductCarrierMethodList)
+            foreach (var oMethod in Session.Instance.ProductCarrierMethodList)
             {
-                cb_Method.Items.Add(oList);
+                cb_Method.Items.Add(oMethod);
             }
 
             if(cb_Method.Items.Count > 0)

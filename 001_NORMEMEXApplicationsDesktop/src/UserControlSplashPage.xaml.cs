@@ -16,7 +16,6 @@ using System.Windows.Threading;
 
 
 using NORMEMEX.Common.Helper;
-using NORMEMEX.Common.JsonRpc;
 using Newtonsoft.Json.Linq;
 using System.Diagnostics;
 

@@ -223,7 +223,7 @@ namespace NORMEMEX.Applications.Desktop
         {
             // Runs on key release: the trimmed text is shown locally and queued for sending; a blank
             // line is only cleared.
-            if (e.Key == Key.Return || e.Key == Key.Return)
+            if (e.Key == Key.Return || e.Key == Key.Enter)
             {
                 string sBody = tb_Text.Text.Trim(new char[] { ' ', '\t', '\r', '\n' });
                 if (sBody == "")

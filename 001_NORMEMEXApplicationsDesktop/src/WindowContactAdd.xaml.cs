@@ -62,12 +62,12 @@ namespace NORMEMEX.Applications.Desktop
             cb_ShippingCountry.Items.Clear();
 
             Dictionary<string, string> oCountries = ConnectionBOL.GetCountryList();
-            foreach (var oPair in oCountries.Keys)
+            foreach (var sCountryCode in oCountries.Keys)
             {
-                var oItem = oCountries[oPair];
-                cb_Country.Items.Add(new ComboItem(oItem, oPair) );
-                cb_BillingCountry.Items.Add(new ComboItem(oItem, oPair));
-                cb_ShippingCountry.Items.Add(new ComboItem(oItem, oPair));
+                var sCountryName = oCountries[sCountryCode];
+                cb_Country.Items.Add(new ComboItem(sCountryName, sCountryCode) );
+                cb_BillingCountry.Items.Add(new ComboItem(sCountryName, sCountryCode));
+                cb_ShippingCountry.Items.Add(new ComboItem(sCountryName, sCountryCode));
             }
 
             if (cb_Country.Items.Count > 0)
@@ -285,8 +285,8 @@ namespace NORMEMEX.Applications.Desktop
             {
                 StringBuilder oXmlData = new StringBuilder();
 
-                string sEncKey = "";
-                long nAccountID = ConnectionBOL.CRMGetAccountID(out sEncKey);
+                string sError = "";
+                long nAccountID = ConnectionBOL.CRMGetAccountID(out sError);
 
                 // Contact         
                 oXmlData.AppendLine("<Contact>");

@@ -19,7 +19,7 @@ namespace NORMEMEX.Applications.Desktop
             Title = "NORMEMEX Live Desktop " + AssemblyHelper.GetBuildFileVersion(3);
             Session.Instance.MainWindow = this;
             UpdateUI(true);
-            StatusHelper.UpdateStatus("Ready.");
+            StatusHelper.UpdateStatus(StatusCst.CST_READY);
         }
 
         protected override void OnClosed(EventArgs e)

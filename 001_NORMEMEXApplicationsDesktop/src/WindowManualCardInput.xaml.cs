@@ -12,7 +12,7 @@ namespace NORMEMEX.Applications.Desktop
     {
         public NORMEMEX.Common.Helper.CreditCardHelper.RawCardInfo Card { get; set; }
 
-        public WindowManualCardInput(NORMEMEX.Common.Helper.CreditCardHelper.RawCardInfo i_sCard)
+        public WindowManualCardInput(NORMEMEX.Common.Helper.CreditCardHelper.RawCardInfo i_oCard)
         {
             InitializeComponent();
 
@@ -23,7 +23,7 @@ namespace NORMEMEX.Applications.Desktop
             cb_CardType.Items.Add(new ComboItem("Amex", "amex"));
             cb_CardType.Items.Add(new ComboItem("Diners", "diners"));
 
-            Card = i_sCard;
+            Card = i_oCard;
             if (Card != null)
             {
                 SetCardType(Card.CardType);
@@ -60,7 +60,7 @@ namespace NORMEMEX.Applications.Desktop
             }
         }
 
-        private void tb_CardHolderNumbers_TextChanged(object sender, TextChangedEventArgs e)
+        private void tb_CardNumbers_TextChanged(object sender, TextChangedEventArgs e)
         {
             string sCardNo = tb_CardNumbers.Text.Trim();
             string sCardType = NORMEMEX.Common.Helper.CreditCardHelper.DetectCreditCardType(sCardNo, null);
@@ -71,7 +71,7 @@ namespace NORMEMEX.Applications.Desktop
             }
         }
 
-        private void tb_CardHolderNumbers_KeyUp(object sender, KeyEventArgs e)
+        private void tb_CardNumbers_KeyUp(object sender, KeyEventArgs e)
         {
             string sCardNo = tb_CardNumbers.Text.Trim();
             string sCardType = NORMEMEX.Common.Helper.CreditCardHelper.DetectCreditCardType(sCardNo, null);

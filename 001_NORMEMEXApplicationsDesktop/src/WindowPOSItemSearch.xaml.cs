@@ -169,10 +169,6 @@ namespace NORMEMEX.Applications.Desktop
 
         private void lv_FilteredProducts_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            Point mousePosition = e.GetPosition(this); 
-            double testX = mousePosition.X;
-            double testY = mousePosition.Y;
-
             DependencyObject originalSource = (DependencyObject)e.OriginalSource;
             // Walks up from the clicked element to its ListViewItem container; a double-click on a
             // group header or on empty space finds none and is ignored.

@@ -70,7 +70,7 @@ namespace NORMEMEX.Applications.Desktop
             if (oInfo != null)
             {
                 // Sorts the dictionary's values by Name, ascending; its keys are not used.
-                var oSortedList = from key in oInfo.Values orderby key.Name select key;
+                var oSortedList = from oAccount in oInfo.Values orderby oAccount.Name select oAccount;
 
                 foreach (QBAccountInfo oQBAccountInfo in oSortedList)
                 {

@@ -64,7 +64,7 @@ namespace NORMEMEX.Applications.Desktop
             get { return _bHasArticle; }
             set { _bHasArticle = value; }
         }
-        public bool bHasBanner
+        public bool HasBanner
         {
             get { return _bHasBanner; }
             set { _bHasBanner = value; }
@@ -263,8 +263,7 @@ namespace NORMEMEX.Applications.Desktop
                     StartChat(oChat.ID);
             }
 
-            List<ChatInfo> testA;
-            lock ((testA = _oChatList) )
+            lock (_oChatList)
             {
                 _oChatList.Clear();
                 _oChatList.AddRange(i_oChatList);

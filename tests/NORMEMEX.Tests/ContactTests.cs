@@ -36,7 +36,7 @@ namespace NORMEMEX.Tests
         // The <Contact> that WindowContactAdd.btn_add_Click builds (card fields encrypted with the account id).
         private static string ContactXml(string i_sEmail, string i_sLast, string i_sCard, string i_sExp, string i_sType, string i_sGroups)
         {
-            long nAccountID = ConnectionBOL.CRMGetAccountID(out string sEncKey);
+            long nAccountID = ConnectionBOL.CRMGetAccountID(out string sError);
             StringBuilder oXmlData = new StringBuilder();
             oXmlData.AppendLine("<Contact>");
             oXmlData.AppendLine("<Email><![CDATA[" + i_sEmail + "]]></Email>");
@@ -163,7 +163,7 @@ namespace NORMEMEX.Tests
                     string sValue = row[i];
                     if (sHeader == "CardNumber" || sHeader == "CardType" || sHeader == "CardExpiration")
                     {
-                        ConnectionBOL.CRMGetAccountID(out string sAccountID);
+                        ConnectionBOL.CRMGetAccountID(out string sError);
                         sValue = CreditCardHelper.DataEncrypt(sValue, Session.Instance.AccountID);
                     }
                     sbUploadList.AppendLine("<" + sHeader + ">" + "<![CDATA[" + sValue + "]]>" + "</" + sHeader + ">");

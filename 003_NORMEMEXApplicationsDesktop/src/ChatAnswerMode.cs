@@ -47,12 +47,12 @@ namespace NORMEMEX.Applications.Desktop
         {
             get
             {
-                ChatAnswerMode[] phArr = new ChatAnswerMode[4];
-                phArr[0] = ChatAnswerMode.CST_READY_AUTO;
-                phArr[1] = ChatAnswerMode.CST_READY_MANUAL;
-                phArr[2] = ChatAnswerMode.CST_WORK;
-                phArr[3] = ChatAnswerMode.CST_BREAK;
-                return phArr;
+                ChatAnswerMode[] arrModes = new ChatAnswerMode[4];
+                arrModes[0] = ChatAnswerMode.CST_READY_AUTO;
+                arrModes[1] = ChatAnswerMode.CST_READY_MANUAL;
+                arrModes[2] = ChatAnswerMode.CST_WORK;
+                arrModes[3] = ChatAnswerMode.CST_BREAK;
+                return arrModes;
             }
         }
 

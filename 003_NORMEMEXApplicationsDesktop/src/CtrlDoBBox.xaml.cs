@@ -100,13 +100,13 @@ namespace NORMEMEX.Applications.Desktop
 
 		public void SetDate(string sDate)
 		{
-			string[] szAddress = StringHelper.ParamsSplit(sDate, '/');
+			string[] saDateParts = StringHelper.ParamsSplit(sDate, '/');
 
-			if (szAddress.Length > 0)
+			if (saDateParts.Length > 0)
 			{
 				// A month that does not parse becomes 0 and selects January; "7/4/1990" selects
 				// July, index 6.
-				int iMonth = StringHelper.ParseInt32(szAddress[0], 0);
+				int iMonth = StringHelper.ParseInt32(saDateParts[0], 0);
 				if (iMonth <= 12 && iMonth >= 1)
 				{
 					cb_Month.SelectedIndex = iMonth-1;
@@ -117,16 +117,16 @@ namespace NORMEMEX.Applications.Desktop
 				}
 			}
 
-			if (szAddress.Length > 1)
+			if (saDateParts.Length > 1)
 			{
 				// Day and year are copied unchecked, since MaxLength only limits typing. A
 				// two-character day also fires tb_Day_TextChanged, which moves focus to the year.
-				tb_Day.Text = szAddress[1];
+				tb_Day.Text = saDateParts[1];
 			}
 
-			if (szAddress.Length > 2)
+			if (saDateParts.Length > 2)
 			{
-				tb_Year.Text = szAddress[2];
+				tb_Year.Text = saDateParts[2];
 			}
 		}
 

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Controls;
-using NORMEMEX.Logging;
 
 namespace NORMEMEX.Applications.Desktop {
     /// <summary>
@@ -34,18 +33,18 @@ namespace NORMEMEX.Applications.Desktop {
                 // "555", "123", "4567".
                 i_sInput = i_sInput.Replace("-", string.Empty);
 
-                string p = i_sInput;
-                string s1 = p.Length >= 4 ? p.Substring(0, 3) : p;
+                string sInput = i_sInput;
+                string sPart1 = sInput.Length >= 4 ? sInput.Substring(0, 3) : sInput;
                 // Input shorter than six characters leaves the third field empty; for example,
                 // "55512" gives "555" and "12".
-                string s2 = p.Length >= 6 ? p.Substring(3, 3) : (p.Length > 3 ? p.Substring(3) : "");
-                string s3 = p.Length >= 6 ? p.Substring(6, p.Length - 6) : "";
+                string sPart2 = sInput.Length >= 6 ? sInput.Substring(3, 3) : (sInput.Length > 3 ? sInput.Substring(3) : "");
+                string sPart3 = sInput.Length >= 6 ? sInput.Substring(6, sInput.Length - 6) : "";
 
                 // Setting the texts raises the TextChanged handlers, so a full first or second
                 // field moves focus forward here too.
-                this.tb_Part1.Text = s1;
-                this.tb_Part2.Text = s2;
-                this.tb_Part3.Text = s3;
+                this.tb_Part1.Text = sPart1;
+                this.tb_Part2.Text = sPart2;
+                this.tb_Part3.Text = sPart3;
             }
         }
         #endregion

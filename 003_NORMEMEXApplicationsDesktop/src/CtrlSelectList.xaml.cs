@@ -94,12 +94,12 @@ namespace NORMEMEX.Applications.Desktop
 				MessageBox.Show("Contact is missing a group list please be sure to update this information");
 				return;
 			}
-			string[]		arrKeys = i_sKeyPipeSeperated.Split (new char[] {'|'}, StringSplitOptions.RemoveEmptyEntries);
-			foreach ( string sKey in arrKeys )
+			string[]		arrValues = i_sKeyPipeSeperated.Split (new char[] {'|'}, StringSplitOptions.RemoveEmptyEntries);
+			foreach ( string sValue in arrValues )
 			{
 				foreach ( CheckListObject oObject in ObjectList )
 				{
-					if ( oObject.Value == sKey )
+					if ( oObject.Value == sValue )
 						oObject.IsChecked = true;				
 				}
 			}

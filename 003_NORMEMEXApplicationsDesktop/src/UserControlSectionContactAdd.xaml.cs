@@ -100,12 +100,12 @@ namespace NORMEMEX.Applications.Desktop
             if (_oGroupList.Count > 0)
             {
                 List<string> _Keys = new List<string>(_oGroupList.Keys);
-                Dictionary<string, string> _ddd = new Dictionary<string, string>();
+                Dictionary<string, string> oGroupDict = new Dictionary<string, string>();
                 foreach (string k in _Keys)
                 {
-                    _ddd.Add(k, _oGroupList[k]);
+                    oGroupDict.Add(k, _oGroupList[k]);
                 }
-                ctrlCheckList.SetList(_ddd);
+                ctrlCheckList.SetList(oGroupDict);
 
             }
             if (_oCountryList.Count <= 0)
@@ -289,12 +289,12 @@ namespace NORMEMEX.Applications.Desktop
                     if (NORMEMEX.Common.Helper.XmlHelper.ExtractNodeValue(_sDataResult, "success",false) == "true")
                     {
                         string _Data = NORMEMEX.Common.Helper.XmlHelper.ExtractNodeValue(_sDataResult, "data",false);
-                        string[] d = _Data.Split(new char[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries);
-                        string[] dd;
-                        foreach (string _row in d)
+                        string[] aGroups = _Data.Split(new char[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries);
+                        string[] aKeyVal;
+                        foreach (string _row in aGroups)
                         {
-                            dd = _row.Trim(new char[] {' ', '\r', '\n', '\t', ',' }).Split(',');
-                            _oGroupList.Add(dd[1], dd[0]);
+                            aKeyVal = _row.Trim(new char[] {' ', '\r', '\n', '\t', ',' }).Split(',');
+                            _oGroupList.Add(aKeyVal[1], aKeyVal[0]);
                         }
                     }
                 }

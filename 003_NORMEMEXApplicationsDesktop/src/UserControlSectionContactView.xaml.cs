@@ -82,10 +82,10 @@ namespace NORMEMEX.Applications.Desktop
                 this.cb_groupList.SelectedItem = "All";
                 int count = 0;
 
-                List<string> szKeyValuePair = new List<string>(_oGroupList.Keys);
+                List<string> oGroupNames = new List<string>(_oGroupList.Keys);
                 for (count = 0; count < _oGroupList.Count; count++)
                 {
-                    this.cb_groupList.Items.Add(szKeyValuePair[count]);
+                    this.cb_groupList.Items.Add(oGroupNames[count]);
                 }
             }
         }
@@ -249,10 +249,10 @@ namespace NORMEMEX.Applications.Desktop
                 {
                     try
                     {
-                        String Email = ci.Email;
-                        if (!_oCheckList.ContainsKey(Email))
+                        String sEmail = ci.Email;
+                        if (!_oCheckList.ContainsKey(sEmail))
                         {
-                            _oCheckList.Add(Email, false);
+                            _oCheckList.Add(sEmail, false);
                             _oContactList.Add(ci);
                         }
                     }
@@ -392,7 +392,7 @@ namespace NORMEMEX.Applications.Desktop
 
 		private void tb_SearchEmail_KeyUp(object sender, KeyEventArgs e)
 		{
-			if (e.Key == Key.Return || e.Key == Key.Return)
+			if (e.Key == Key.Return || e.Key == Key.Enter)
 			{
 				// Enter runs the same search as the Search button, which does not read the null
 				// event args.
@@ -532,8 +532,8 @@ namespace NORMEMEX.Applications.Desktop
 
         private void btn_UploadContact_Click(object sender, RoutedEventArgs e)
         {
-            UserControlSectionContactLoad contactYield = new UserControlSectionContactLoad();
-            contactYield.Show();
+            UserControlSectionContactLoad contactLoad = new UserControlSectionContactLoad();
+            contactLoad.Show();
         }
     }
 }

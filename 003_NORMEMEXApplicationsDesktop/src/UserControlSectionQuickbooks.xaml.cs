@@ -201,8 +201,8 @@ namespace NORMEMEX.Applications.Desktop
 
     private void btn_Connect_Click(object sender, RoutedEventArgs e)
     {
-      // A null parameter string is passed straight to QBDAL.Init.
-      string sParams = null;
+      // A null application ID is passed straight to QBDAL.Init.
+      string sApplicationID = null;
 
       // Any existing session is closed first, so Init always starts from a fresh connection.
       if (QBDAL.IsConnected)
@@ -212,7 +212,7 @@ namespace NORMEMEX.Applications.Desktop
 
       try
       {
-        QBDAL.Init(sParams, "NORMEMEX Desktop");
+        QBDAL.Init(sApplicationID, "NORMEMEX Desktop");
 
         // The saved mapping is loaded and checked against the live account list. The result drives
         // the Configure status and the Fetch, Validate and Import buttons.

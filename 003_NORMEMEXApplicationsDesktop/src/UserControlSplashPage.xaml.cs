@@ -30,7 +30,7 @@ namespace NORMEMEX.Applications.Desktop
 
         private void FinalizeUpdate()
         {
-            this.Dispatcher.BeginInvoke(new Action(() => ((NORMEMEX.Applications.Desktop.WindowMain)Session.Instance.MainWindow).UpdateUI()), new object[0]);
+            this.Dispatcher.BeginInvoke(new Action(() => Session.Instance.MainWindow.UpdateUI()), new object[0]);
         }
 
         private void ThreadProcCheckForUpdates()
@@ -74,11 +74,11 @@ namespace NORMEMEX.Applications.Desktop
                             foreach (JToken oVersionToken in oVersionList)
                             {
                                 JObject oVersionObject = (JObject)oVersionToken;
-                                string iCampaignID = (string)oVersionObject["id"];
+                                string sID = (string)oVersionObject["id"];
                                 string sTitle = (string)oVersionObject["title"];
                                 string sVersion = (string)oVersionObject["version"];
                                 string sLink = (string)oVersionObject["link"];
-                                if (iCampaignID == "bravivio")
+                                if (sID == "bravivio")
                                 {
                                     RegistryHelper.DesktopUpdateCheckLastVersion = sVersion;
 

@@ -243,8 +243,8 @@ namespace NORMEMEX.Applications.Desktop
             // worker and lets the window close, so ShowDialog returns false; No cancels the close.
             if (!_bCloseSilent)
             {
-                MessageBoxResult oMessageBox = MessageBox.Show("Are you sure?", "Warning", MessageBoxButton.YesNo, MessageBoxImage.Warning);
-                if (oMessageBox == MessageBoxResult.Yes)
+                MessageBoxResult eResult = MessageBox.Show("Are you sure?", "Warning", MessageBoxButton.YesNo, MessageBoxImage.Warning);
+                if (eResult == MessageBoxResult.Yes)
                 {
                     this.Stop();
                 }

@@ -150,31 +150,31 @@ namespace NORMEMEX.Applications.Desktop
 
         private void lv_FilteredProducts_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            var d = (DependencyObject)e.OriginalSource;
+            var oSource = (DependencyObject)e.OriginalSource;
 
             // The double-click may start on a text block or border inside a row. Walk up the
             // visual tree to the enclosing ListViewItem.
-            while (d != null && !(d is ListViewItem))
+            while (oSource != null && !(oSource is ListViewItem))
             {
-                d = VisualTreeHelper.GetParent(d);
+                oSource = VisualTreeHelper.GetParent(oSource);
             }
 
             // A double-click on empty space, a group header or the scrollbar finds no row and
             // leaves the dialog open.
-            if (d == null)
+            if (oSource == null)
                 return;
 
-            var item = (ListViewItem)d;
+            var item = (ListViewItem)oSource;
 
             var data = item.Content;
 
             // The clicked product is added first, then every other selected product. The clicked
             // row, which the double-click also selects, is not added a second time.
             ResultList.Add((ProductInfo)data);
-            foreach (var aux in lv_FilteredProducts.SelectedItems)
+            foreach (var oSelected in lv_FilteredProducts.SelectedItems)
             {
-                if (aux != data)
-                    ResultList.Add((ProductInfo)aux);
+                if (oSelected != data)
+                    ResultList.Add((ProductInfo)oSelected);
             }
 
             DialogResult = true;

@@ -65,14 +65,14 @@ namespace NORMEMEX.Applications.Desktop
             }
 
             // The refund is sent in whole cents, so $12.34 becomes 1234.
-            int invAmount = (int)(dAmount * 100);
+            int iAmountCents = (int)(dAmount * 100);
 
             //call POSRefundOrder
             try
             {
                 // The dialog closes with true only after a reply comes back. Any exception shows
                 // its message and closes with false.
-                string response = ConnectionBOL.POSRefundOrder(_oOrder.TransactionReference, _oOrder.OrderNo, invAmount.ToString());
+                string response = ConnectionBOL.POSRefundOrder(_oOrder.TransactionReference, _oOrder.OrderNo, iAmountCents.ToString());
 
                 //show response from POSRefundOrder
                 MessageBox.Show(response);

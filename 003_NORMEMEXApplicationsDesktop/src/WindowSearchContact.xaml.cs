@@ -169,7 +169,7 @@ namespace NORMEMEX.Applications.Desktop
         private void tb_onEnter_KeyUp(object sender, KeyEventArgs e)
         {
             //trigger a search when user strikes the enter key
-            if (e.Key == Key.Return || e.Key == Key.Return)
+            if (e.Key == Key.Return || e.Key == Key.Enter)
             {
                 SearchContact();
             }

@@ -15,7 +15,7 @@ namespace QBFC13Lib
 
 /// <summary>
 /// TypeIdentifier together with the Guid lets the runtime treat this declaration as the package's
-/// own interface by matching the Guid, so each Guid in this namespace must stay exactly as written.
+/// own interface by matching the Guid, so each Guid in this file must stay exactly as written.
 /// </summary>
 [ComImport, TypeIdentifier, Guid("DF330906-953C-4813-BAEC-F65DDBBFEB5B")]
 public interface ICustomerAdd : IQBBase
@@ -277,7 +277,7 @@ public interface IItemDiscountRet : IQBBase
 	[DispId(9)]
 	IQBStringType FullName { [return: MarshalAs(UnmanagedType.Interface)] [DispId(9)] get; }
 	/// <summary>
-	/// Ret gives the bar code as the plain string BarCodeValue, while the Add and Mod interfaces
+	/// Ret gives the bar code as the string field BarCodeValue, while the Add and Mod interfaces
 	/// hand out an IBarCode object for setting it.
 	/// </summary>
 	[DispId(10)]

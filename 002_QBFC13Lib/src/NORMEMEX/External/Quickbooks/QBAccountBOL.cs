@@ -47,40 +47,40 @@ namespace NORMEMEX.External.Quickbooks {
       }
       Dictionary<string, QBAccountInfo> results = new Dictionary<string, QBAccountInfo>();
       QBDAL.ExecuteRequest((i_oQBSessionManager, i_oIMsgSetRequest) => {
-        QBFC13Lib.IAccountQuery i_oIAccountQuery = i_oIMsgSetRequest.AppendAccountQueryRq();
-        foreach (string i_sName in i_oNameCollection) {
-          i_oIAccountQuery.ORAccountListQuery.FullNameList.Add(i_sName);
+        QBFC13Lib.IAccountQuery oIAccountQuery = i_oIMsgSetRequest.AppendAccountQueryRq();
+        foreach (string sName in i_oNameCollection) {
+          oIAccountQuery.ORAccountListQuery.FullNameList.Add(sName);
         }
-        IMsgSetResponse i_oIMsgSetResponse = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
-        IResponse i_oIResponse = i_oIMsgSetResponse.ResponseList.GetAt(0);
-        IAccountRetList i_oIAccountRetList = (IAccountRetList)i_oIResponse.Detail;
+        IMsgSetResponse oIMsgSetResponse = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
+        IResponse oIResponse = oIMsgSetResponse.ResponseList.GetAt(0);
+        IAccountRetList oIAccountRetList = (IAccountRetList)oIResponse.Detail;
 
-        if (i_oIAccountRetList != null) {
-          LogHelper.Info("QBAccountBOL.FindAccountsByName() got " + i_oIAccountRetList.Count + " accounts");
-          for (int i = 0; i < i_oIAccountRetList.Count; i++) {
-            IAccountRet i_oIAccountRet = i_oIAccountRetList.GetAt(i);
-            QBAccountInfo i_oQBAccountInfo = new QBAccountInfo();
+        if (oIAccountRetList != null) {
+          LogHelper.Info("QBAccountBOL.FindAccountsByName() got " + oIAccountRetList.Count + " accounts");
+          for (int i = 0; i < oIAccountRetList.Count; i++) {
+            IAccountRet oIAccountRet = oIAccountRetList.GetAt(i);
+            QBAccountInfo oQBAccountInfo = new QBAccountInfo();
 
 
-            i_oQBAccountInfo.QuickBooksID = i_oIAccountRet.ListID.GetValue().Trim();
-            i_oQBAccountInfo.EditSequence = i_oIAccountRet.EditSequence.GetValue().Trim();
-            i_oQBAccountInfo.Name = i_oIAccountRet.Name.GetValue().Trim();
-            i_oQBAccountInfo.AccountNumber = (i_oIAccountRet.AccountNumber != null ? i_oIAccountRet.AccountNumber.GetValue().Trim() : "");
-            i_oQBAccountInfo.Desc = (i_oIAccountRet.Desc != null ? i_oIAccountRet.Desc.GetValue().Trim() : "");
-            i_oQBAccountInfo.FullName = (i_oIAccountRet.FullName != null ? i_oIAccountRet.FullName.GetValue().Trim() : "");
-            i_oQBAccountInfo.IsActive = (i_oIAccountRet.IsActive != null ? i_oIAccountRet.IsActive.GetValue() : true);
-            i_oQBAccountInfo.Type = (i_oIAccountRet.Type != null ? i_oIAccountRet.Type.GetAsString() : "");
-            i_oQBAccountInfo.Balance = (i_oIAccountRet.Balance != null ? i_oIAccountRet.Balance.GetValue() : 0);
-            i_oQBAccountInfo.TotalBalance = (i_oIAccountRet.TotalBalance != null ? i_oIAccountRet.TotalBalance.GetValue() : 0);
-            i_oQBAccountInfo.BankNumber = (i_oIAccountRet.BankNumber != null ? i_oIAccountRet.BankNumber.GetValue() : "");
+            oQBAccountInfo.QuickBooksID = oIAccountRet.ListID.GetValue().Trim();
+            oQBAccountInfo.EditSequence = oIAccountRet.EditSequence.GetValue().Trim();
+            oQBAccountInfo.Name = oIAccountRet.Name.GetValue().Trim();
+            oQBAccountInfo.AccountNumber = (oIAccountRet.AccountNumber != null ? oIAccountRet.AccountNumber.GetValue().Trim() : "");
+            oQBAccountInfo.Desc = (oIAccountRet.Desc != null ? oIAccountRet.Desc.GetValue().Trim() : "");
+            oQBAccountInfo.FullName = (oIAccountRet.FullName != null ? oIAccountRet.FullName.GetValue().Trim() : "");
+            oQBAccountInfo.IsActive = (oIAccountRet.IsActive != null ? oIAccountRet.IsActive.GetValue() : true);
+            oQBAccountInfo.Type = (oIAccountRet.Type != null ? oIAccountRet.Type.GetAsString() : "");
+            oQBAccountInfo.Balance = (oIAccountRet.Balance != null ? oIAccountRet.Balance.GetValue() : 0);
+            oQBAccountInfo.TotalBalance = (oIAccountRet.TotalBalance != null ? oIAccountRet.TotalBalance.GetValue() : 0);
+            oQBAccountInfo.BankNumber = (oIAccountRet.BankNumber != null ? oIAccountRet.BankNumber.GetValue() : "");
 
-            if (!results.ContainsKey(i_oQBAccountInfo.Name.ToLower())) {
-              results.Add(i_oQBAccountInfo.Name.ToLower(), i_oQBAccountInfo);
+            if (!results.ContainsKey(oQBAccountInfo.Name.ToLower())) {
+              results.Add(oQBAccountInfo.Name.ToLower(), oQBAccountInfo);
             }
           }
         }
         else {
-          throw new Exception("QBAccountBOL.FindAccountsByName() got null response. Status Code = " + i_oIResponse.StatusCode + ". Message = " + i_oIResponse.StatusMessage);
+          throw new Exception("QBAccountBOL.FindAccountsByName() got null response. Status Code = " + oIResponse.StatusCode + ". Message = " + oIResponse.StatusMessage);
         }
       }, (i_sErrorMessage) => {
         LogHelper.Error("QBAccountBOL.FindAccountsByName() got error getting accounts: " + i_sErrorMessage);
@@ -96,41 +96,41 @@ namespace NORMEMEX.External.Quickbooks {
       LogHelper.Info("QBAccountBOL.GetAllAccountsByName()");
       Dictionary<string, QBAccountInfo> results = new Dictionary<string, QBAccountInfo>();
       QBDAL.ExecuteRequest((i_oQBSessionManager, i_oIMsgSetRequest) => {
-        QBFC13Lib.IAccountQuery i_oIAccountQuery = i_oIMsgSetRequest.AppendAccountQueryRq();
-        IMsgSetResponse i_oIMsgSetResponse = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
-        IResponse i_oIResponse = i_oIMsgSetResponse.ResponseList.GetAt(0);
-        IAccountRetList i_oIAccountRetList = (IAccountRetList)i_oIResponse.Detail;
+        i_oIMsgSetRequest.AppendAccountQueryRq();
+        IMsgSetResponse oIMsgSetResponse = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
+        IResponse oIResponse = oIMsgSetResponse.ResponseList.GetAt(0);
+        IAccountRetList oIAccountRetList = (IAccountRetList)oIResponse.Detail;
 
-        if (i_oIAccountRetList != null) {
-          LogHelper.Info("QBAccountBOL.GetAllAccountsByName() got " + i_oIAccountRetList.Count + " accounts");
-          for (int i = 0; i < i_oIAccountRetList.Count; i++) {
-            IAccountRet i_oIAccountRet = i_oIAccountRetList.GetAt(i);
-            QBAccountInfo i_oQBAccountInfo = new QBAccountInfo();
+        if (oIAccountRetList != null) {
+          LogHelper.Info("QBAccountBOL.GetAllAccountsByName() got " + oIAccountRetList.Count + " accounts");
+          for (int i = 0; i < oIAccountRetList.Count; i++) {
+            IAccountRet oIAccountRet = oIAccountRetList.GetAt(i);
+            QBAccountInfo oQBAccountInfo = new QBAccountInfo();
 
-            i_oQBAccountInfo.QuickBooksID = i_oIAccountRet.ListID.GetValue().Trim();
-            i_oQBAccountInfo.EditSequence = i_oIAccountRet.EditSequence.GetValue().Trim();
-            i_oQBAccountInfo.Name = i_oIAccountRet.Name.GetValue().Trim();
-            i_oQBAccountInfo.AccountNumber = (i_oIAccountRet.AccountNumber != null ? i_oIAccountRet.AccountNumber.GetValue().Trim() : "");
-            i_oQBAccountInfo.Desc = (i_oIAccountRet.Desc != null ? i_oIAccountRet.Desc.GetValue().Trim() : "");
-            i_oQBAccountInfo.FullName = (i_oIAccountRet.FullName != null ? i_oIAccountRet.FullName.GetValue().Trim() : "");
-            i_oQBAccountInfo.IsActive = (i_oIAccountRet.IsActive != null ? i_oIAccountRet.IsActive.GetValue() : true);
-            i_oQBAccountInfo.Type = (i_oIAccountRet.Type != null ? i_oIAccountRet.Type.GetAsString() : "");
-            i_oQBAccountInfo.Balance = (i_oIAccountRet.Balance != null ? i_oIAccountRet.Balance.GetValue() : 0);
-            i_oQBAccountInfo.TotalBalance = (i_oIAccountRet.TotalBalance != null ? i_oIAccountRet.TotalBalance.GetValue() : 0);
-            i_oQBAccountInfo.BankNumber = (i_oIAccountRet.BankNumber != null ? i_oIAccountRet.BankNumber.GetValue() : "");
+            oQBAccountInfo.QuickBooksID = oIAccountRet.ListID.GetValue().Trim();
+            oQBAccountInfo.EditSequence = oIAccountRet.EditSequence.GetValue().Trim();
+            oQBAccountInfo.Name = oIAccountRet.Name.GetValue().Trim();
+            oQBAccountInfo.AccountNumber = (oIAccountRet.AccountNumber != null ? oIAccountRet.AccountNumber.GetValue().Trim() : "");
+            oQBAccountInfo.Desc = (oIAccountRet.Desc != null ? oIAccountRet.Desc.GetValue().Trim() : "");
+            oQBAccountInfo.FullName = (oIAccountRet.FullName != null ? oIAccountRet.FullName.GetValue().Trim() : "");
+            oQBAccountInfo.IsActive = (oIAccountRet.IsActive != null ? oIAccountRet.IsActive.GetValue() : true);
+            oQBAccountInfo.Type = (oIAccountRet.Type != null ? oIAccountRet.Type.GetAsString() : "");
+            oQBAccountInfo.Balance = (oIAccountRet.Balance != null ? oIAccountRet.Balance.GetValue() : 0);
+            oQBAccountInfo.TotalBalance = (oIAccountRet.TotalBalance != null ? oIAccountRet.TotalBalance.GetValue() : 0);
+            oQBAccountInfo.BankNumber = (oIAccountRet.BankNumber != null ? oIAccountRet.BankNumber.GetValue() : "");
 
-            if (i_bActiveOnly && !i_oQBAccountInfo.IsActive) {
-              LogHelper.Info("QBAccountBOL.GetAllAccountsByName() skipping inactive account: " + i_oQBAccountInfo.Name);
+            if (i_bActiveOnly && !oQBAccountInfo.IsActive) {
+              LogHelper.Info("QBAccountBOL.GetAllAccountsByName() skipping inactive account: " + oQBAccountInfo.Name);
               continue;
             }
 
-            if (!results.ContainsKey(i_oQBAccountInfo.Name.ToLower())) {
-              results.Add(i_oQBAccountInfo.Name.ToLower(), i_oQBAccountInfo);
+            if (!results.ContainsKey(oQBAccountInfo.Name.ToLower())) {
+              results.Add(oQBAccountInfo.Name.ToLower(), oQBAccountInfo);
             }
           }
         }
         else {
-          throw new Exception("QBAccountBOL.GetAllAccountsByName() got null response. Status Code = " + i_oIResponse.StatusCode + ". Message = " + i_oIResponse.StatusMessage);
+          throw new Exception("QBAccountBOL.GetAllAccountsByName() got null response. Status Code = " + oIResponse.StatusCode + ". Message = " + oIResponse.StatusMessage);
         }
       }, (i_sErrorMessage) => {
         LogHelper.Error("QBAccountBOL.GetAllAccountsByName() got error getting accounts: " + i_sErrorMessage);

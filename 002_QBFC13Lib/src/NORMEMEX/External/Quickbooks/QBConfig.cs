@@ -36,8 +36,8 @@ namespace NORMEMEX.External.Quickbooks {
             new QBConfigItem() { Title = "Accounts Receivable", Description = "for invoicing", AccountName = "accounts receivable" }
           };
           __oConfigByTitle = new Dictionary<string, QBConfigItem>();
-          foreach (QBConfigItem i_oQBConfigItem in accountsToConfigure) {
-            __oConfigByTitle.Add(i_oQBConfigItem.Title, i_oQBConfigItem);
+          foreach (QBConfigItem oQBConfigItem in accountsToConfigure) {
+            __oConfigByTitle.Add(oQBConfigItem.Title, oQBConfigItem);
           }
         }
       }
@@ -45,16 +45,15 @@ namespace NORMEMEX.External.Quickbooks {
 
     public static void LoadFromRegistry() {
       Init();
-      foreach(QBConfigItem i_oQBConfigItem in GetAccountsToConfigure()) {
-        string key = NORMEMEX.Common.Helper.RegistryHelper.GetUserKey(i_oQBConfigItem.RegistryName, i_oQBConfigItem.AccountName);
-        i_oQBConfigItem.AccountName = key;
+      foreach(QBConfigItem oQBConfigItem in GetAccountsToConfigure()) {
+        oQBConfigItem.AccountName = NORMEMEX.Common.Helper.RegistryHelper.GetUserKey(oQBConfigItem.RegistryName, oQBConfigItem.AccountName);
       }
     }
 
     public static void SaveToRegistry() {
       Init();
-      foreach (QBConfigItem i_oQBConfigItem in GetAccountsToConfigure()) {
-        NORMEMEX.Common.Helper.RegistryHelper.SetUserKey(i_oQBConfigItem.RegistryName, i_oQBConfigItem.AccountName);
+      foreach (QBConfigItem oQBConfigItem in GetAccountsToConfigure()) {
+        NORMEMEX.Common.Helper.RegistryHelper.SetUserKey(oQBConfigItem.RegistryName, oQBConfigItem.AccountName);
       }
     }
 
@@ -125,9 +124,9 @@ namespace NORMEMEX.External.Quickbooks {
     public static bool Validate(Dictionary<string, QBAccountInfo> accountList) {
       Init();
       __bIsValidated = true;
-      foreach(QBConfigItem i_oQBConfigItem in GetAccountsToConfigure()) {
-        if(!accountList.ContainsKey(i_oQBConfigItem.AccountName.ToLower())) {
-          LogHelper.Error("Account '" + i_oQBConfigItem.AccountName + "' not found");
+      foreach(QBConfigItem oQBConfigItem in GetAccountsToConfigure()) {
+        if(!accountList.ContainsKey(oQBConfigItem.AccountName.ToLower())) {
+          LogHelper.Error("Account '" + oQBConfigItem.AccountName + "' not found");
           __bIsValidated = false;
         }
       }

@@ -132,7 +132,7 @@ namespace NORMEMEX.External.Quickbooks
             Dictionary<string, QBCustomerInfo> results = new Dictionary<string, QBCustomerInfo>();
             QBDAL.ExecuteRequest(delegate(QBSessionManager i_oQBSessionManager, IMsgSetRequest i_oIMsgSetRequest)
             {
-                ICustomerQuery customerQueryRq = i_oIMsgSetRequest.AppendCustomerQueryRq();
+                i_oIMsgSetRequest.AppendCustomerQueryRq();
                 IMsgSetResponse responseSet = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
 
                 IResponse response = responseSet.ResponseList.GetAt(0);

@@ -33,7 +33,7 @@ namespace NORMEMEX.External.Quickbooks
             QBDAL.ExecuteRequest(delegate(QBSessionManager i_oQBSessionManager, IMsgSetRequest i_oIMsgSetRequest)
             {
                 IInvoiceAdd invoiceAddRq = i_oIMsgSetRequest.AppendInvoiceAddRq();
-                List<IInvoiceLineAdd> itemInvoiceItemList = new List<IInvoiceLineAdd>();
+                List<IInvoiceLineAdd> invoiceLineAddList = new List<IInvoiceLineAdd>();
 
                 if (customer != null)
                 {
@@ -62,20 +62,20 @@ namespace NORMEMEX.External.Quickbooks
 
                 for (int i = 0; i < i_oInvoice.ItemList.Count; i++)
                 {
-                    itemInvoiceItemList.Add(invoiceAddRq.ORInvoiceLineAddList.Append().InvoiceLineAdd);
+                    invoiceLineAddList.Add(invoiceAddRq.ORInvoiceLineAddList.Append().InvoiceLineAdd);
 
                     QBItemInfo itemInfo = i_oInvoice.ItemList[i];
                     if (itemInfo.QuickBooksID != "")
                     {
-                        itemInvoiceItemList[i].ItemRef.ListID.SetValue(itemInfo.QuickBooksID);
+                        invoiceLineAddList[i].ItemRef.ListID.SetValue(itemInfo.QuickBooksID);
                     }
                     else
                     {
-                        itemInvoiceItemList[i].ItemRef.FullName.SetValue(itemInfo.NameOrNumber);
+                        invoiceLineAddList[i].ItemRef.FullName.SetValue(itemInfo.NameOrNumber);
                     }
-                    itemInvoiceItemList[i].ORRatePriceLevel.Rate.SetValue((double)Convert.ToDouble(itemInfo.Rate));
-                    itemInvoiceItemList[i].Quantity.SetValue(itemInfo.Quantity);
-                    itemInvoiceItemList[i].Desc.SetValue(itemInfo.Description);
+                    invoiceLineAddList[i].ORRatePriceLevel.Rate.SetValue(itemInfo.Rate);
+                    invoiceLineAddList[i].Quantity.SetValue(itemInfo.Quantity);
+                    invoiceLineAddList[i].Desc.SetValue(itemInfo.Description);
                 }
 
                 IMsgSetResponse responseSet = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);

@@ -21,13 +21,13 @@ namespace NORMEMEX.External.Quickbooks
             Dictionary<string, QBItemInfo> results = FindItemsByNameOrNumber(new string[] { i_sName });
             if (results != null)
             {
-                foreach (var newItem in results.Values)
+                foreach (var item in results.Values)
                 {
                     if (i_oItemCache != null)
                     {
-                        i_oItemCache.Add(i_sName, newItem);
+                        i_oItemCache.Add(i_sName, item);
                     }
-                    return newItem;
+                    return item;
                 }
             }
             return null;
@@ -337,31 +337,31 @@ namespace NORMEMEX.External.Quickbooks
                     {
                         case "Service":
                         {
-                            IItemServiceAdd f = i_oIMsgSetRequest.AppendItemServiceAddRq();
-                            f.Name.SetValue(i_oItem.NameOrNumber);
-                            f.ORSalesPurchase.SalesOrPurchase.AccountRef.ListID.SetValue(
+                            IItemServiceAdd itemAddRq = i_oIMsgSetRequest.AppendItemServiceAddRq();
+                            itemAddRq.Name.SetValue(i_oItem.NameOrNumber);
+                            itemAddRq.ORSalesPurchase.SalesOrPurchase.AccountRef.ListID.SetValue(
                                 i_oItem.IncomeAccount.QuickBooksID);
-                            f.ORSalesPurchase.SalesOrPurchase.ORPrice.Price.SetValue(i_oItem.Rate);
+                            itemAddRq.ORSalesPurchase.SalesOrPurchase.ORPrice.Price.SetValue(i_oItem.Rate);
                             if (i_oItem.Description != null)
                             {
-                                f.ORSalesPurchase.SalesOrPurchase.Desc.SetValue(i_oItem.Description);
+                                itemAddRq.ORSalesPurchase.SalesOrPurchase.Desc.SetValue(i_oItem.Description);
                             }
 
                             if (i_oItem.BarCodeValue != null)
                             {
-                                f.BarCode.BarCodeValue.SetValue(i_oItem.BarCodeValue);
+                                itemAddRq.BarCode.BarCodeValue.SetValue(i_oItem.BarCodeValue);
                             }
 
-                            f.IsActive.SetValue(i_oItem.IsActive);
-                            f.IsTaxIncluded.SetValue(i_oItem.IsTaxIncluded);
+                            itemAddRq.IsActive.SetValue(i_oItem.IsActive);
+                            itemAddRq.IsTaxIncluded.SetValue(i_oItem.IsTaxIncluded);
 
-                            IMsgSetResponse responseSetA = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
-                            IResponse oResponseA = responseSetA.ResponseList.GetAt(0);
-                            var itemServiceRet = (IItemServiceRet)oResponseA.Detail;
+                            IMsgSetResponse responseSet = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
+                            IResponse oResponse = responseSet.ResponseList.GetAt(0);
+                            var itemServiceRet = (IItemServiceRet)oResponse.Detail;
                             if (itemServiceRet == null)
                             {
                                 throw new Exception(
-                                    $"ItemRet was null. Status Code = {oResponseA.StatusCode}. Message = {oResponseA.StatusMessage}\r\nDid you try to add a duplicate item of name <{i_oItem.NameOrNumber}> ?");
+                                    $"ItemRet was null. Status Code = {oResponse.StatusCode}. Message = {oResponse.StatusMessage}\r\nDid you try to add a duplicate item of name <{i_oItem.NameOrNumber}> ?");
                             }
 
                             i_oItem.QuickBooksID = itemServiceRet.ListID.GetValue();
@@ -370,33 +370,33 @@ namespace NORMEMEX.External.Quickbooks
                         }
                         case "Inventory":
                         {
-                            IItemInventoryAdd f = i_oIMsgSetRequest.AppendItemInventoryAddRq();
-                            f.Name.SetValue(i_oItem.NameOrNumber);
-                            f.IncomeAccountRef.ListID.SetValue(i_oItem.IncomeAccount.QuickBooksID);
-                            f.AssetAccountRef.ListID.SetValue(i_oItem.InventoryAssetAccount.QuickBooksID);
-                            f.COGSAccountRef.ListID.SetValue(i_oItem.COGSAccount.QuickBooksID);
-                            f.SalesPrice.SetValue(i_oItem.Rate);
+                            IItemInventoryAdd itemAddRq = i_oIMsgSetRequest.AppendItemInventoryAddRq();
+                            itemAddRq.Name.SetValue(i_oItem.NameOrNumber);
+                            itemAddRq.IncomeAccountRef.ListID.SetValue(i_oItem.IncomeAccount.QuickBooksID);
+                            itemAddRq.AssetAccountRef.ListID.SetValue(i_oItem.InventoryAssetAccount.QuickBooksID);
+                            itemAddRq.COGSAccountRef.ListID.SetValue(i_oItem.COGSAccount.QuickBooksID);
+                            itemAddRq.SalesPrice.SetValue(i_oItem.Rate);
 
                             if (i_oItem.Description != null && i_oItem.Description.Trim() != "")
                             {
-                                f.SalesDesc.SetValue(i_oItem.Description);
+                                itemAddRq.SalesDesc.SetValue(i_oItem.Description);
                             }
 
                             if (i_oItem.BarCodeValue != null && i_oItem.BarCodeValue.Trim() != "")
                             {
-                                f.BarCode.BarCodeValue.SetValue(i_oItem.BarCodeValue);
+                                itemAddRq.BarCode.BarCodeValue.SetValue(i_oItem.BarCodeValue);
                             }
 
-                            f.IsActive.SetValue(i_oItem.IsActive);
-                            f.IsTaxIncluded.SetValue(i_oItem.IsTaxIncluded);
+                            itemAddRq.IsActive.SetValue(i_oItem.IsActive);
+                            itemAddRq.IsTaxIncluded.SetValue(i_oItem.IsTaxIncluded);
 
-                            IMsgSetResponse responseSetA = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
-                            IResponse oResponseA = responseSetA.ResponseList.GetAt(0);
-                            var itemInventoryRet = (IItemInventoryRet)oResponseA.Detail;
+                            IMsgSetResponse responseSet = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
+                            IResponse oResponse = responseSet.ResponseList.GetAt(0);
+                            var itemInventoryRet = (IItemInventoryRet)oResponse.Detail;
                             if (itemInventoryRet == null)
                             {
                                 throw new Exception(
-                                    $"ItemRet was null. Status Code = {oResponseA.StatusCode}. Message = {oResponseA.StatusMessage}\r\nDid you try to add a duplicate item of name <{i_oItem.NameOrNumber}> ?");
+                                    $"ItemRet was null. Status Code = {oResponse.StatusCode}. Message = {oResponse.StatusMessage}\r\nDid you try to add a duplicate item of name <{i_oItem.NameOrNumber}> ?");
                             }
 
                             i_oItem.QuickBooksID = itemInventoryRet.ListID.GetValue();
@@ -405,31 +405,31 @@ namespace NORMEMEX.External.Quickbooks
                         }
                         case "Non Inventory":
                         {
-                            IItemNonInventoryAdd f = i_oIMsgSetRequest.AppendItemNonInventoryAddRq();
-                            f.Name.SetValue(i_oItem.NameOrNumber);
-                            f.ORSalesPurchase.SalesOrPurchase.AccountRef.ListID.SetValue(
+                            IItemNonInventoryAdd itemAddRq = i_oIMsgSetRequest.AppendItemNonInventoryAddRq();
+                            itemAddRq.Name.SetValue(i_oItem.NameOrNumber);
+                            itemAddRq.ORSalesPurchase.SalesOrPurchase.AccountRef.ListID.SetValue(
                                 i_oItem.IncomeAccount.QuickBooksID);
-                            f.ORSalesPurchase.SalesOrPurchase.ORPrice.Price.SetValue(i_oItem.Rate);
+                            itemAddRq.ORSalesPurchase.SalesOrPurchase.ORPrice.Price.SetValue(i_oItem.Rate);
                             if (i_oItem.Description != null && i_oItem.Description.Trim() != "")
                             {
-                                f.ORSalesPurchase.SalesOrPurchase.Desc.SetValue(i_oItem.Description);
+                                itemAddRq.ORSalesPurchase.SalesOrPurchase.Desc.SetValue(i_oItem.Description);
                             }
 
                             if (i_oItem.BarCodeValue != null && i_oItem.BarCodeValue.Trim() != "")
                             {
-                                f.BarCode.BarCodeValue.SetValue(i_oItem.BarCodeValue);
+                                itemAddRq.BarCode.BarCodeValue.SetValue(i_oItem.BarCodeValue);
                             }
 
-                            f.IsActive.SetValue(i_oItem.IsActive);
-                            f.IsTaxIncluded.SetValue(i_oItem.IsTaxIncluded);
+                            itemAddRq.IsActive.SetValue(i_oItem.IsActive);
+                            itemAddRq.IsTaxIncluded.SetValue(i_oItem.IsTaxIncluded);
 
-                            IMsgSetResponse responseSetA = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
-                            IResponse oResponseA = responseSetA.ResponseList.GetAt(0);
-                            var itemNonInventoryRet = (IItemNonInventoryRet)oResponseA.Detail;
+                            IMsgSetResponse responseSet = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
+                            IResponse oResponse = responseSet.ResponseList.GetAt(0);
+                            var itemNonInventoryRet = (IItemNonInventoryRet)oResponse.Detail;
                             if (itemNonInventoryRet == null)
                             {
                                 throw new Exception(
-                                    $"ItemRet was null. Status Code = {oResponseA.StatusCode}. Message = {oResponseA.StatusMessage}\r\nDid you try to add a duplicate item of name <{i_oItem.NameOrNumber}> ?");
+                                    $"ItemRet was null. Status Code = {oResponse.StatusCode}. Message = {oResponse.StatusMessage}\r\nDid you try to add a duplicate item of name <{i_oItem.NameOrNumber}> ?");
                             }
 
                             i_oItem.QuickBooksID = itemNonInventoryRet.ListID.GetValue();
@@ -438,32 +438,32 @@ namespace NORMEMEX.External.Quickbooks
                         }
                         case "Other Charge":
                         {
-                            IItemOtherChargeAdd f = i_oIMsgSetRequest.AppendItemOtherChargeAddRq();
-                            f.Name.SetValue(i_oItem.NameOrNumber);
-                            f.ORSalesPurchase.SalesOrPurchase.AccountRef.ListID.SetValue(
+                            IItemOtherChargeAdd itemAddRq = i_oIMsgSetRequest.AppendItemOtherChargeAddRq();
+                            itemAddRq.Name.SetValue(i_oItem.NameOrNumber);
+                            itemAddRq.ORSalesPurchase.SalesOrPurchase.AccountRef.ListID.SetValue(
                                 i_oItem.IncomeAccount.QuickBooksID);
-                            f.ORSalesPurchase.SalesOrPurchase.ORPrice.Price.SetValue(i_oItem.Rate);
+                            itemAddRq.ORSalesPurchase.SalesOrPurchase.ORPrice.Price.SetValue(i_oItem.Rate);
 
                             if (i_oItem.Description != null)
                             {
-                                f.ORSalesPurchase.SalesOrPurchase.Desc.SetValue(i_oItem.Description);
+                                itemAddRq.ORSalesPurchase.SalesOrPurchase.Desc.SetValue(i_oItem.Description);
                             }
 
                             if (i_oItem.BarCodeValue != null)
                             {
-                                f.BarCode.BarCodeValue.SetValue(i_oItem.BarCodeValue);
+                                itemAddRq.BarCode.BarCodeValue.SetValue(i_oItem.BarCodeValue);
                             }
 
-                            f.IsActive.SetValue(i_oItem.IsActive);
-                            f.IsTaxIncluded.SetValue(i_oItem.IsTaxIncluded);
+                            itemAddRq.IsActive.SetValue(i_oItem.IsActive);
+                            itemAddRq.IsTaxIncluded.SetValue(i_oItem.IsTaxIncluded);
 
-                            IMsgSetResponse responseSetA = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
-                            IResponse oResponseA = responseSetA.ResponseList.GetAt(0);
-                            var itemOtherChargeRet = (IItemOtherChargeRet)oResponseA.Detail;
+                            IMsgSetResponse responseSet = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
+                            IResponse oResponse = responseSet.ResponseList.GetAt(0);
+                            var itemOtherChargeRet = (IItemOtherChargeRet)oResponse.Detail;
                             if (itemOtherChargeRet == null)
                             {
                                 throw new Exception(
-                                    $"ItemRet was null. Status Code = {oResponseA.StatusCode}. Message = {oResponseA.StatusMessage}\r\nDid you try to add a duplicate item of name <{i_oItem.NameOrNumber}> ?");
+                                    $"ItemRet was null. Status Code = {oResponse.StatusCode}. Message = {oResponse.StatusMessage}\r\nDid you try to add a duplicate item of name <{i_oItem.NameOrNumber}> ?");
                             }
 
                             i_oItem.QuickBooksID = itemOtherChargeRet.ListID.GetValue();
@@ -473,38 +473,38 @@ namespace NORMEMEX.External.Quickbooks
                         case "Discount":
                         {
                             // A Discount item can have Rate or RatePercent but not both
-                            IItemDiscountAdd f = i_oIMsgSetRequest.AppendItemDiscountAddRq();
-                            f.Name.SetValue(i_oItem.NameOrNumber);
-                            f.AccountRef.ListID.SetValue(i_oItem.IncomeAccount.QuickBooksID);
+                            IItemDiscountAdd itemAddRq = i_oIMsgSetRequest.AppendItemDiscountAddRq();
+                            itemAddRq.Name.SetValue(i_oItem.NameOrNumber);
+                            itemAddRq.AccountRef.ListID.SetValue(i_oItem.IncomeAccount.QuickBooksID);
                             if (i_oItem.Rate != 0)
                             {
-                                f.ORDiscountRate.DiscountRate.SetValue(i_oItem.Rate);
+                                itemAddRq.ORDiscountRate.DiscountRate.SetValue(i_oItem.Rate);
                             }
 
                             if (i_oItem.RatePercent != 0)
                             {
-                                f.ORDiscountRate.DiscountRatePercent.SetValue(i_oItem.RatePercent);
+                                itemAddRq.ORDiscountRate.DiscountRatePercent.SetValue(i_oItem.RatePercent);
                             }
 
                             if (i_oItem.Description != null)
                             {
-                                f.ItemDesc.SetValue(i_oItem.Description);
+                                itemAddRq.ItemDesc.SetValue(i_oItem.Description);
                             }
 
                             if (i_oItem.BarCodeValue != null)
                             {
-                                f.BarCode.BarCodeValue.SetValue(i_oItem.BarCodeValue);
+                                itemAddRq.BarCode.BarCodeValue.SetValue(i_oItem.BarCodeValue);
                             }
 
-                            f.IsActive.SetValue(i_oItem.IsActive);
+                            itemAddRq.IsActive.SetValue(i_oItem.IsActive);
 
-                            IMsgSetResponse responseSetA = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
-                            IResponse oResponseA = responseSetA.ResponseList.GetAt(0);
-                            var itemDiscountRet = (IItemDiscountRet)oResponseA.Detail;
+                            IMsgSetResponse responseSet = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
+                            IResponse oResponse = responseSet.ResponseList.GetAt(0);
+                            var itemDiscountRet = (IItemDiscountRet)oResponse.Detail;
                             if (itemDiscountRet == null)
                             {
                                 throw new Exception(
-                                    $"ItemRet was null. Status Code = {oResponseA.StatusCode}. Message = {oResponseA.StatusMessage}\r\nDid you try to add a duplicate item of name <{i_oItem.NameOrNumber}> ?");
+                                    $"ItemRet was null. Status Code = {oResponse.StatusCode}. Message = {oResponse.StatusMessage}\r\nDid you try to add a duplicate item of name <{i_oItem.NameOrNumber}> ?");
                             }
 
                             i_oItem.QuickBooksID = itemDiscountRet.ListID.GetValue();
@@ -513,26 +513,26 @@ namespace NORMEMEX.External.Quickbooks
                         case "Sales Tax":
                         {
                             // Sales Tax items can have TaxRate but not TaxRatePercent
-                            IItemSalesTaxAdd f = i_oIMsgSetRequest.AppendItemSalesTaxAddRq();
-                            f.Name.SetValue(i_oItem.NameOrNumber);
-                            f.TaxRate.SetValue(i_oItem.RatePercent);
+                            IItemSalesTaxAdd itemAddRq = i_oIMsgSetRequest.AppendItemSalesTaxAddRq();
+                            itemAddRq.Name.SetValue(i_oItem.NameOrNumber);
+                            itemAddRq.TaxRate.SetValue(i_oItem.RatePercent);
                             if (i_oItem.Description != null)
                             {
-                                f.ItemDesc.SetValue(i_oItem.Description);
+                                itemAddRq.ItemDesc.SetValue(i_oItem.Description);
                             }
                             if (i_oItem.BarCodeValue != null)
                             {
-                                f.BarCode.BarCodeValue.SetValue(i_oItem.BarCodeValue);
+                                itemAddRq.BarCode.BarCodeValue.SetValue(i_oItem.BarCodeValue);
                             }
-                            f.IsActive.SetValue(i_oItem.IsActive);
+                            itemAddRq.IsActive.SetValue(i_oItem.IsActive);
 
-                            IMsgSetResponse responseSetA = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
-                            IResponse oResponseA = responseSetA.ResponseList.GetAt(0);
-                            var itemSalesTaxRet = (IItemSalesTaxRet)oResponseA.Detail;
+                            IMsgSetResponse responseSet = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
+                            IResponse oResponse = responseSet.ResponseList.GetAt(0);
+                            var itemSalesTaxRet = (IItemSalesTaxRet)oResponse.Detail;
                             if (itemSalesTaxRet == null)
                             {
                                 throw new Exception(
-                                    $"ItemRet was null. Status Code = {oResponseA.StatusCode}. Message = {oResponseA.StatusMessage}\r\nDid you try to add a duplicate item of name <{i_oItem.NameOrNumber}> ?");
+                                    $"ItemRet was null. Status Code = {oResponse.StatusCode}. Message = {oResponse.StatusMessage}\r\nDid you try to add a duplicate item of name <{i_oItem.NameOrNumber}> ?");
                             }
 
                             i_oItem.QuickBooksID = itemSalesTaxRet.ListID.GetValue();
@@ -583,121 +583,121 @@ namespace NORMEMEX.External.Quickbooks
                     {
                         case "Service":
                         {
-                            IItemServiceMod f = i_oIMsgSetRequest.AppendItemServiceModRq();
-                            f.Name.SetValue(i_oItem.NameOrNumber);
-                            f.ListID.SetValue(i_oItem.QuickBooksID);
-                            f.EditSequence.SetValue(i_oItem.EditSequence);
-                            f.ORSalesPurchaseMod.SalesOrPurchaseMod.ORPrice.Price.SetValue(i_oItem.Rate);
-                            f.ORSalesPurchaseMod.SalesOrPurchaseMod.Desc.SetValue(i_oItem.Description);
-                            f.BarCode.BarCodeValue.SetValue(i_oItem.BarCodeValue);
-                            f.IsActive.SetValue(i_oItem.IsActive);
-                            f.IsTaxIncluded.SetValue(i_oItem.IsTaxIncluded);
+                            IItemServiceMod itemModRq = i_oIMsgSetRequest.AppendItemServiceModRq();
+                            itemModRq.Name.SetValue(i_oItem.NameOrNumber);
+                            itemModRq.ListID.SetValue(i_oItem.QuickBooksID);
+                            itemModRq.EditSequence.SetValue(i_oItem.EditSequence);
+                            itemModRq.ORSalesPurchaseMod.SalesOrPurchaseMod.ORPrice.Price.SetValue(i_oItem.Rate);
+                            itemModRq.ORSalesPurchaseMod.SalesOrPurchaseMod.Desc.SetValue(i_oItem.Description);
+                            itemModRq.BarCode.BarCodeValue.SetValue(i_oItem.BarCodeValue);
+                            itemModRq.IsActive.SetValue(i_oItem.IsActive);
+                            itemModRq.IsTaxIncluded.SetValue(i_oItem.IsTaxIncluded);
                             break;
                         }
                         case "Inventory":
                         {
-                            IItemInventoryMod f = i_oIMsgSetRequest.AppendItemInventoryModRq();
-                            f.Name.SetValue(i_oItem.NameOrNumber);
-                            f.ListID.SetValue(i_oItem.QuickBooksID);
-                            f.EditSequence.SetValue(i_oItem.EditSequence);
-                            f.SalesPrice.SetValue(i_oItem.Rate);
-                            f.SalesDesc.SetValue(i_oItem.Description);
-                            f.BarCode.BarCodeValue.SetValue(i_oItem.BarCodeValue);
-                            f.IsActive.SetValue(i_oItem.IsActive);
-                            f.IsTaxIncluded.SetValue(i_oItem.IsTaxIncluded);
+                            IItemInventoryMod itemModRq = i_oIMsgSetRequest.AppendItemInventoryModRq();
+                            itemModRq.Name.SetValue(i_oItem.NameOrNumber);
+                            itemModRq.ListID.SetValue(i_oItem.QuickBooksID);
+                            itemModRq.EditSequence.SetValue(i_oItem.EditSequence);
+                            itemModRq.SalesPrice.SetValue(i_oItem.Rate);
+                            itemModRq.SalesDesc.SetValue(i_oItem.Description);
+                            itemModRq.BarCode.BarCodeValue.SetValue(i_oItem.BarCodeValue);
+                            itemModRq.IsActive.SetValue(i_oItem.IsActive);
+                            itemModRq.IsTaxIncluded.SetValue(i_oItem.IsTaxIncluded);
                             break;
                         }
                         case "Non Inventory":
                         {
-                            IItemNonInventoryMod f = i_oIMsgSetRequest.AppendItemNonInventoryModRq();
-                            f.Name.SetValue(i_oItem.NameOrNumber);
-                            f.ListID.SetValue(i_oItem.QuickBooksID);
-                            f.EditSequence.SetValue(i_oItem.EditSequence);
-                            f.ORSalesPurchaseMod.SalesOrPurchaseMod.ORPrice.Price.SetValue(i_oItem.Rate);
-                            f.ORSalesPurchaseMod.SalesOrPurchaseMod.Desc.SetValue(i_oItem.Description);
-                            f.BarCode.BarCodeValue.SetValue(i_oItem.BarCodeValue);
-                            f.IsActive.SetValue(i_oItem.IsActive);
-                            f.IsTaxIncluded.SetValue(i_oItem.IsTaxIncluded);
+                            IItemNonInventoryMod itemModRq = i_oIMsgSetRequest.AppendItemNonInventoryModRq();
+                            itemModRq.Name.SetValue(i_oItem.NameOrNumber);
+                            itemModRq.ListID.SetValue(i_oItem.QuickBooksID);
+                            itemModRq.EditSequence.SetValue(i_oItem.EditSequence);
+                            itemModRq.ORSalesPurchaseMod.SalesOrPurchaseMod.ORPrice.Price.SetValue(i_oItem.Rate);
+                            itemModRq.ORSalesPurchaseMod.SalesOrPurchaseMod.Desc.SetValue(i_oItem.Description);
+                            itemModRq.BarCode.BarCodeValue.SetValue(i_oItem.BarCodeValue);
+                            itemModRq.IsActive.SetValue(i_oItem.IsActive);
+                            itemModRq.IsTaxIncluded.SetValue(i_oItem.IsTaxIncluded);
                             break;
                         }
                         case "Other Charge":
                         {
-                            IItemOtherChargeMod f = i_oIMsgSetRequest.AppendItemOtherChargeModRq();
-                            f.Name.SetValue(i_oItem.NameOrNumber);
-                            f.ListID.SetValue(i_oItem.QuickBooksID);
-                            f.EditSequence.SetValue(i_oItem.EditSequence);
-                            f.ORSalesPurchaseMod.SalesOrPurchaseMod.ORPrice.Price.SetValue(i_oItem.Rate);
-                            f.ORSalesPurchaseMod.SalesOrPurchaseMod.Desc.SetValue(i_oItem.Description);
-                            f.BarCode.BarCodeValue.SetValue(i_oItem.BarCodeValue);
-                            f.IsActive.SetValue(i_oItem.IsActive);
-                            f.IsTaxIncluded.SetValue(i_oItem.IsTaxIncluded);
+                            IItemOtherChargeMod itemModRq = i_oIMsgSetRequest.AppendItemOtherChargeModRq();
+                            itemModRq.Name.SetValue(i_oItem.NameOrNumber);
+                            itemModRq.ListID.SetValue(i_oItem.QuickBooksID);
+                            itemModRq.EditSequence.SetValue(i_oItem.EditSequence);
+                            itemModRq.ORSalesPurchaseMod.SalesOrPurchaseMod.ORPrice.Price.SetValue(i_oItem.Rate);
+                            itemModRq.ORSalesPurchaseMod.SalesOrPurchaseMod.Desc.SetValue(i_oItem.Description);
+                            itemModRq.BarCode.BarCodeValue.SetValue(i_oItem.BarCodeValue);
+                            itemModRq.IsActive.SetValue(i_oItem.IsActive);
+                            itemModRq.IsTaxIncluded.SetValue(i_oItem.IsTaxIncluded);
                             break;
                         }
                         case "Discount":
                         {
                             // A Discount item can have Rate or RatePercent but not both
-                            IItemDiscountMod f = i_oIMsgSetRequest.AppendItemDiscountModRq();
-                            f.Name.SetValue(i_oItem.NameOrNumber);
-                            f.ListID.SetValue(i_oItem.QuickBooksID);
-                            f.EditSequence.SetValue(i_oItem.EditSequence);
+                            IItemDiscountMod itemModRq = i_oIMsgSetRequest.AppendItemDiscountModRq();
+                            itemModRq.Name.SetValue(i_oItem.NameOrNumber);
+                            itemModRq.ListID.SetValue(i_oItem.QuickBooksID);
+                            itemModRq.EditSequence.SetValue(i_oItem.EditSequence);
                             if (i_oItem.Rate != 0)
                             {
-                                f.ORDiscountRate.DiscountRate.SetValue(i_oItem.Rate);
+                                itemModRq.ORDiscountRate.DiscountRate.SetValue(i_oItem.Rate);
                             }
                             if (i_oItem.RatePercent != 0)
                             {
-                                f.ORDiscountRate.DiscountRatePercent.SetValue(i_oItem.RatePercent);
+                                itemModRq.ORDiscountRate.DiscountRatePercent.SetValue(i_oItem.RatePercent);
                             }
-                            f.ItemDesc.SetValue(i_oItem.Description);
-                            f.BarCode.BarCodeValue.SetValue(i_oItem.BarCodeValue);
-                            f.IsActive.SetValue(i_oItem.IsActive);
+                            itemModRq.ItemDesc.SetValue(i_oItem.Description);
+                            itemModRq.BarCode.BarCodeValue.SetValue(i_oItem.BarCodeValue);
+                            itemModRq.IsActive.SetValue(i_oItem.IsActive);
                             break;
                         }
                         case "Sales Tax":
                         {
                             // Sales Tax items can have TaxRate but not TaxRatePercent
-                            IItemSalesTaxMod f = i_oIMsgSetRequest.AppendItemSalesTaxModRq();
-                            f.Name.SetValue(i_oItem.NameOrNumber);
-                            f.ListID.SetValue(i_oItem.QuickBooksID);
-                            f.EditSequence.SetValue(i_oItem.EditSequence);
-                            f.TaxRate.SetValue(i_oItem.RatePercent);
-                            f.ItemDesc.SetValue(i_oItem.Description);
-                            f.BarCode.BarCodeValue.SetValue(i_oItem.BarCodeValue);
-                            f.IsActive.SetValue(i_oItem.IsActive);
+                            IItemSalesTaxMod itemModRq = i_oIMsgSetRequest.AppendItemSalesTaxModRq();
+                            itemModRq.Name.SetValue(i_oItem.NameOrNumber);
+                            itemModRq.ListID.SetValue(i_oItem.QuickBooksID);
+                            itemModRq.EditSequence.SetValue(i_oItem.EditSequence);
+                            itemModRq.TaxRate.SetValue(i_oItem.RatePercent);
+                            itemModRq.ItemDesc.SetValue(i_oItem.Description);
+                            itemModRq.BarCode.BarCodeValue.SetValue(i_oItem.BarCodeValue);
+                            itemModRq.IsActive.SetValue(i_oItem.IsActive);
                             break;
                         }
                     }
 
                     IMsgSetResponse responseSet = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
                     IResponse oResponse = responseSet.ResponseList.GetAt(0);
-                    var itemRetA = oResponse.Detail;
-                    if (itemRetA != null)
+                    var itemRet = oResponse.Detail;
+                    if (itemRet != null)
                     {
                         switch (i_oItem.QBItemType)
                         {
                             case "Service":
-                                i_oItem.QuickBooksID = ((IItemServiceRet)itemRetA).ListID.GetValue();
-                                i_oItem.EditSequence = ((IItemServiceRet)itemRetA).EditSequence.GetValue();
+                                i_oItem.QuickBooksID = ((IItemServiceRet)itemRet).ListID.GetValue();
+                                i_oItem.EditSequence = ((IItemServiceRet)itemRet).EditSequence.GetValue();
                                 break;
                             case "Inventory":
-                                i_oItem.QuickBooksID = ((IItemInventoryRet)itemRetA).ListID.GetValue();
-                                i_oItem.EditSequence = ((IItemInventoryRet)itemRetA).EditSequence.GetValue();
+                                i_oItem.QuickBooksID = ((IItemInventoryRet)itemRet).ListID.GetValue();
+                                i_oItem.EditSequence = ((IItemInventoryRet)itemRet).EditSequence.GetValue();
                                 break;
                             case "Non Inventory":
-                                i_oItem.QuickBooksID = ((IItemNonInventoryRet)itemRetA).ListID.GetValue();
-                                i_oItem.EditSequence = ((IItemNonInventoryRet)itemRetA).EditSequence.GetValue();
+                                i_oItem.QuickBooksID = ((IItemNonInventoryRet)itemRet).ListID.GetValue();
+                                i_oItem.EditSequence = ((IItemNonInventoryRet)itemRet).EditSequence.GetValue();
                                 break;
                             case "Other Charge":
-                                i_oItem.QuickBooksID = ((IItemOtherChargeRet)itemRetA).ListID.GetValue();
-                                i_oItem.EditSequence = ((IItemOtherChargeRet)itemRetA).EditSequence.GetValue();
+                                i_oItem.QuickBooksID = ((IItemOtherChargeRet)itemRet).ListID.GetValue();
+                                i_oItem.EditSequence = ((IItemOtherChargeRet)itemRet).EditSequence.GetValue();
                                 break;
                             case "Discount":
-                                i_oItem.QuickBooksID = ((IItemDiscountRet)itemRetA).ListID.GetValue();
-                                i_oItem.EditSequence = ((IItemDiscountRet)itemRetA).EditSequence.GetValue();
+                                i_oItem.QuickBooksID = ((IItemDiscountRet)itemRet).ListID.GetValue();
+                                i_oItem.EditSequence = ((IItemDiscountRet)itemRet).EditSequence.GetValue();
                                 break;
                             case "Sales Tax":
-                                i_oItem.QuickBooksID = ((IItemSalesTaxRet)itemRetA).ListID.GetValue();
-                                i_oItem.EditSequence = ((IItemSalesTaxRet)itemRetA).EditSequence.GetValue();
+                                i_oItem.QuickBooksID = ((IItemSalesTaxRet)itemRet).ListID.GetValue();
+                                i_oItem.EditSequence = ((IItemSalesTaxRet)itemRet).EditSequence.GetValue();
                                 break;
                         }
                     }
@@ -744,30 +744,30 @@ namespace NORMEMEX.External.Quickbooks
             QBDAL.ExecuteRequest(
                 delegate (QBSessionManager i_oQBSessionManager, IMsgSetRequest i_oIMsgSetRequest)
                 {
-                    IListDel f = i_oIMsgSetRequest.AppendListDelRq();
+                    IListDel listDelRq = i_oIMsgSetRequest.AppendListDelRq();
                     switch (i_oItem.QBItemType)
                     {
                         case "Service":
-                            f.ListDelType.SetValue(ENListDelType.ldtItemService);
+                            listDelRq.ListDelType.SetValue(ENListDelType.ldtItemService);
                             break;
                         case "Inventory":
-                            f.ListDelType.SetValue(ENListDelType.ldtItemInventory);
+                            listDelRq.ListDelType.SetValue(ENListDelType.ldtItemInventory);
                             break;
                         case "Non Inventory":
-                            f.ListDelType.SetValue(ENListDelType.ldtItemNonInventory);
+                            listDelRq.ListDelType.SetValue(ENListDelType.ldtItemNonInventory);
                             break;
                         case "Other Charge":
-                            f.ListDelType.SetValue(ENListDelType.ldtItemOtherCharge);
+                            listDelRq.ListDelType.SetValue(ENListDelType.ldtItemOtherCharge);
                             break;
                         case "Discount":
-                            f.ListDelType.SetValue(ENListDelType.ldtItemDiscount);
+                            listDelRq.ListDelType.SetValue(ENListDelType.ldtItemDiscount);
                             break;
                         case "Sales Tax":
-                            f.ListDelType.SetValue(ENListDelType.ldtItemSalesTax);
+                            listDelRq.ListDelType.SetValue(ENListDelType.ldtItemSalesTax);
                             break;
                     }
 
-                    f.ListID.SetValue(i_oItem.QuickBooksID);
+                    listDelRq.ListID.SetValue(i_oItem.QuickBooksID);
 
 
                     IMsgSetResponse responseSet = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);

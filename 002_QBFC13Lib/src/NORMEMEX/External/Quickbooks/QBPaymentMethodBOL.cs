@@ -20,12 +20,12 @@ namespace NORMEMEX.External.Quickbooks
 
         public static Dictionary<string, QBPaymentMethodInfo> GetAllActivePaymentMethodsByName()
         {
-            return GetAllActivePaymentMethodsByName(true);
+            return GetAllPaymentMethodsByName(true);
         }
 
-        public static Dictionary<string, QBPaymentMethodInfo> GetAllActivePaymentMethodsByName(bool i_bActiveOnly = false)
+        public static Dictionary<string, QBPaymentMethodInfo> GetAllPaymentMethodsByName(bool i_bActiveOnly = false)
         {
-            LogHelper.Info("QBAccountBOL.GetAllActivePaymentMethodsByName()");
+            LogHelper.Info("QBPaymentMethodBOL.GetAllPaymentMethodsByName()");
             Dictionary<string, QBPaymentMethodInfo> results = new Dictionary<string, QBPaymentMethodInfo>();
             QBDAL.ExecuteRequest(
                 delegate(QBFC13Lib.QBSessionManager i_oQBSessionManager, QBFC13Lib.IMsgSetRequest i_oIMsgSetRequest)
@@ -34,56 +34,56 @@ namespace NORMEMEX.External.Quickbooks
                     QBFC13Lib.IMsgSetResponse oResponse = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
                     QBFC13Lib.IResponse oIResponse = oResponse.ResponseList.GetAt(0);
 
-                    QBFC13Lib.IPaymentMethodRetList listAccount = oIResponse.Detail as QBFC13Lib.IPaymentMethodRetList;
+                    QBFC13Lib.IPaymentMethodRetList paymentMethodRetList = oIResponse.Detail as QBFC13Lib.IPaymentMethodRetList;
 
-                    if (listAccount != null)
+                    if (paymentMethodRetList != null)
                     {
-                        LogHelper.Info("QBAccountBOL.GetAllActivePaymentMethodsByName() got " + listAccount.Count + " accounts");
-                        for (int x = 0; x < listAccount.Count; x++)
+                        LogHelper.Info("QBPaymentMethodBOL.GetAllPaymentMethodsByName() got " + paymentMethodRetList.Count + " payment methods");
+                        for (int x = 0; x < paymentMethodRetList.Count; x++)
                         {
-                            QBFC13Lib.IPaymentMethodRet acctInfo = listAccount.GetAt(x);
-                            QBPaymentMethodInfo ai = new QBPaymentMethodInfo();
-                            ai.QuickBooksID = acctInfo.ListID.GetValue().Trim();
-                            ai.EditSequence = acctInfo.EditSequence.GetValue().Trim();
-                            ai.Name = acctInfo.Name.GetValue().Trim();
+                            QBFC13Lib.IPaymentMethodRet paymentMethodRet = paymentMethodRetList.GetAt(x);
+                            QBPaymentMethodInfo paymentMethodInfo = new QBPaymentMethodInfo();
+                            paymentMethodInfo.QuickBooksID = paymentMethodRet.ListID.GetValue().Trim();
+                            paymentMethodInfo.EditSequence = paymentMethodRet.EditSequence.GetValue().Trim();
+                            paymentMethodInfo.Name = paymentMethodRet.Name.GetValue().Trim();
                             
                             #region active
-                            ai.IsActive = acctInfo.IsActive != null ? acctInfo.IsActive.GetValue() : true;
+                            paymentMethodInfo.IsActive = paymentMethodRet.IsActive != null ? paymentMethodRet.IsActive.GetValue() : true;
                             
                             
-                            //skip not active accounts
-                            if (i_bActiveOnly && ! ai.IsActive)
+                            //skip not active payment methods
+                            if (i_bActiveOnly && ! paymentMethodInfo.IsActive)
                             {
-                                LogHelper.Info("QBAccountBOL.GetAllActivePaymentMethodsByName() skipping inactive method: " + ai.Name);
+                                LogHelper.Info("QBPaymentMethodBOL.GetAllPaymentMethodsByName() skipping inactive method: " + paymentMethodInfo.Name);
                                 continue; 
                             }
                             #endregion
 
-                            //don't let us add the same account twice.
-                            if (!results.ContainsKey(ai.Name.ToLower()))
+                            //don't let us add the same payment method twice.
+                            if (!results.ContainsKey(paymentMethodInfo.Name.ToLower()))
                             {                               
-                                results.Add(ai.Name.ToLower(), ai);
+                                results.Add(paymentMethodInfo.Name.ToLower(), paymentMethodInfo);
                             }
                         }
                     }
                     else
                     {
-                        throw new Exception("QBAccountBOL.GetAllActivePaymentMethodsByName() got null response. Status Code = " + oIResponse.StatusCode + ". Message = " + oIResponse.StatusMessage);
+                        throw new Exception("QBPaymentMethodBOL.GetAllPaymentMethodsByName() got null response. Status Code = " + oIResponse.StatusCode + ". Message = " + oIResponse.StatusMessage);
                     }
                 },
                    delegate(string i_sErrorMessage)
                    {
-                       LogHelper.Error("QBAccountBOL.GetAllActivePaymentMethodsByName() got error getting accounts: " + i_sErrorMessage);
+                       LogHelper.Error("QBPaymentMethodBOL.GetAllPaymentMethodsByName() got error getting payment methods: " + i_sErrorMessage);
                        results = null;
                    }
                 );
             return results;
-        }//end GetAllActivePaymentMethodsByName
+        }//end GetAllPaymentMethodsByName
 
 
         public static QBPaymentMethodInfo FindPaymentMethodByName(string i_sName)
         {
-            LogHelper.Info("QBAccountBOL.FindPaymentMethodByName() Name: " + i_sName);
+            LogHelper.Info("QBPaymentMethodBOL.FindPaymentMethodByName() Name: " + i_sName);
             //convert this name to a key
             string key =  i_sName.Trim().ToLower();
             switch(key)
@@ -125,10 +125,10 @@ namespace NORMEMEX.External.Quickbooks
 
 
             //get all the payment methods and return a search.
-            Dictionary<string, QBPaymentMethodInfo> accounts = GetAllActivePaymentMethodsByName();
-            if (accounts != null && accounts.ContainsKey(key))
+            Dictionary<string, QBPaymentMethodInfo> paymentMethods = GetAllActivePaymentMethodsByName();
+            if (paymentMethods != null && paymentMethods.ContainsKey(key))
             {
-                return accounts[key];
+                return paymentMethods[key];
             }
             return null;
         }//end FindPaymentMethodByName

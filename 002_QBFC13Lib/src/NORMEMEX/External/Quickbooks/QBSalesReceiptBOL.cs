@@ -21,27 +21,27 @@ namespace NORMEMEX.External.Quickbooks
             QBDAL.ExecuteRequest(
                 delegate(QBFC13Lib.QBSessionManager i_oQBSessionManager, QBFC13Lib.IMsgSetRequest i_oIMsgSetRequest)
                 {
-                    ISalesReceiptQuery qryItemReceipt = i_oIMsgSetRequest.AppendSalesReceiptQueryRq();
+                    ISalesReceiptQuery salesReceiptQueryRq = i_oIMsgSetRequest.AppendSalesReceiptQueryRq();
                     foreach (string refNumber in i_oRefNumberCollection)
                     {
-                        qryItemReceipt.ORTxnQuery.RefNumberList.Add(refNumber);
+                        salesReceiptQueryRq.ORTxnQuery.RefNumberList.Add(refNumber);
                     }
 
 
                     QBFC13Lib.IMsgSetResponse oResponse = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
                     QBFC13Lib.IResponse oIResponse = oResponse.ResponseList.GetAt(0);
 
-                    QBFC13Lib.ISalesReceiptRetList oItemReceiptRetList = oIResponse.Detail as QBFC13Lib.ISalesReceiptRetList;
-                    if (oItemReceiptRetList != null)
+                    QBFC13Lib.ISalesReceiptRetList oSalesReceiptRetList = oIResponse.Detail as QBFC13Lib.ISalesReceiptRetList;
+                    if (oSalesReceiptRetList != null)
                     {
-                        LogHelper.Info("QBSalesReceiptBOL.FindSalesReceiptsByRefNumber() got " + oItemReceiptRetList.Count + " items");
-                        for (int x = 0; x < oItemReceiptRetList.Count; x++)
+                        LogHelper.Info("QBSalesReceiptBOL.FindSalesReceiptsByRefNumber() got " + oSalesReceiptRetList.Count + " items");
+                        for (int x = 0; x < oSalesReceiptRetList.Count; x++)
                         {
-                            QBFC13Lib.ISalesReceiptRet ItemRetInfo = oItemReceiptRetList.GetAt(x);
-                            QBSalesReceiptInfo ii = WalkItem(ItemRetInfo);
-                            if (ii != null && !results.ContainsKey(ii.RefNumber))
+                            QBFC13Lib.ISalesReceiptRet oSalesReceiptRet = oSalesReceiptRetList.GetAt(x);
+                            QBSalesReceiptInfo salesReceiptInfo = WalkSalesReceipt(oSalesReceiptRet);
+                            if (salesReceiptInfo != null && !results.ContainsKey(salesReceiptInfo.RefNumber))
                             {
-                                results.Add(ii.RefNumber, ii);
+                                results.Add(salesReceiptInfo.RefNumber, salesReceiptInfo);
                             }
                         }
                     }
@@ -60,7 +60,7 @@ namespace NORMEMEX.External.Quickbooks
         }//end FindSalesReceiptsByRefNumber
 
 
-        public static QBSalesReceiptInfo WalkItem(QBFC13Lib.ISalesReceiptRet i_oSalesReceiptRet)
+        public static QBSalesReceiptInfo WalkSalesReceipt(QBFC13Lib.ISalesReceiptRet i_oSalesReceiptRet)
         {  
 
             QBSalesReceiptInfo sales = new QBSalesReceiptInfo()
@@ -76,7 +76,7 @@ namespace NORMEMEX.External.Quickbooks
 
             return sales;
             
-        }//end WalkItem..
+        }//end WalkSalesReceipt..
         
 
         public static bool InsertSalesReceipt(QBSalesReceiptInfo i_oSalesReceipt)
@@ -139,7 +139,7 @@ namespace NORMEMEX.External.Quickbooks
                         }
 
                         //price of item
-                        salesReceiptLineAdd.ORRatePriceLevel.Rate.SetValue(Convert.ToDouble(item.Rate));
+                        salesReceiptLineAdd.ORRatePriceLevel.Rate.SetValue(item.Rate);
                         
                         //Quantity
                         salesReceiptLineAdd.Quantity.SetValue(item.Quantity);
@@ -154,11 +154,11 @@ namespace NORMEMEX.External.Quickbooks
                     QBFC13Lib.IMsgSetResponse oResponse = i_oQBSessionManager.DoRequests(i_oIMsgSetRequest);
                     QBFC13Lib.IResponse oIResponse = oResponse.ResponseList.GetAt(0);
 
-                    QBFC13Lib.ISalesReceiptRet ItemRet = oIResponse.Detail as QBFC13Lib.ISalesReceiptRet;
+                    QBFC13Lib.ISalesReceiptRet salesReceiptRet = oIResponse.Detail as QBFC13Lib.ISalesReceiptRet;
 
-                    if (ItemRet != null)
+                    if (salesReceiptRet != null)
                     {
-                        i_oSalesReceipt.QuickBooksID = ItemRet.RefNumber.GetValue();
+                        i_oSalesReceipt.QuickBooksID = salesReceiptRet.RefNumber.GetValue();
                     }
                     else
                     {

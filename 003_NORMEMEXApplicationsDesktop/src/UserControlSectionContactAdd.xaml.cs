@@ -99,9 +99,9 @@ namespace NORMEMEX.Applications.Desktop
             }
             if (_oGroupList.Count > 0)
             {
-                List<string> _Keys = new List<string>(_oGroupList.Keys);
+                List<string> oKeys = new List<string>(_oGroupList.Keys);
                 Dictionary<string, string> oGroupDict = new Dictionary<string, string>();
-                foreach (string k in _Keys)
+                foreach (string k in oKeys)
                 {
                     oGroupDict.Add(k, _oGroupList[k]);
                 }
@@ -123,13 +123,13 @@ namespace NORMEMEX.Applications.Desktop
             cb_ShippingMethod.ItemsSource = _oShippingMethodsKeys.Keys;
             cb_ShippingMethod.SelectedItem = "Default";
             cb_cardtype.ItemsSource = _oCardTypes;
-            DateTime _oNow = DateTime.Now;
+            DateTime dtNow = DateTime.Now;
             for (int i = 0; i < 12; i++)
             {
-                cb_carexp_year.Items.Add(_oNow.AddYears(i).Year.ToString().Substring(2));
+                cb_carexp_year.Items.Add(dtNow.AddYears(i).Year.ToString().Substring(2));
             }
-            string[] _oMonths = new string[] { "01", "02", "03", "04", "05", "06", "07", "08", "09", "10", "11", "12" };
-            cb_cardexp_month.ItemsSource = _oMonths;
+            string[] saMonths = new string[] { "01", "02", "03", "04", "05", "06", "07", "08", "09", "10", "11", "12" };
+            cb_cardexp_month.ItemsSource = saMonths;
 
             if (i_bIsEditing)
             {
@@ -140,9 +140,9 @@ namespace NORMEMEX.Applications.Desktop
                 cb_cardtype.SelectedItem = Contact.CCtype;
                 try
                 {
-                    string[] _MonthYear = Contact.CCExpiration.Split('/');
-                    cb_cardexp_month.SelectedItem = _MonthYear[0];
-                    cb_carexp_year.SelectedItem = _MonthYear[1];
+                    string[] saMonthYear = Contact.CCExpiration.Split('/');
+                    cb_cardexp_month.SelectedItem = saMonthYear[0];
+                    cb_carexp_year.SelectedItem = saMonthYear[1];
                 }
                 catch (Exception) { }
                 if (Contact.ShippingMethod != "")
@@ -201,7 +201,7 @@ namespace NORMEMEX.Applications.Desktop
 
         private string BuildContactGroupValue()
         {
-            StringBuilder _oBuilder = new StringBuilder();
+            StringBuilder oBuilder = new StringBuilder();
             return "";
         }
 
@@ -209,60 +209,60 @@ namespace NORMEMEX.Applications.Desktop
         {
             try
             {
-                StringBuilder _oContactXmlBuilder = new StringBuilder();
-                _oContactXmlBuilder.AppendLine("<Contact>");
-                _oContactXmlBuilder.AppendLine("<Email><![CDATA[" + tb_email.Text + "]]></Email>");
-                _oContactXmlBuilder.AppendLine("<FullName><![CDATA[" + tb_fname.Text + " " + tb_lname.Text + "]]></FullName>");
-                _oContactXmlBuilder.AppendLine("<FirstName><![CDATA[" + tb_fname.Text + "]]></FirstName>");
-                _oContactXmlBuilder.AppendLine("<LastName><![CDATA[" + tb_lname.Text + "]]></LastName>");
+                StringBuilder oContactXmlBuilder = new StringBuilder();
+                oContactXmlBuilder.AppendLine("<Contact>");
+                oContactXmlBuilder.AppendLine("<Email><![CDATA[" + tb_email.Text + "]]></Email>");
+                oContactXmlBuilder.AppendLine("<FullName><![CDATA[" + tb_fname.Text + " " + tb_lname.Text + "]]></FullName>");
+                oContactXmlBuilder.AppendLine("<FirstName><![CDATA[" + tb_fname.Text + "]]></FirstName>");
+                oContactXmlBuilder.AppendLine("<LastName><![CDATA[" + tb_lname.Text + "]]></LastName>");
 
-                _oContactXmlBuilder.AppendLine("<Phone><![CDATA[" + ctl_GenPhone.ToString() + "]]></Phone>");
-                _oContactXmlBuilder.AppendLine("<CellPhone><![CDATA[" + ctl_GenCellPhone.ToString() + "]]></CellPhone>");
-                _oContactXmlBuilder.AppendLine("<Address><![CDATA[" + tb_address.Text + "]]></Address>");
-                _oContactXmlBuilder.AppendLine("<City><![CDATA[" + tb_city.Text + "]]></City>");
-                _oContactXmlBuilder.AppendLine("<State><![CDATA[" + tb_state.Text + "]]></State>");
-                _oContactXmlBuilder.AppendLine("<ZIP><![CDATA[" + tb_zip.Text + "]]></ZIP>");
-                _oContactXmlBuilder.AppendLine("<Country><![CDATA[" + cb_Country.SelectedItem.ToString() + "]]></Country>");
+                oContactXmlBuilder.AppendLine("<Phone><![CDATA[" + ctl_GenPhone.ToString() + "]]></Phone>");
+                oContactXmlBuilder.AppendLine("<CellPhone><![CDATA[" + ctl_GenCellPhone.ToString() + "]]></CellPhone>");
+                oContactXmlBuilder.AppendLine("<Address><![CDATA[" + tb_address.Text + "]]></Address>");
+                oContactXmlBuilder.AppendLine("<City><![CDATA[" + tb_city.Text + "]]></City>");
+                oContactXmlBuilder.AppendLine("<State><![CDATA[" + tb_state.Text + "]]></State>");
+                oContactXmlBuilder.AppendLine("<ZIP><![CDATA[" + tb_zip.Text + "]]></ZIP>");
+                oContactXmlBuilder.AppendLine("<Country><![CDATA[" + cb_Country.SelectedItem.ToString() + "]]></Country>");
 
-                _oContactXmlBuilder.AppendLine("<CardNo><![CDATA[" + NORMEMEX.Common.BOL.PaymentBOL.DataEncrypt(tb_card_number.Text, Session.Instance.AccountID) + "]]></CardNo>");
-                _oContactXmlBuilder.AppendLine("<CardExp><![CDATA["
+                oContactXmlBuilder.AppendLine("<CardNo><![CDATA[" + NORMEMEX.Common.BOL.PaymentBOL.DataEncrypt(tb_card_number.Text, Session.Instance.AccountID) + "]]></CardNo>");
+                oContactXmlBuilder.AppendLine("<CardExp><![CDATA["
                         + (cb_cardexp_month.SelectedItem == null || cb_carexp_year.SelectedItem == null ? ""
                             : NORMEMEX.Common.BOL.PaymentBOL.DataEncrypt(cb_cardexp_month.SelectedItem.ToString() + "/" + cb_carexp_year.SelectedItem.ToString(), Session.Instance.AccountID))
                         +"]]></CardExp>");
-                _oContactXmlBuilder.AppendLine("<CardType><![CDATA[" + (cb_cardtype.SelectedItem == null ? "" : NORMEMEX.Common.BOL.PaymentBOL.DataEncrypt(cb_cardtype.SelectedItem.ToString(), Session.Instance.AccountID)) + "]]></CardType>");
+                oContactXmlBuilder.AppendLine("<CardType><![CDATA[" + (cb_cardtype.SelectedItem == null ? "" : NORMEMEX.Common.BOL.PaymentBOL.DataEncrypt(cb_cardtype.SelectedItem.ToString(), Session.Instance.AccountID)) + "]]></CardType>");
 
-                _oContactXmlBuilder.AppendLine("<BillingFirstName><![CDATA[" + tb_billing_first.Text + "]]></BillingFirstName>");
-                _oContactXmlBuilder.AppendLine("<BillingMiddleName><![CDATA[" + tb_Billing_Middle.Text + "]]></BillingMiddleName>");
-                _oContactXmlBuilder.AppendLine("<BillingLastName><![CDATA[" + tb_billing_last.Text + "]]></BillingLastName>");
-                _oContactXmlBuilder.AppendLine("<BillingBusinessName><![CDATA[" + tb_Billing_BusName.Text + "]]></BillingBusinessName>");
-                _oContactXmlBuilder.AppendLine("<BillingAddress1><![CDATA[" + tb_billing_address1.Text + "]]></BillingAddress1>");
-                _oContactXmlBuilder.AppendLine("<BillingAddress2><![CDATA[" + tb_billing_address2.Text + "]]></BillingAddress2>");
-                _oContactXmlBuilder.AppendLine("<BillingCity><![CDATA[" + tb_billing_city.Text + "]]></BillingCity>");
-                _oContactXmlBuilder.AppendLine("<BillingZIPcode><![CDATA[" + tb_billing_zip.Text + "]]></BillingZIPcode>");
-                _oContactXmlBuilder.AppendLine("<BillingState><![CDATA[" + tb_billing_state.Text + "]]></BillingState>");
-                _oContactXmlBuilder.AppendLine("<BillingCountry><![CDATA[" + cb_BillingCountry.SelectedItem.ToString() + "]]></BillingCountry>");
-                _oContactXmlBuilder.AppendLine("<BillingPhone><![CDATA[" + ctl_BillingPhone.ToString() + "]]></BillingPhone>");
+                oContactXmlBuilder.AppendLine("<BillingFirstName><![CDATA[" + tb_billing_first.Text + "]]></BillingFirstName>");
+                oContactXmlBuilder.AppendLine("<BillingMiddleName><![CDATA[" + tb_Billing_Middle.Text + "]]></BillingMiddleName>");
+                oContactXmlBuilder.AppendLine("<BillingLastName><![CDATA[" + tb_billing_last.Text + "]]></BillingLastName>");
+                oContactXmlBuilder.AppendLine("<BillingBusinessName><![CDATA[" + tb_Billing_BusName.Text + "]]></BillingBusinessName>");
+                oContactXmlBuilder.AppendLine("<BillingAddress1><![CDATA[" + tb_billing_address1.Text + "]]></BillingAddress1>");
+                oContactXmlBuilder.AppendLine("<BillingAddress2><![CDATA[" + tb_billing_address2.Text + "]]></BillingAddress2>");
+                oContactXmlBuilder.AppendLine("<BillingCity><![CDATA[" + tb_billing_city.Text + "]]></BillingCity>");
+                oContactXmlBuilder.AppendLine("<BillingZIPcode><![CDATA[" + tb_billing_zip.Text + "]]></BillingZIPcode>");
+                oContactXmlBuilder.AppendLine("<BillingState><![CDATA[" + tb_billing_state.Text + "]]></BillingState>");
+                oContactXmlBuilder.AppendLine("<BillingCountry><![CDATA[" + cb_BillingCountry.SelectedItem.ToString() + "]]></BillingCountry>");
+                oContactXmlBuilder.AppendLine("<BillingPhone><![CDATA[" + ctl_BillingPhone.ToString() + "]]></BillingPhone>");
 
-                _oContactXmlBuilder.AppendLine("<ShippingBirthDate><![CDATA[" + tb_ShippiingDOB.Text + "]]></ShippingBirthDate>");
-                _oContactXmlBuilder.AppendLine("<ShippingFirstName><![CDATA[" + tb_shipping_first.Text + "]]></ShippingFirstName>");
-                _oContactXmlBuilder.AppendLine("<ShippingMiddleName><![CDATA[" + tb_Shipping_Middle.Text + "]]></ShippingMiddleName>");
-                _oContactXmlBuilder.AppendLine("<ShippingLastName><![CDATA[" + tb_shipping_last.Text + "]]></ShippingLastName>");
-                _oContactXmlBuilder.AppendLine("<ShippingBusinessName><![CDATA[" + tb_Shipping_BusName.Text + "]]></ShippingBusinessName>");
-                _oContactXmlBuilder.AppendLine("<ShippingAddress1><![CDATA[" + tb_shipping_address1.Text + "]]></ShippingAddress1>");
-                _oContactXmlBuilder.AppendLine("<ShippingAddress2><![CDATA[" + tb_shipping_address2.Text + "]]></ShippingAddress2>");
-                _oContactXmlBuilder.AppendLine("<ShippingCity><![CDATA[" + tb_shipping_city.Text + "]]></ShippingCity>");
-                _oContactXmlBuilder.AppendLine("<ShippingZIPcode><![CDATA[" + tb_shipping_zip.Text + "]]></ShippingZIPcode>");
-                _oContactXmlBuilder.AppendLine("<ShippingState><![CDATA[" + tb_shipping_state.Text + "]]></ShippingState>");
-                _oContactXmlBuilder.AppendLine("<ShippingCountry><![CDATA[" + _oShippingCountries[cb_ShippingCountry.SelectedItem.ToString()] + "]]></ShippingCountry>");
-                _oContactXmlBuilder.AppendLine("<ShippingPhone><![CDATA[" + ctl_ShippingPhone.ToString() + "]]></ShippingPhone>");
-                _oContactXmlBuilder.AppendLine("<ShippingMethod><![CDATA[" + _oShippingMethodsKeys[cb_ShippingMethod.SelectedItem.ToString()] + "]]></ShippingMethod>");
-                string _sContactGroups = ctrlCheckList.GetCheckedValues();
-                _oContactXmlBuilder.AppendLine("<Groups><![CDATA[" + _sContactGroups + "]]></Groups>");
-                _oContactXmlBuilder.AppendLine("</Contact>");
-                string _sContactList = "<ContactList>" + _oContactXmlBuilder.ToString() + "</ContactList>";
+                oContactXmlBuilder.AppendLine("<ShippingBirthDate><![CDATA[" + tb_ShippiingDOB.Text + "]]></ShippingBirthDate>");
+                oContactXmlBuilder.AppendLine("<ShippingFirstName><![CDATA[" + tb_shipping_first.Text + "]]></ShippingFirstName>");
+                oContactXmlBuilder.AppendLine("<ShippingMiddleName><![CDATA[" + tb_Shipping_Middle.Text + "]]></ShippingMiddleName>");
+                oContactXmlBuilder.AppendLine("<ShippingLastName><![CDATA[" + tb_shipping_last.Text + "]]></ShippingLastName>");
+                oContactXmlBuilder.AppendLine("<ShippingBusinessName><![CDATA[" + tb_Shipping_BusName.Text + "]]></ShippingBusinessName>");
+                oContactXmlBuilder.AppendLine("<ShippingAddress1><![CDATA[" + tb_shipping_address1.Text + "]]></ShippingAddress1>");
+                oContactXmlBuilder.AppendLine("<ShippingAddress2><![CDATA[" + tb_shipping_address2.Text + "]]></ShippingAddress2>");
+                oContactXmlBuilder.AppendLine("<ShippingCity><![CDATA[" + tb_shipping_city.Text + "]]></ShippingCity>");
+                oContactXmlBuilder.AppendLine("<ShippingZIPcode><![CDATA[" + tb_shipping_zip.Text + "]]></ShippingZIPcode>");
+                oContactXmlBuilder.AppendLine("<ShippingState><![CDATA[" + tb_shipping_state.Text + "]]></ShippingState>");
+                oContactXmlBuilder.AppendLine("<ShippingCountry><![CDATA[" + _oShippingCountries[cb_ShippingCountry.SelectedItem.ToString()] + "]]></ShippingCountry>");
+                oContactXmlBuilder.AppendLine("<ShippingPhone><![CDATA[" + ctl_ShippingPhone.ToString() + "]]></ShippingPhone>");
+                oContactXmlBuilder.AppendLine("<ShippingMethod><![CDATA[" + _oShippingMethodsKeys[cb_ShippingMethod.SelectedItem.ToString()] + "]]></ShippingMethod>");
+                string sContactGroups = ctrlCheckList.GetCheckedValues();
+                oContactXmlBuilder.AppendLine("<Groups><![CDATA[" + sContactGroups + "]]></Groups>");
+                oContactXmlBuilder.AppendLine("</Contact>");
+                string sContactList = "<ContactList>" + oContactXmlBuilder.ToString() + "</ContactList>";
                 try
                 {
-                    ConnectionBOL.CRMinsertContact(_sContactList);
+                    ConnectionBOL.CRMinsertContact(sContactList);
                     MessageBox.Show("Contact Succesfully Added");
                     Contact = null;
                     this.DataContext = null;
@@ -283,17 +283,17 @@ namespace NORMEMEX.Applications.Desktop
         {
             try
             {
-                string _sDataResult = ConnectionBOL.CRMGetContactGroups();
-                if (_sDataResult != "")
+                string sDataResult = ConnectionBOL.CRMGetContactGroups();
+                if (sDataResult != "")
                 {
-                    if (NORMEMEX.Common.Helper.XmlHelper.ExtractNodeValue(_sDataResult, "success",false) == "true")
+                    if (NORMEMEX.Common.Helper.XmlHelper.ExtractNodeValue(sDataResult, "success",false) == "true")
                     {
-                        string _Data = NORMEMEX.Common.Helper.XmlHelper.ExtractNodeValue(_sDataResult, "data",false);
-                        string[] aGroups = _Data.Split(new char[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries);
+                        string sData = NORMEMEX.Common.Helper.XmlHelper.ExtractNodeValue(sDataResult, "data",false);
+                        string[] aGroups = sData.Split(new char[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries);
                         string[] aKeyVal;
-                        foreach (string _row in aGroups)
+                        foreach (string sRow in aGroups)
                         {
-                            aKeyVal = _row.Trim(new char[] {' ', '\r', '\n', '\t', ',' }).Split(',');
+                            aKeyVal = sRow.Trim(new char[] {' ', '\r', '\n', '\t', ',' }).Split(',');
                             _oGroupList.Add(aKeyVal[1], aKeyVal[0]);
                         }
                     }

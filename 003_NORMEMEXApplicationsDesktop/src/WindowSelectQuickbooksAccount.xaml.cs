@@ -52,11 +52,11 @@ namespace NORMEMEX.Applications.Desktop
             if (oDictionary != null)
             {
                 var oOrdered = oDictionary.Values.OrderBy(a => a.Name);
-                foreach (var oItem in oOrdered)
+                foreach (var oAccount in oOrdered)
                 {
                     var oComboItem = new ComboItem();
-                    oComboItem.Text = oItem.Name;
-                    oComboItem.QBAccountInfo = oItem;
+                    oComboItem.Text = oAccount.Name;
+                    oComboItem.QBAccountInfo = oAccount;
                     this.cb_AccountList.Items.Add(oComboItem);
                 }
             }

@@ -43,12 +43,12 @@ namespace NORMEMEX.Applications.Desktop {
             }
         }
 
-        public static long CRMGetAccountID(out string i_sError) {
-            i_sError = "";
+        public static long CRMGetAccountID(out string o_sError) {
+            o_sError = "";
             if (Session.Instance.AccountID > 0)
                 return Session.Instance.AccountID;
                 
-            i_sError = "";
+            o_sError = "";
             string URL = MakeUrl(Session.Instance.LoggedWebsite.WebsiteAddress);
 
             Dictionary<string, string> dictPost = new Dictionary<string, string>();
@@ -57,7 +57,7 @@ namespace NORMEMEX.Applications.Desktop {
             dictPost.Add("P2", Session.Instance.LoggedWebsite.ConnectionID);
             string response = HttpHelper.SendPostRequest(URL, dictPost);
             if (response == null) {
-                i_sError = "Could not connect to server";
+                o_sError = "Could not connect to server";
                 throw new ConnectionException("Could not connect to server");
             }
             string res = XmlHelper.GetValue(response, "data");
@@ -67,8 +67,8 @@ namespace NORMEMEX.Applications.Desktop {
             return lAccountID;
         }
 
-        public static List<ContactInfo> CRMSearchContact(string i_sEmail, out string i_sError) {
-            i_sError = "";
+        public static List<ContactInfo> CRMSearchContact(string i_sEmail, out string o_sError) {
+            o_sError = "";
             string URL = MakeUrl(Session.Instance.LoggedWebsite.WebsiteAddress);
 
             Dictionary<string, string> dictPost = new Dictionary<string, string>();
@@ -79,17 +79,17 @@ namespace NORMEMEX.Applications.Desktop {
             string response = HttpHelper.SendPostRequest(URL, dictPost);
 
             if (response == null) {
-                i_sError = "Could not connect to server";
+                o_sError = "Could not connect to server";
                 throw new ConnectionException("Could not connect to server");
             }
 
 
-            string i_sVisibleStatus = XmlHelper.GetValue(response, "error");
+            string visibleStatus = XmlHelper.GetValue(response, "error");
             List<ContactInfo> contactList = new List<ContactInfo>();
-            if (i_sVisibleStatus != null) {
-                i_sError = i_sVisibleStatus;
+            if (visibleStatus != null) {
+                o_sError = visibleStatus;
                 contactList = new List<ContactInfo>();
-                Session.Instance.SearchError = i_sVisibleStatus;
+                Session.Instance.SearchError = visibleStatus;
                 Session.Instance.SetContacts(contactList);
                 return contactList;
             }
@@ -321,7 +321,7 @@ namespace NORMEMEX.Applications.Desktop {
             }
         }
 
-        public static int CRMGetDesktopContactList(int i_iStartIndex, int i_iAmountRequested, string i_iGroupID, bool i_RequestTotal, string i_sSortBy, string i_sSortDirection, string i_sEmail = "") {
+        public static int CRMGetDesktopContactList(int i_iStartIndex, int i_iAmountRequested, string i_sGroupID, bool i_RequestTotal, string i_sSortBy, string i_sSortDirection, string i_sEmail = "") {
             string URL = MakeUrl(Session.Instance.LoggedWebsite.WebsiteAddress);
 
             Dictionary<string, string> dictPost = new Dictionary<string, string>();
@@ -330,7 +330,7 @@ namespace NORMEMEX.Applications.Desktop {
             dictPost.Add("P2", Session.Instance.LoggedWebsite.ConnectionID);
             dictPost.Add("P3", i_iStartIndex.ToString());
             dictPost.Add("P4", i_iAmountRequested.ToString());
-            dictPost.Add("P5", i_iGroupID.ToString());
+            dictPost.Add("P5", i_sGroupID.ToString());
             dictPost.Add("P6", i_sSortBy);
             dictPost.Add("P7", i_sSortDirection);
             if (i_RequestTotal)
@@ -612,7 +612,7 @@ namespace NORMEMEX.Applications.Desktop {
                 dictPost.Add("P2", Session.Instance.LoggedWebsite.ConnectionID);
                 dictPost.Add("P3", iStart.ToString());
                 dictPost.Add("P4", iLimit.ToString());
-                //X1: Get categories list
+                //Get categories list
                 if (bGetCategories)
                     dictPost.Add("P5", "1");
                 else
@@ -625,7 +625,7 @@ namespace NORMEMEX.Applications.Desktop {
                 XmlDocument xDoc = new XmlDocument();
                 xDoc.LoadXml(response);
 
-                //X1: Get Category Xml
+                //Get Category Xml
                 if (bGetCategories) {
                     string sCategories = XmlHelper.GetValue(response, "CategoryArray");
                     if (sCategories == null)
@@ -1186,7 +1186,7 @@ namespace NORMEMEX.Applications.Desktop {
                 throw new Exception(sError);
             }
 
-            //load returned product list into this instance
+            //load returned chat data into this instance
             XmlDocument xDoc = new XmlDocument();
             xDoc.LoadXml(response);
 
@@ -1284,7 +1284,7 @@ namespace NORMEMEX.Applications.Desktop {
                 throw new Exception(sErr);
             }
 
-            //load returned product list into this instance
+            //load returned order list into this instance
             XmlDocument xDoc = new XmlDocument();
             xDoc.LoadXml(response);
 
@@ -1313,7 +1313,7 @@ namespace NORMEMEX.Applications.Desktop {
             return orderList;
         }
 
-        public static string GetOrderListAsXML(ICollection<string> i_sOrderNoCollection) {
+        public static string GetOrderListAsXML(ICollection<string> i_oOrderNoCollection) {
             //get connection string
             string URL = MakeUrl(Session.Instance.LoggedWebsite.WebsiteAddress);
 
@@ -1328,7 +1328,7 @@ namespace NORMEMEX.Applications.Desktop {
             dictPost.Add("P7", "1");
             dictPost.Add("P8", "0");
             dictPost.Add("P9", "0");
-            dictPost.Add("P11", String.Join(",",i_sOrderNoCollection));
+            dictPost.Add("P11", String.Join(",",i_oOrderNoCollection));
 
             string response = HttpHelper.SendPostRequest(URL, dictPost);
 
@@ -1504,7 +1504,7 @@ namespace NORMEMEX.Applications.Desktop {
                 throw new Exception(sErr);
             }
 
-            //load returned product list into this instance
+            //load returned shipping config into this instance
             XmlDocument xDoc = new XmlDocument();
             xDoc.LoadXml(response);
 

@@ -59,8 +59,6 @@ namespace NORMEMEX.Applications.Desktop
             this.InitializeComponent();
             this.DataContext = this;
 
-            ShoppingCart oShoppingCart = new ShoppingCart();
-
             if (Session.Instance.ProductList == null || Session.Instance.ProductList.Count <= 0)
             {
                 this.RefreshProducts();
@@ -68,9 +66,9 @@ namespace NORMEMEX.Applications.Desktop
 
             this.cb_DeliveryMethod.Items.Clear();
             cb_DeliveryMethod.Items.Add(new ComboItem("Pickup", "pickup"));
-            foreach (ProductShippingMethodInfo o_oProductShippingMethodInfo in Session.Instance.ProductCarrierMethodList)
+            foreach (ProductShippingMethodInfo oMethodInfo in Session.Instance.ProductCarrierMethodList)
             {
-                cb_DeliveryMethod.Items.Add(new ComboItem(o_oProductShippingMethodInfo.Name, o_oProductShippingMethodInfo.Abbreviation ));
+                cb_DeliveryMethod.Items.Add(new ComboItem(oMethodInfo.Name, oMethodInfo.Abbreviation ));
             }
             this.cb_DeliveryMethod.SelectedIndex = 0;
 
@@ -120,9 +118,9 @@ namespace NORMEMEX.Applications.Desktop
 
                 this._oProductOrderList.Clear();
 
-                foreach (ProductOrderInfo o_poi in Session.Instance.ProductOrderList)
+                foreach (ProductOrderInfo oOrder in Session.Instance.ProductOrderList)
                 {
-                    this._oProductOrderList.Add(o_poi);
+                    this._oProductOrderList.Add(oOrder);
                 }
 
                 this.lv_OrderQueue.ItemsSource = this.ProductOrderList;
@@ -136,9 +134,9 @@ namespace NORMEMEX.Applications.Desktop
             ConnectionBOL.POSGetProducts();
 
             this._oProductList.Clear();
-            foreach (ProductInfo o_oProdInfo in Session.Instance.ProductList)
+            foreach (ProductInfo oProduct in Session.Instance.ProductList)
             {
-                ProductInfo oProductClone = (ProductInfo)o_oProdInfo.Clone();
+                ProductInfo oProductClone = (ProductInfo)oProduct.Clone();
                 oProductClone.PropertyChanged += prod_PropertyChanged;
                 this._oProductList.Add(oProductClone);
             }
@@ -164,9 +162,9 @@ namespace NORMEMEX.Applications.Desktop
             if (e != null && e.PropertyName == "FinalTotal")
             {
                 decimal dSubTotal = new decimal();
-                foreach (ProductInfo o_poi in this._oProductList)
+                foreach (ProductInfo oProduct in this._oProductList)
                 {
-                    dSubTotal += o_poi.FinalTotal;
+                    dSubTotal += oProduct.FinalTotal;
                 }
 
                 this.tb_SubTotal.Text = dSubTotal.ToString();
@@ -183,13 +181,13 @@ namespace NORMEMEX.Applications.Desktop
             this.tb_CardExp.Text = "";
             this.tb_CardHolderNumbers.Text = "";
 
-            WindowPOSReadCard Widw = new WindowPOSReadCard();
-            Widw.WindowStartupLocation = WindowStartupLocation.CenterScreen;
-            Widw.Width = 300;
-            Widw.Height = 300;
+            WindowPOSReadCard oCardForm = new WindowPOSReadCard();
+            oCardForm.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+            oCardForm.Width = 300;
+            oCardForm.Height = 300;
 
-            Widw.ShowDialog();
-            this.Card = Widw.Card;
+            oCardForm.ShowDialog();
+            this.Card = oCardForm.Card;
 
             if (this.Card != null)
             {
@@ -319,16 +317,16 @@ namespace NORMEMEX.Applications.Desktop
                     string sShipping = XmlHelper.GetValue(sXmlReply, "Shipping");
                     string sTax = XmlHelper.GetValue(sXmlReply, "Tax");
 
-                    StringBuilder buuf = new StringBuilder();
+                    StringBuilder sbErrorMessage = new StringBuilder();
                     if (sShipping == "-1")
                     {
-                        buuf.AppendLine("Failed to calculate shipping for the zip code '" + this.tb_ZipCode.Text + "'. Please input a correct zip code");
+                        sbErrorMessage.AppendLine("Failed to calculate shipping for the zip code '" + this.tb_ZipCode.Text + "'. Please input a correct zip code");
                     }
                     else
                     {
                         int iShipping = StringHelper.ParseInt32(sShipping, -1);
 
-                        decimal dcShipping = (decimal)iShipping / (decimal)100;
+                        decimal dcShipping = (decimal)iShipping / 100;
                         sShipping = dcShipping.ToString("F");
                         this.tb_ShippingCost.Text = sShipping;
                         
@@ -337,13 +335,13 @@ namespace NORMEMEX.Applications.Desktop
 
                     if (sTax == "-1")
                     {
-                        buuf.AppendLine("Failed to calculate tax for the state '" + this.tb_ShippingState.Text + "'. Please input a correct state code. (e.x. OR)");
+                        sbErrorMessage.AppendLine("Failed to calculate tax for the state '" + this.tb_ShippingState.Text + "'. Please input a correct state code. (e.x. OR)");
                     }
                     else
                     {
                         int iTax = StringHelper.ParseInt32(sTax, -1);
 
-                        decimal dcTax = (decimal)iTax / (decimal)100;
+                        decimal dcTax = (decimal)iTax / 100;
                         sTax = dcTax.ToString("F");
                         this.tb_Tax.Text = sTax;
 
@@ -352,9 +350,9 @@ namespace NORMEMEX.Applications.Desktop
 
                     this.CalculateTotalCost();
 
-                    if (buuf.ToString().Trim() != "")
+                    if (sbErrorMessage.ToString().Trim() != "")
                     {
-                        MessageBox.Show(buuf.ToString());
+                        MessageBox.Show(sbErrorMessage.ToString());
                     }
                 }));
 
@@ -645,7 +643,7 @@ namespace NORMEMEX.Applications.Desktop
         {
 
 
-            string sDelivID = ((ComboItem)this.cb_DeliveryMethod.SelectedItem).Text;
+            string sDeliveryMethodName = ((ComboItem)this.cb_DeliveryMethod.SelectedItem).Text;
 
 
             StringBuilder sb = new StringBuilder();
@@ -670,7 +668,7 @@ namespace NORMEMEX.Applications.Desktop
             XmlHelper.AddValueCData(sb, "Zip", this.tb_ZipCode.Text);
             XmlHelper.AddValueCData(sb, "Country", this.tb_ShippingCountry.Text);
 
-            XmlHelper.AddValueCData(sb, "ShippingMethod", sDelivID);
+            XmlHelper.AddValueCData(sb, "ShippingMethod", sDeliveryMethodName);
             sb.Append("</Contact>");
 
             return sb.ToString();
@@ -679,18 +677,18 @@ namespace NORMEMEX.Applications.Desktop
         private string BuildProductXml()
         {
             StringBuilder sbProducts = new StringBuilder();
-            foreach (ProductInfo o_oProdInfo in this.ProductList)
+            foreach (ProductInfo oProduct in this.ProductList)
             {
-                if (o_oProdInfo.Quantity > 0)
+                if (oProduct.Quantity > 0)
                 {
                     sbProducts.Append("<ProductInfo>");
-                    XmlHelper.AddValueCData(sbProducts, "id", o_oProdInfo.ProductID);
-                    XmlHelper.AddValueCData(sbProducts, "name", o_oProdInfo.ProductName);
-                    XmlHelper.AddValueCData(sbProducts, "sku", o_oProdInfo.ProductSKU);
-                    XmlHelper.AddValueCData(sbProducts, "weight", o_oProdInfo.ProductWeight);
-                    XmlHelper.AddValueCData(sbProducts, "price", this.ConvertDecimalToCents(o_oProdInfo.ProductPrice.ToString()));
-                    XmlHelper.AddValueCData(sbProducts, "quantity", o_oProdInfo.Quantity.ToString());
-                    XmlHelper.AddValueCData(sbProducts, "total", this.ConvertDecimalToCents(o_oProdInfo.FinalTotal.ToString()));
+                    XmlHelper.AddValueCData(sbProducts, "id", oProduct.ProductID);
+                    XmlHelper.AddValueCData(sbProducts, "name", oProduct.ProductName);
+                    XmlHelper.AddValueCData(sbProducts, "sku", oProduct.ProductSKU);
+                    XmlHelper.AddValueCData(sbProducts, "weight", oProduct.ProductWeight);
+                    XmlHelper.AddValueCData(sbProducts, "price", this.ConvertDecimalToCents(oProduct.ProductPrice.ToString()));
+                    XmlHelper.AddValueCData(sbProducts, "quantity", oProduct.Quantity.ToString());
+                    XmlHelper.AddValueCData(sbProducts, "total", this.ConvertDecimalToCents(oProduct.FinalTotal.ToString()));
                     sbProducts.Append("</ProductInfo>");
                 }
             }
@@ -760,10 +758,10 @@ namespace NORMEMEX.Applications.Desktop
 
         public void ClearCart()
         {
-            foreach (ProductInfo o_oProdInfo in this._oProductList)
+            foreach (ProductInfo oProduct in this._oProductList)
             {
-                o_oProdInfo.Quantity = 0;
-                o_oProdInfo.Discount = 0;
+                oProduct.Quantity = 0;
+                oProduct.Discount = 0;
             }
             this.tb_SubTotal.Text = (0).ToString("F");
             this.tb_ShippingCost.Text = (0).ToString("F");
@@ -813,19 +811,19 @@ namespace NORMEMEX.Applications.Desktop
 
         private void btn_SearchContact_Click(object sender, RoutedEventArgs e)
         {
-            WindowSearchContact c = new WindowSearchContact();
-            if (c.ShowDialog() == true)
+            WindowSearchContact oSearchWindow = new WindowSearchContact();
+            if (oSearchWindow.ShowDialog() == true)
             {
-                ContactInfo o_oContactInfo = Session.Instance.ContactToEdit;
-                this.tb_EmailAddress.Text = o_oContactInfo.Email;
-                this.tb_DOB.Text = o_oContactInfo.ShippingDOB;
-                this.tb_FirstName.Text = o_oContactInfo.FirstName;
-                this.tb_LastName.Text = o_oContactInfo.LastName;
-                this.tb_ShippingAddress1.Text = o_oContactInfo.ShippingAddress1;
-                this.tb_ShippingAddress2.Text = o_oContactInfo.ShippingAddress2;
-                this.tb_ShippingCity.Text = o_oContactInfo.ShippingCity;
-                this.tb_ShippingCountry.Text = o_oContactInfo.ShippingCountry;
-                this.tb_ShippingState.Text = o_oContactInfo.ShippingState;
+                ContactInfo oContact = Session.Instance.ContactToEdit;
+                this.tb_EmailAddress.Text = oContact.Email;
+                this.tb_DOB.Text = oContact.ShippingDOB;
+                this.tb_FirstName.Text = oContact.FirstName;
+                this.tb_LastName.Text = oContact.LastName;
+                this.tb_ShippingAddress1.Text = oContact.ShippingAddress1;
+                this.tb_ShippingAddress2.Text = oContact.ShippingAddress2;
+                this.tb_ShippingCity.Text = oContact.ShippingCity;
+                this.tb_ShippingCountry.Text = oContact.ShippingCountry;
+                this.tb_ShippingState.Text = oContact.ShippingState;
             }
         }
 
@@ -842,29 +840,29 @@ namespace NORMEMEX.Applications.Desktop
 
                 return;
             }
-            List<ContactInfo> o_olUsers = ConnectionBOL.POSSearchContacts(this.tb_EmailAddress.Text);
+            List<ContactInfo> oUserList = ConnectionBOL.POSSearchContacts(this.tb_EmailAddress.Text);
 
 
-            if (o_olUsers.Count > 0)
+            if (oUserList.Count > 0)
             {
                 MessageBox.Show("Email address is already in use. Please edit this contact throught the CMS or the Contact Managment section of the desktop.");
                 return;
             }
 
-            ContactInfo o_oInfo = new ContactInfo();
-            o_oInfo.Email = this.tb_EmailAddress.Text;
-            o_oInfo.ShippingDOB = this.tb_DOB.Text;
-            o_oInfo.FirstName = this.tb_FirstName.Text;
-            o_oInfo.LastName = this.tb_LastName.Text;
-            o_oInfo.ShippingAddress1 = this.tb_ShippingAddress1.Text;
-            o_oInfo.ShippingAddress2 = this.tb_ShippingAddress2.Text;
-            o_oInfo.ShippingCity = this.tb_ShippingCity.Text;
-            o_oInfo.ShippingCountry = this.tb_ShippingCountry.Text;
-            o_oInfo.ShippingState = this.tb_ShippingState.Text;
+            ContactInfo oContactInfo = new ContactInfo();
+            oContactInfo.Email = this.tb_EmailAddress.Text;
+            oContactInfo.ShippingDOB = this.tb_DOB.Text;
+            oContactInfo.FirstName = this.tb_FirstName.Text;
+            oContactInfo.LastName = this.tb_LastName.Text;
+            oContactInfo.ShippingAddress1 = this.tb_ShippingAddress1.Text;
+            oContactInfo.ShippingAddress2 = this.tb_ShippingAddress2.Text;
+            oContactInfo.ShippingCity = this.tb_ShippingCity.Text;
+            oContactInfo.ShippingCountry = this.tb_ShippingCountry.Text;
+            oContactInfo.ShippingState = this.tb_ShippingState.Text;
 
-            var o_oWindow = new WindowContactAdd(o_oInfo, true);
-            o_oWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
-            if (o_oWindow.ShowDialog() == true)
+            var oAddWindow = new WindowContactAdd(oContactInfo, true);
+            oAddWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+            if (oAddWindow.ShowDialog() == true)
             {
                 ContactInfo oUserInfo = Session.Instance.ContactToEdit;
                 this.tb_EmailAddress.Text = oUserInfo.Email;

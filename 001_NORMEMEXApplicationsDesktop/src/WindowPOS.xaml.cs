@@ -38,7 +38,7 @@ namespace NORMEMEX.Applications.Desktop
 		private ContactInfo _Contact;
 		private bool _bContactSaved;
 		#endregion
-		#region Public Methods
+		#region Properties
 		private Dictionary<string, string> _oGroupList = new Dictionary<string, string>();
 		private ObservableCollection<ProductOrderInfo> _oProductOrderList = new ObservableCollection<ProductOrderInfo>();
 		private ObservableCollection<ProductInfo> _oProductList = new ObservableCollection<ProductInfo>();
@@ -92,7 +92,7 @@ namespace NORMEMEX.Applications.Desktop
 
 		private static WindowPOS __oWindowPOS = null;
 		#endregion
-		#region private Variables
+		#region Public Methods
 		public static void ShowPOSDialog()
 		{
 			if (__oWindowPOS != null)
@@ -144,11 +144,11 @@ namespace NORMEMEX.Applications.Desktop
 			if (_oGroupList.Count > 0)
 			{
 				List<string> sList = new List<string>(_oGroupList.Keys);
-				Dictionary<string, string> ddAddMe = new Dictionary<string, string>();
+				Dictionary<string, string> dictGroups = new Dictionary<string, string>();
 
 				foreach (string sValue in sList)
-					ddAddMe.Add(sValue, _oGroupList[sValue]);
-				ctrlCheckList.SetList(ddAddMe);
+					dictGroups.Add(sValue, _oGroupList[sValue]);
+				ctrlCheckList.SetList(dictGroups);
 			}
 			cb_DeliveryMethod.Items.Clear();
 			cb_DeliveryMethod.Items.Add(new ComboItem("Pickup", "pickup"));
@@ -215,9 +215,9 @@ namespace NORMEMEX.Applications.Desktop
 			_oProductList.Clear();
 			foreach (ProductInfo prod in Session.Instance.ProductList)
 			{
-				ProductInfo oGood = (ProductInfo)prod.Clone();
-				oGood.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(prod_PropertyChanged);
-				_oProductList.Add(oGood);
+				ProductInfo oProductClone = (ProductInfo)prod.Clone();
+				oProductClone.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(prod_PropertyChanged);
+				_oProductList.Add(oProductClone);
 			}
 		}
 
@@ -303,9 +303,9 @@ namespace NORMEMEX.Applications.Desktop
 				_oPreviewThread = new Thread(new ParameterizedThreadStart(LivePreview));
 				_oPreviewThread.Start(oOrderInfo);
 			}
-			catch (Exception i_oError)
+			catch (Exception oException)
 			{
-				MessageBox.Show("Error: There was an error with the live preview. Please contact support@vendor.example with this message. Message: " + i_oError.Message);
+				MessageBox.Show("Error: There was an error with the live preview. Please contact support@vendor.example with this message. Message: " + oException.Message);
 			}
 		}
 
@@ -686,7 +686,7 @@ namespace NORMEMEX.Applications.Desktop
 			try
 			{
 				string sXmlCostInfo = (string)i_sXml;
-				string sXmlReply = (string)ConnectionBOL.POSGetShippingAndTax(sXmlCostInfo);
+				string sXmlReply = ConnectionBOL.POSGetShippingAndTax(sXmlCostInfo);
 				this.Dispatcher.BeginInvoke(new System.Action(() =>
 				{
 					lbl_ShippingError.Visibility = System.Windows.Visibility.Hidden;
@@ -731,9 +731,9 @@ namespace NORMEMEX.Applications.Desktop
 				}));
 				return true;
 			}
-			catch (Exception i_oError)
+			catch (Exception oException)
 			{
-				o_sErrorMessage = "Failed to calculate shipping and tax. Reason: " + i_oError.Message;
+				o_sErrorMessage = "Failed to calculate shipping and tax. Reason: " + oException.Message;
 				return false;
 			}
 		}
@@ -898,16 +898,16 @@ namespace NORMEMEX.Applications.Desktop
 					}
 				}
 
-				string sPaymentArray = ParseExpDate(Contact.CCExpiration);
+				string sExpDate = ParseExpDate(Contact.CCExpiration);
 				ContactCard = new CreditCardHelper.RawCardInfo();
 				ContactCard.Validate = true;
 				ContactCard.FirstName = Contact.FirstName;
 				ContactCard.LastName = Contact.LastName;
 				ContactCard.CardNo = Contact.CCNumber;
 				ContactCard.CardType = Contact.CCtype;
-				ContactCard.ExpDate = sPaymentArray;
+				ContactCard.ExpDate = sExpDate;
 				tb_CardHolderTypeName.Text = Contact.CCtype;
-				tb_CardExp.Text = sPaymentArray;
+				tb_CardExp.Text = sExpDate;
 				tb_CardHolderNumbers.Text = "";
 				if (ContactCard.CardNo != null && ContactCard.CardNo != "")
 				{
@@ -963,8 +963,8 @@ namespace NORMEMEX.Applications.Desktop
 			try
 			{
 				StringBuilder sbInfo = new StringBuilder();
-				string sKey = "";
-				long iAccountId = ConnectionBOL.CRMGetAccountID(out sKey);
+				string sError = "";
+				long iAccountId = ConnectionBOL.CRMGetAccountID(out sError);
 
 				sbInfo.AppendLine("<Contact>");
 				sbInfo.AppendLine("<Email><![CDATA[" + tb_EmailAddress.Text.Trim() + "]]></Email>");
@@ -1193,12 +1193,12 @@ namespace NORMEMEX.Applications.Desktop
 					oRemoveList.Add(oProduct.ProductName);
 				}
 
-				foreach (string i_sRemove in oRemoveList)
+				foreach (string sRemoveName in oRemoveList)
 				{
 					int iFind = -1;
 					for (int iIndex = 0; iIndex < this.ShoppingCart.Count; iIndex++)
 					{
-						if (i_sRemove == this.ShoppingCart.ElementAt(iIndex).ProductName)
+						if (sRemoveName == this.ShoppingCart.ElementAt(iIndex).ProductName)
 						{
 							iFind = iIndex;
 							break;
@@ -1219,16 +1219,15 @@ namespace NORMEMEX.Applications.Desktop
 					btn_CheckOutQuickCard.IsEnabled = false;
 				}
 			}
-			catch (Exception i_oError)
+			catch (Exception oException)
 			{
-				MessageBox.Show(i_oError.Message);
+				MessageBox.Show(oException.Message);
 			}
 		}
 
 		private void cb_UseCardOnFile_Click(object sender, RoutedEventArgs e)
 		{
-			CheckBox oNew = cb_UseCardOnFile;
-			if (oNew.IsChecked == true)
+			if (cb_UseCardOnFile.IsChecked == true)
 			{
 				btn_FinalReadCard.IsEnabled = false;
 				tb_CheckoutCardHolderTypeName.Text = tb_CardHolderTypeName.Text;
@@ -1258,26 +1257,26 @@ namespace NORMEMEX.Applications.Desktop
 
 		private void btn_CustSkipAndCheckout_Click(object sender, RoutedEventArgs e)
 		{
-			tc_Tabs.SelectedIndex = 2;
+			tc_Tabs.SelectedIndex = CST_TAB_CHECKOUT;
 		}
 
 		private void btn_CustSaveAndCheckout_Click(object sender, RoutedEventArgs e)
 		{
 			btn_SaveContact_Click(sender, e);
 			if (_bContactSaved)
-				tc_Tabs.SelectedIndex = 2;
+				tc_Tabs.SelectedIndex = CST_TAB_CHECKOUT;
 		}
 
 		private void btn_CartJumpToCheckout_Click(object sender, RoutedEventArgs e)
 		{
 			// Jump to Checkout.
-			tc_Tabs.SelectedIndex = 2;
+			tc_Tabs.SelectedIndex = CST_TAB_CHECKOUT;
 		}
 
 		private void btn_CartJumpToLookUpCustomer_Click(object sender, RoutedEventArgs e)
 		{
 			// Jump to CUstomer tab.
-			tc_Tabs.SelectedIndex = 1;
+			tc_Tabs.SelectedIndex = CST_TAB_CUSTOMER;
 		}
 
 		// NAVIGATION EVENTS /////////////
@@ -1311,11 +1310,11 @@ namespace NORMEMEX.Applications.Desktop
 		}
 		private void btn_EditContact_Click(object sender, RoutedEventArgs e)
 		{
-			tc_Tabs.SelectedIndex = 1;
+			tc_Tabs.SelectedIndex = CST_TAB_CUSTOMER;
 		}
 		private void btn_EditCart_Click(object sender, RoutedEventArgs e)
 		{
-			tc_Tabs.SelectedIndex = 0;
+			tc_Tabs.SelectedIndex = CST_TAB_CART;
 		}
 
 		private void cb_DeliveryMethod_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -1363,8 +1362,8 @@ namespace NORMEMEX.Applications.Desktop
 			StringBuilder sbContactInfo = new StringBuilder();
 
 			sbContactInfo.Append("<Contact>");
-			string sKey = "";
-			ConnectionBOL.CRMGetAccountID(out sKey);
+			string sError = "";
+			ConnectionBOL.CRMGetAccountID(out sError);
 
 			XmlHelper.AddValueCData(sbContactInfo, "Email", tb_EmailAddress.Text.Trim());
 			if (cb_EmailReceipt.IsChecked == true)
@@ -1413,27 +1412,25 @@ namespace NORMEMEX.Applications.Desktop
 		{
 			StringBuilder sbProductInfo = new StringBuilder();
 
-			foreach (ProductInfo iProd in this.ShoppingCart)
+			foreach (ProductInfo oProduct in this.ShoppingCart)
 			{
-				if (iProd.Quantity > 0)
+				if (oProduct.Quantity > 0)
 				{
 					sbProductInfo.Append("<ProductInfo>");
-					XmlHelper.AddValueCData(sbProductInfo, "id", iProd.ProductID);
-					XmlHelper.AddValueCData(sbProductInfo, "name", iProd.ProductName);
-					XmlHelper.AddValueCData(sbProductInfo, "sku", iProd.ProductSKU);
-					XmlHelper.AddValueCData(sbProductInfo, "weight", iProd.ProductWeight);
-					string sPrice = ConvertDecimalToCents(iProd.ProductPrice.ToString());
+					XmlHelper.AddValueCData(sbProductInfo, "id", oProduct.ProductID);
+					XmlHelper.AddValueCData(sbProductInfo, "name", oProduct.ProductName);
+					XmlHelper.AddValueCData(sbProductInfo, "sku", oProduct.ProductSKU);
+					XmlHelper.AddValueCData(sbProductInfo, "weight", oProduct.ProductWeight);
+					string sPrice = ConvertDecimalToCents(oProduct.ProductPrice.ToString());
 					int iPrice = StringHelper.ParseInt32(sPrice, -1);
-					string sTotal = ConvertDecimalToCents(iProd.FinalTotal.ToString());
-					int iTotal = StringHelper.ParseInt32(sTotal, -1);
 					XmlHelper.AddValueCData(sbProductInfo, "price", iPrice.ToString());
-					XmlHelper.AddValueCData(sbProductInfo, "quantity", iProd.Quantity.ToString());
-					decimal iCalculatedDiscount = iProd.Discount / 100;
-					decimal iDiscAmount = (iProd.ProductPrice * iProd.Quantity) * iCalculatedDiscount;
+					XmlHelper.AddValueCData(sbProductInfo, "quantity", oProduct.Quantity.ToString());
+					decimal iCalculatedDiscount = oProduct.Discount / 100;
+					decimal iDiscAmount = (oProduct.ProductPrice * oProduct.Quantity) * iCalculatedDiscount;
 					string sDiscount = ConvertDecimalToCents(iDiscAmount.ToString());
-					XmlHelper.AddValueCData(sbProductInfo, "discount", ConvertDecimalToCents(iProd.Discount.ToString()));
+					XmlHelper.AddValueCData(sbProductInfo, "discount", ConvertDecimalToCents(oProduct.Discount.ToString()));
 					XmlHelper.AddValueCData(sbProductInfo, "discount_amount", sDiscount);
-					XmlHelper.AddValueCData(sbProductInfo, "total", ConvertDecimalToCents(iProd.FinalTotal.ToString()));
+					XmlHelper.AddValueCData(sbProductInfo, "total", ConvertDecimalToCents(oProduct.FinalTotal.ToString()));
 					sbProductInfo.Append("</ProductInfo>");
 				}
 			}
@@ -1530,9 +1527,9 @@ namespace NORMEMEX.Applications.Desktop
 			_oProductList.Clear();
 			foreach (ProductInfo prod in Session.Instance.ProductList)
 			{
-				ProductInfo oGood = (ProductInfo)prod.Clone();
-				oGood.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(prod_PropertyChanged);
-				_oProductList.Add(oGood);
+				ProductInfo oProductClone = (ProductInfo)prod.Clone();
+				oProductClone.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(prod_PropertyChanged);
+				_oProductList.Add(oProductClone);
 			}
 			ClearCosts();
 			CalculateTotalCost();
@@ -1792,7 +1789,7 @@ namespace NORMEMEX.Applications.Desktop
 			try
 			{
 				sOrderXml = (string)i_sXml;
-				string sXmlReply = (string)ConnectionBOL.POSSubmitOrder(sOrderXml.ToString());
+				string sXmlReply = ConnectionBOL.POSSubmitOrder(sOrderXml.ToString());
 				this.Dispatcher.BeginInvoke(new System.Action(() =>
 				{
 					string sOrderNumber = XmlHelper.GetValue(sXmlReply, "orderno");
@@ -1809,7 +1806,7 @@ namespace NORMEMEX.Applications.Desktop
 				}));
 				return true;
 			}
-			catch (Exception i_oError)
+			catch (Exception oException)
 			{
 				this.Dispatcher.BeginInvoke(new System.Action(() =>
 				{
@@ -1818,7 +1815,7 @@ namespace NORMEMEX.Applications.Desktop
 						lv_OrderQueue.SelectedIndex = 0;
 					}
 				}));
-				o_sErrorMessage = i_oError.Message;
+				o_sErrorMessage = oException.Message;
 				return false;
 			}
 		}
@@ -1881,9 +1878,9 @@ namespace NORMEMEX.Applications.Desktop
 			_oProductList.Clear();
 			foreach (ProductInfo prod in Session.Instance.ProductList)
 			{
-				ProductInfo oGood = (ProductInfo)prod.Clone();
-				oGood.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(prod_PropertyChanged);
-				_oProductList.Add(oGood);
+				ProductInfo oProductClone = (ProductInfo)prod.Clone();
+				oProductClone.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(prod_PropertyChanged);
+				_oProductList.Add(oProductClone);
 			}
 			ClearCosts();
 			CalculateTotalCost();
@@ -2097,7 +2094,7 @@ namespace NORMEMEX.Applications.Desktop
 
 		private string ParseExpDate(string i_sExpDate)
 		{
-			string sPaymentArray = "";
+			string sExpDate = "";
 
 			if (i_sExpDate == "")
 			{
@@ -2111,42 +2108,42 @@ namespace NORMEMEX.Applications.Desktop
 				if (sSplit.Length == 1)
 				{
 					MessageBox.Show("Please correct customers DOB");
-					return sPaymentArray;
+					return sExpDate;
 				}
 				string sExpMonth = sSplit[0].Trim(); //"03" "3"
 				string sExpYear = sSplit[1].Trim(); //"12" "2012"
 
-				sPaymentArray = "";
+				sExpDate = "";
 				switch (sExpMonth.Length)
 				{
 					case 1:
-						sPaymentArray = sPaymentArray + "0" + sExpMonth;
+						sExpDate = sExpDate + "0" + sExpMonth;
 						break;
 					case 2:
-						sPaymentArray += sExpMonth;
+						sExpDate += sExpMonth;
 						break;
 					default:
 						MessageBox.Show("Please correct customers CC expiration. Expected MMYY");
-						return sPaymentArray;
+						return sExpDate;
 				}
 
 				switch (sExpYear.Length)
 				{
 					case 1:
-						sPaymentArray = sPaymentArray + "0" + sExpYear;
+						sExpDate = sExpDate + "0" + sExpYear;
 						break;
 					case 2:
-						sPaymentArray += sExpYear;
+						sExpDate += sExpYear;
 						break;
 					case 3:
-						sPaymentArray += sExpYear.Substring(1);
+						sExpDate += sExpYear.Substring(1);
 						break;
 					case 4:
-						sPaymentArray += sExpYear.Substring(2);
+						sExpDate += sExpYear.Substring(2);
 						break;
 					default:
 						MessageBox.Show("Please correct customers CC expiration. Expected MMYY");
-						return sPaymentArray;
+						return sExpDate;
 				}
 
 			}
@@ -2157,20 +2154,20 @@ namespace NORMEMEX.Applications.Desktop
 			{
 				string sMonth = i_sExpDate.Substring(0, 2);
 				string sYear = i_sExpDate.Substring(2, 2);
-				sPaymentArray = sMonth + sYear;
+				sExpDate = sMonth + sYear;
 			}
 			else if (i_sExpDate.Length == 6)
 			{
 				string sMonth = i_sExpDate.Substring(0, 2);
 				string sYear = i_sExpDate.Substring(4, 2);
-				sPaymentArray = sMonth + sYear;
+				sExpDate = sMonth + sYear;
 			}
 			else
 			{
 				MessageBox.Show("Please correct customers CC expiration. Expected MMYY");
-				return sPaymentArray;
+				return sExpDate;
 			}
-			return sPaymentArray;
+			return sExpDate;
 		}
 
 		public string ToCamelCase(string i_sString)
